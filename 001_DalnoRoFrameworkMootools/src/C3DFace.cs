@@ -1,0 +1,57 @@
+using System;
+
+namespace DalnoRo.Framework.Mootools
+{
+	/// <summary>
+	/// Unlike the other wrappers this one has no ownership flag, so CleanUp always destroys and
+	/// frees the native face.
+	/// </summary>
+	public class C3DFace : IDisposable
+	{
+		#region CC3DFace
+
+		private unsafe mootools.C3DFace* m_native;
+
+		private unsafe void CleanUp()
+		{
+			Module1.asa(m_native);
+			// Destruction runs before the memory is freed; swapping the two calls would destroy
+			// freed memory.
+			Module1.ase((void*)m_native);
+		}
+		public unsafe int GetMaterialID()
+		{
+			int num;
+			num = (int)Module1.asd(m_native);
+			return num;
+		}
+
+		internal unsafe mootools.C3DFace* getNative()
+		{
+			return m_native;
+		}
+
+		#endregion
+
+		#region IDisposable 成员
+
+		protected virtual void Dispose(bool disposing)
+		{
+			if (disposing == true)
+			{
+				//清理托管资源
+
+				CleanUp();
+			}
+		}
+
+		public void Dispose()
+		{
+			this.Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		#endregion
+
+	}
+}

@@ -1,0 +1,81 @@
+using System;
+
+namespace DalnoRo.Framework.Mootools
+{
+	/// <summary>
+	/// Wraps a native face list and frees it on Dispose only when it owns it.
+	/// </summary>
+	public class C3DFaceList : IDisposable
+	{
+		#region CC3DFaceList
+
+		private bool m_ownsNativeObject = false;
+		private unsafe mootools.C3DFaceList* m_native;
+
+		private unsafe void CleanUp()
+		{
+			bool flag = true;
+			// Borrowed lists, such as those handed out by channels, are left alone so the native
+			// owner can free them.
+			if (m_ownsNativeObject == flag)
+			{
+				Module1.ash(m_native);
+				Module1.ase((void*)m_native);
+			}
+		}
+		public unsafe int GetSize()
+		{
+			int num;
+			num = Module1.asn((mootools.CFaceList*)m_native);
+			return num;
+		}
+		/// <summary>
+		/// Fills p_face from the face at p_index; the index is reinterpreted as unsigned, so -1
+		/// becomes 4294967295.
+		/// </summary>
+		public unsafe bool GetFace(int p_index, C3DFace p_face)
+		{
+			bool flag;
+			flag = Module1.asm((mootools.CFaceList*)m_native, (UInt32)p_index, (mootools.CFace*)p_face.getNative());
+			return flag;
+		}
+		public unsafe void SetSize(int p_size)
+		{
+			// The extra arguments 4, mode 0 and -1 are passed unchanged to the native resize.
+			Module1.asl((mootools.CFaceList*)m_native, p_size, 4, (mootools.CFaceList.SetSizeMode)0, -1);
+		}
+
+		internal unsafe C3DFaceList(mootools.C3DFaceList* p_list, bool p_ownsNativeObject)
+		{
+			m_ownsNativeObject = p_ownsNativeObject;
+			m_native = p_list;
+		}
+		internal unsafe mootools.C3DFaceList* getNative()
+		{
+			return m_native;
+		} 
+
+		#endregion
+
+		#region IDisposable 成员
+
+		protected virtual void Dispose(bool disposing)
+		{
+			if (disposing == true)
+			{
+				//清理托管资源
+
+				CleanUp();
+			}
+		}
+
+		public void Dispose()
+		{
+			this.Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		#endregion
+
+	}
+}

@@ -1,0 +1,105 @@
+using System;
+
+namespace DalnoRo.Framework.Mootools
+{
+	/// <summary>
+	/// Wraps a native point list; every point it returns is a borrowed wrapper with ownership
+	/// false.
+	/// </summary>
+	public class C3DPointList : IDisposable
+	{
+		#region CC3DPointList
+
+		private bool m_ownsNativeObject = false;
+		private unsafe mootools.C3DPointList* m_native;
+
+		private unsafe void CleanUp()
+		{
+			bool flag = true;
+			if (m_ownsNativeObject == flag)
+			{
+				Module1.aty(m_native);
+				Module1.ase((void*)m_native);
+			}
+		}
+		public unsafe int GetSize()
+		{
+			int num;
+			num = Module1.aud((mootools.CElementArray*)m_native);
+			return num;
+		}
+		/// <summary>
+		/// Returns null for an empty list.
+		/// </summary>
+		public unsafe C3DPoint GetFirst()
+		{
+			mootools.cm* pm;
+			pm = Module1.auc(m_native);
+			if (pm == null)
+			{
+				return null;
+			}
+			return new C3DPoint(pm, false);
+		}
+		/// <summary>
+		/// point must belong to this list; null comes back after the last element, which ends
+		/// iteration.
+		/// </summary>
+		public unsafe C3DPoint GetNext(C3DPoint point)
+		{
+			mootools.cm* pm;
+			pm = Module1.aub(m_native, point.getNative());
+			if (pm == null)
+			{
+				return null;
+			}
+			return new C3DPoint(pm, false);
+		}
+		/// <summary>
+		/// Returns null when the native call finds no element at p_index.
+		/// </summary>
+		public unsafe C3DPoint ElementAt(int p_index)
+		{
+			mootools.cm* pm;
+			pm = Module1.aua(m_native, p_index);
+			if (pm == null)
+			{
+				return null;
+			}
+			return new C3DPoint(pm, false);
+		}
+
+		internal unsafe C3DPointList(mootools.C3DPointList* p_list, bool p_ownsNativeObject)
+		{
+			m_ownsNativeObject = p_ownsNativeObject;
+			m_native = p_list;
+		}
+		internal unsafe mootools.C3DPointList* getNative()
+		{
+			return m_native;
+		} 
+
+		#endregion
+
+		#region IDisposable 成员
+
+		protected virtual void Dispose(bool disposing)
+		{
+			if (disposing == true)
+			{
+				//清理托管资源
+
+				CleanUp();
+			}
+		}
+
+		public void Dispose()
+		{
+			this.Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		#endregion
+
+	}
+}

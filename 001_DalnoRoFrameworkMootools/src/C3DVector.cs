@@ -1,0 +1,73 @@
+using System;
+
+namespace DalnoRo.Framework.Mootools
+{
+	/// <summary>
+	/// Wraps a native vector and reuses the point flag calls by casting to the point type.
+	/// </summary>
+	public class C3DVector : IDisposable
+	{
+		#region CC3DVector
+
+		private bool m_ownsNativeObject = false;
+		private unsafe mootools.cl* m_native;
+
+		internal unsafe C3DVector(mootools.cl* p_vector, bool p_ownsNativeObject)
+		{
+			m_ownsNativeObject = p_ownsNativeObject;
+			m_native = p_vector;
+		}
+
+		private unsafe void CleanUp()
+		{
+			bool flag = true;
+			if (m_ownsNativeObject == flag)
+			{
+				Module1.awj(m_native);
+				Module1.ase((void*)m_native);
+			}
+		}
+		/// <summary>
+		/// The vector pointer is read as a point, so both native types must share the flag layout.
+		/// </summary>
+		public unsafe bool IsFlagSet(int p_flag)
+		{
+			bool flag;
+			flag = Module1.atx((mootools.CPt*)m_native, (mootools._POINT_PROPERTIES)p_flag);
+			return flag;
+		}
+		public unsafe bool IsOneFlagSet(int p_flag)
+		{
+			bool flag;
+			flag = Module1.atw((mootools.CPt*)m_native, p_flag);
+			return flag;
+		}
+
+		internal unsafe mootools.cl* getNative()
+		{
+			return m_native;
+		} 
+
+		#endregion
+
+		#region IDisposable 成员
+
+		protected virtual void Dispose(bool disposing)
+		{
+			if (disposing == true)
+			{
+				//清理托管资源
+
+				CleanUp();
+			}
+		}
+
+		public void Dispose()
+		{
+			this.Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,58 @@
+using System;
+
+namespace DalnoRo.Framework.Mootools
+{
+	/// <summary>
+	/// Base for channel wrappers; subclasses reach the pointer through the protected field.
+	/// </summary>
+	public class CChannel : IDisposable {
+		#region CCChannel
+
+		protected bool m_ownsNativeObject = false;
+		protected unsafe mootools.CChannel* m_native;
+
+		private unsafe void CleanUp()
+		{
+			bool flag = true;
+			// Borrowed channels, as returned by CDependentChannels, are never freed here.
+			if (m_ownsNativeObject == flag)
+			{
+				Module1.awv(m_native);
+				Module1.ase((void*)m_native);
+			}
+		}
+
+		internal unsafe CChannel(mootools.CChannel* p_channel, bool p_ownsNativeObject)
+		{
+			m_ownsNativeObject = p_ownsNativeObject;
+			m_native = p_channel;
+		}
+		internal unsafe mootools.CChannel* getNativeChannel()
+		{
+			return m_native;
+		} 
+
+		#endregion
+
+		#region IDisposable 成员
+
+		protected virtual void Dispose(bool disposing)
+		{
+			if (disposing == true)
+			{
+				//清理托管资源
+
+				CleanUp();
+			}
+		}
+
+		public void Dispose()
+		{
+			this.Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		#endregion
+
+	}
+}

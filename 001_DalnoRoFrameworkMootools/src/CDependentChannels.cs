@@ -1,0 +1,146 @@
+using System;
+
+namespace DalnoRo.Framework.Mootools
+{
+	/// <summary>
+	/// Wraps the native channel set of an object; each channel it returns is borrowed.
+	/// </summary>
+	public class CDependentChannels : IDisposable
+	{
+		#region CCDependentChannels
+
+		private bool m_ownsNativeObject = false;
+		private unsafe mootools.CDependentChannels* m_native;
+
+		private unsafe void CleanUp()
+		{
+			bool flag = true;
+			if (m_ownsNativeObject == flag)
+			{
+				Module1.aww(m_native);
+				Module1.ase((void*)m_native);
+			}
+		}
+		public unsafe int GetChannelsNumber(Channel3DType p_type, bool p_onlyValid)
+		{
+			int num;
+			// The managed enum value is passed as a raw uint, so its numbers must match the native
+			// type values.
+			num = Module1.axb(m_native, (uint)p_type, p_onlyValid);
+			return num;
+		}
+		/// <summary>
+		/// Only UVW and point-normal types are handled; every other type, and a channel that is not
+		/// found, gives null.
+		/// </summary>
+		public unsafe CChannel GetChannelByIndex(int p_index, Channel3DType p_type)
+		{
+			mootools.CUVWChannel* uvwchannel;
+			if (p_type != Channel3DType.UVW_CHANNEL)
+			{
+				if (p_type != Channel3DType.POINT_NORMAL_CHANNEL)
+				{
+				}
+				else
+				{
+					// Native type code 16 is used for point-normal; the true argument is passed
+					// through unchanged.
+					mootools.CPointNormalChannel* channel = (mootools.CPointNormalChannel*)Module1.axa(m_native, p_index, 16u, true);
+					if (channel != null)
+					{
+						return new CPointNormalChannel(channel, false);
+					}
+				}
+			}
+			else
+			{
+				// Native type code 1 is used for UVW channels.
+				uvwchannel = ((mootools.CUVWChannel*)Module1.axa(m_native, p_index, 1u, true));
+				if (uvwchannel != null)
+				{
+					return new CUVWChannel(uvwchannel, false);
+				}
+			}
+
+			return null;
+		}
+		/// <summary>
+		/// Looks channels up by ID with the same type codes, 1 and 16, as index lookup; unsupported
+		/// types give null.
+		/// </summary>
+		public unsafe CChannel GetChannelByID(uint p_id, Channel3DType p_type)
+		{
+			mootools.CUVWChannel* uvwchannel;
+			if (p_type != Channel3DType.UVW_CHANNEL)
+			{
+				if (p_type != Channel3DType.POINT_NORMAL_CHANNEL)
+				{
+				}
+				else
+				{
+					mootools.CPointNormalChannel* channel = (mootools.CPointNormalChannel*)Module1.awz(m_native, p_id, (mootools._Channel3DType)16);
+					if (channel != null)
+					{
+						return new CPointNormalChannel(channel, false);
+					}
+				}
+			}
+			else
+			{
+				uvwchannel = ((mootools.CUVWChannel*)Module1.awz(m_native, p_id, (mootools._Channel3DType)1));
+				if (uvwchannel != null)
+				{
+					return new CUVWChannel(uvwchannel, false);
+				}
+			}
+
+			return null;
+		}
+		/// <summary>
+		/// Returns null when the object has no specified-normal channel.
+		/// </summary>
+		public unsafe CSpecNormalChannel GetSpecNormalChannel()
+		{
+			mootools.CSpecNormalChannel* nativeChannel;
+			nativeChannel = Module1.awx(m_native);
+			if (nativeChannel != null)
+			{
+				return new CSpecNormalChannel(nativeChannel, false);
+			}
+			return null;
+		}
+
+		internal unsafe CDependentChannels(mootools.CDependentChannels* p_channels, bool p_ownsNativeObject)
+		{
+			m_ownsNativeObject = p_ownsNativeObject;
+			m_native = p_channels;
+		}
+		internal unsafe mootools.CDependentChannels* getNative()
+		{
+			return m_native;
+		} 
+
+		#endregion
+
+		#region IDisposable 成员
+
+		protected virtual void Dispose(bool disposing)
+		{
+			if (disposing == true)
+			{
+				//清理托管资源
+
+				CleanUp();
+			}
+		}
+
+		public void Dispose()
+		{
+			this.Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		#endregion
+
+	}
+}

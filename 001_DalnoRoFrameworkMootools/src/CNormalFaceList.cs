@@ -1,0 +1,79 @@
+using System;
+
+namespace DalnoRo.Framework.Mootools
+{
+	/// <summary>
+	/// Wraps a native normal-face list; disposal frees it only when owned.
+	/// </summary>
+	public class CNormalFaceList : IDisposable {
+
+		#region CCNormalFaceList
+		
+		private bool m_ownsNativeObject = false;
+		private unsafe mootools.CNormalFaceList* m_native;
+
+		private unsafe void CleanUp()
+		{
+			bool flag = true;
+			if (m_ownsNativeObject == flag)
+			{
+				Module1.axk(m_native);
+				Module1.ase((void*)m_native);
+			}
+		}
+		public unsafe int GetSize()
+		{
+			int num;
+			num = Module1.asn((mootools.CFaceList*)m_native);
+			return num;
+		}
+		public unsafe bool GetFace(int p_index, CNormalFace p_face)
+		{
+			bool flag;
+			// p_face's native pointer is passed directly; a negative index turns into a large
+			// unsigned value.
+			flag = Module1.asm((mootools.CFaceList*)m_native, (UInt32)p_index, p_face.getNative());
+			return flag;
+		}
+		public unsafe void SetSize(int p_size)
+		{
+			Module1.asl((mootools.CFaceList*)m_native, p_size, 4, (mootools.CFaceList.SetSizeMode)0, -1);
+			// After resizing, native flag 2 is set to true on the list; keep this step right after
+			// the resize.
+			Module1.axm((mootools.CFaceList*)m_native, 2u, true);
+		}
+
+		internal unsafe CNormalFaceList(mootools.CNormalFaceList* p_list, bool p_ownsNativeObject)
+		{
+			m_ownsNativeObject = p_ownsNativeObject;
+			m_native = p_list;
+		}
+		internal unsafe mootools.CNormalFaceList* getNative()
+		{
+			return m_native;
+		} 
+
+		#endregion
+
+		#region IDisposable 成员
+
+		protected virtual void Dispose(bool disposing)
+		{
+			if (disposing == true)
+			{
+				//清理托管资源
+
+				CleanUp();
+			}
+		}
+
+		public void Dispose()
+		{
+			this.Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		#endregion
+
+	}
+}

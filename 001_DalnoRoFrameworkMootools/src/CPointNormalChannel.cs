@@ -1,0 +1,77 @@
+using System;
+using System.Runtime.ExceptionServices;
+
+namespace DalnoRo.Framework.Mootools
+{
+	public class CPointNormalChannel : CChannel
+	{
+		#region CCPointNormalChannel
+
+		/// <summary>
+		/// Repeats the base release; with owned channels the base CleanUp also runs afterward.
+		/// </summary>
+		private unsafe void CleanUp()
+		{
+			bool flag = true;
+			if (m_ownsNativeObject == flag)
+			{
+				Module1.awv(m_native);
+				Module1.ase((void*)m_native);
+			}
+		}
+		/// <summary>
+		/// The returned list is borrowed, so it must not outlive this channel.
+		/// </summary>
+		public unsafe C3DVectorList GetNormalVectorList()
+		{
+			return new C3DVectorList(Module1.axo((mootools.CPointNormalChannel*)m_native), false);
+		}
+		/// <summary>
+		/// The face list is borrowed as well and is not freed when disposed.
+		/// </summary>
+		public unsafe CNormalFaceList GetNormalFaceList()
+		{
+			return new CNormalFaceList(Module1.axn((mootools.CPointNormalChannel*)m_native), false);
+		}
+
+		internal unsafe CPointNormalChannel(mootools.CPointNormalChannel* p_channel, bool p_ownsNativeObject)
+			: base((mootools.CChannel*) p_channel, p_ownsNativeObject)
+		{
+		}
+
+		internal unsafe mootools.CPointNormalChannel* getNative()
+		{
+			return (mootools.CPointNormalChannel*) m_native;
+		} 
+
+		#endregion
+
+		#region IDisposable 成员
+		
+		/// <summary>
+		/// The finally makes sure the base release still runs if CleanUp throws.
+		/// </summary>
+		[HandleProcessCorruptedStateExceptions]
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing == true)
+			{
+				//清理托管资源
+
+				try { CleanUp(); }
+				finally
+				{
+					//通知基类销毁
+					base.Dispose(true);
+				}
+			}
+			else
+			{
+				//通知基类销毁
+				base.Dispose(false);
+			}
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,79 @@
+using System;
+
+namespace DalnoRo.Framework.Mootools
+{
+	/// <summary>
+	/// Wraps a native UVW face list and frees it only when owned.
+	/// </summary>
+	public class CUVWFaceList : IDisposable
+	{
+		#region CCUVWFaceList
+
+		private bool m_ownsNativeObject = false;
+		private unsafe mootools.CUVWFaceList* m_native;
+
+		private unsafe void CleanUp()
+		{
+			bool flag = true;
+			if (m_ownsNativeObject == flag)
+			{
+				Module1.ayy(m_native);
+				Module1.ase((void*)m_native);
+			}
+		}
+		public unsafe int GetSize()
+		{
+			int num;
+			num = Module1.asn((mootools.CFaceList*)m_native);
+			return num;
+		}
+		/// <summary>
+		/// The negative-index rule is the same as in the other face lists: it is cast to uint.
+		/// </summary>
+		public unsafe bool GetFace(int p_index, CUVWFace p_face)
+		{
+			bool flag;
+			flag = Module1.asm((mootools.CFaceList*)m_native, (uint)p_index, p_face.getNative());
+			return flag;
+		}
+		public unsafe void SetSize(int p_size)
+		{
+			Module1.asl((mootools.CFaceList*)m_native, p_size, 4, (mootools.CFaceList.SetSizeMode)0, -1);
+			// Native flag 2 is set after every resize, in the same way as in the normal-face list.
+			Module1.axm((mootools.CFaceList*)m_native, 2u, true);
+		}
+
+		internal unsafe CUVWFaceList(mootools.CUVWFaceList* p_list, bool p_ownsNativeObject)
+		{
+			m_ownsNativeObject = p_ownsNativeObject;
+			m_native = p_list;
+		}
+		internal unsafe mootools.CUVWFaceList* getNative()
+		{
+			return m_native;
+		}
+
+		#endregion
+
+		#region IDisposable 成员
+
+		protected virtual void Dispose(bool disposing)
+		{
+			if (disposing == true)
+			{
+				//清理托管资源
+
+				CleanUp();
+			}
+		}
+
+		public void Dispose()
+		{
+			this.Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		#endregion
+
+	}
+}

@@ -1,0 +1,58 @@
+using System;
+
+namespace DalnoRo.Framework.Mootools
+{
+	/// <summary>
+	/// Wraps a native UVW point; points from list access are borrowed.
+	/// </summary>
+	public class CUVWPoint : IDisposable
+	{
+		#region CUVWPoint
+
+		private bool m_ownsNativeObject = false;
+		private unsafe mootools.CUVWPoint* m_native;
+
+		private unsafe void CleanUp()
+		{
+			bool flag = true;
+			if (m_ownsNativeObject == flag)
+			{
+				Module1.ayz(m_native);
+				Module1.ase((void*)m_native);
+			}
+		}
+
+		internal unsafe CUVWPoint(mootools.CUVWPoint* p_point, bool p_ownsNativeObject)
+		{
+			m_ownsNativeObject = p_ownsNativeObject;
+			m_native = p_point;
+		}
+		internal unsafe mootools.CUVWPoint* getNative()
+		{
+			return m_native;
+		} 
+
+		#endregion
+
+		#region IDisposable 成员
+
+		protected virtual void Dispose(bool disposing)
+		{
+			if (disposing == true)
+			{
+				//清理托管资源
+
+				CleanUp();
+			}
+		}
+
+		public void Dispose()
+		{
+			this.Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		#endregion
+
+	}
+}

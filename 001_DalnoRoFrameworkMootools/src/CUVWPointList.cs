@@ -1,0 +1,100 @@
+using System;
+
+namespace DalnoRo.Framework.Mootools
+{
+	/// <summary>
+	/// Wraps a native UVW point list; every returned point has ownership false.
+	/// </summary>
+	public class CUVWPointList : IDisposable
+	{
+		#region CCUVWPointList
+
+		private bool m_ownsNativeObject = false;
+		private unsafe mootools.CUVWPointList* m_native;
+
+		private unsafe void CleanUp()
+		{
+			bool flag = true;
+			if (m_ownsNativeObject == flag)
+			{
+				Module1.aza(m_native);
+				Module1.ase((void*)m_native);
+			}
+		}
+		public unsafe int GetSize()
+		{
+			int num;
+			num = Module1.aud((mootools.CElementArray*)m_native);
+			return num;
+		}
+		public unsafe CUVWPoint GetFirst()
+		{
+			mootools.CUVWPoint* uvwpoint;
+			uvwpoint = Module1.aze(m_native);
+			if (uvwpoint == null)
+			{
+				return null;
+			}
+			return new CUVWPoint(uvwpoint, false);
+		}
+		/// <summary>
+		/// Returns null after the last point; point must belong to this list.
+		/// </summary>
+		public unsafe CUVWPoint GetNext(CUVWPoint point)
+		{
+			mootools.CUVWPoint* uvwpoint;
+			uvwpoint = Module1.azd(m_native, point.getNative());
+			if (uvwpoint == null)
+			{
+				return null;
+			}
+			return new CUVWPoint(uvwpoint, false);
+		}
+		/// <summary>
+		/// Returns null when no point exists at p_index.
+		/// </summary>
+		public unsafe CUVWPoint ElementAt(int p_index)
+		{
+			mootools.CUVWPoint* uvwpoint;
+			uvwpoint = Module1.azc(m_native, p_index);
+			if (uvwpoint == null)
+			{
+				return null;
+			}
+			return new CUVWPoint(uvwpoint, false);
+		}
+
+		internal unsafe CUVWPointList(mootools.CUVWPointList* p_list, bool p_ownsNativeObject)
+		{
+			m_ownsNativeObject = p_ownsNativeObject;
+			m_native = p_list;
+		}
+		internal unsafe mootools.CUVWPointList* getNative()
+		{
+			return m_native;
+		}
+
+		#endregion
+
+		#region IDisposable 成员
+
+		protected virtual void Dispose(bool disposing)
+		{
+			if (disposing == true)
+			{
+				//清理托管资源
+
+				CleanUp();
+			}
+		}
+
+		public void Dispose()
+		{
+			this.Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		#endregion
+
+	}
+}

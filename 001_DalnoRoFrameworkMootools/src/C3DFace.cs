@@ -26,6 +26,15 @@ namespace DalnoRo.Framework.Mootools
 			return num;
 		}
 
+		/// <summary>
+		/// Creates a new empty native face for C3DFaceList.GetFace to fill. The wrapper always owns
+		/// it, which is why CleanUp frees it unconditionally.
+		/// </summary>
+		public unsafe C3DFace()
+		{
+			m_native = mootools.C3DFace.Create();
+		}
+
 		internal unsafe mootools.C3DFace* getNative()
 		{
 			return m_native;

@@ -45,6 +45,31 @@ namespace DalnoRo.Framework.Mootools
 			Module1.asl((mootools.CFaceList*)m_native, p_size, 4, (mootools.CFaceList.SetSizeMode)0, -1);
 		}
 
+		/// <summary>
+		/// Sets the material id of face p_face; a face outside the list is ignored by the native
+		/// call. Faces added by SetSize start with -1, no material.
+		/// </summary>
+		public unsafe void SetMaterialID(int p_face, int p_id)
+		{
+			mootools.CFaceList.SetMaterialID((mootools.CFaceList*)m_native, (UInt32)p_face, (UInt32)p_id);
+		}
+		/// <summary>
+		/// Gives face p_face a polygon of p_size points, the first p_size indices of p_points. The
+		/// index is reinterpreted as unsigned like in GetFace; a face outside the list is ignored by
+		/// the native call.
+		/// </summary>
+		public unsafe void SetPolySize(int p_face, int p_size, int[] p_points)
+		{
+			if (p_points != null && p_size > p_points.Length)
+			{
+				p_size = p_points.Length;
+			}
+			fixed (int* points = p_points)
+			{
+				mootools.CFaceList.SetPolySize((mootools.CFaceList*)m_native, (uint)p_face, p_size, points);
+			}
+		}
+
 		internal unsafe C3DFaceList(mootools.C3DFaceList* p_list, bool p_ownsNativeObject)
 		{
 			m_ownsNativeObject = p_ownsNativeObject;

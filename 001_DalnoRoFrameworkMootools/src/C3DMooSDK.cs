@@ -1,4 +1,6 @@
 using System;
+using System.Runtime.InteropServices;
+using DalnoRo.Framework.MathLib;
 
 namespace DalnoRo.Framework.Mootools
 {
@@ -31,6 +33,15 @@ namespace DalnoRo.Framework.Mootools
         {
             this.m_ownsNativeObject = p_ownsNativeObject;
             this.m_native = p_matrix;
+        }
+
+        /// <summary>
+        /// Creates a new identity native matrix owned by this wrapper, so Dispose frees it. The
+        /// node calls (GetNodeTM, GetNodeLocalTM...) write into such a matrix.
+        /// </summary>
+        public unsafe C4x4Matrix()
+            : this(mootools.qd.Create(), true)
+        {
         }
 
         /// <summary>
@@ -347,6 +358,85 @@ namespace DalnoRo.Framework.Mootools
         }
 
         /**
+         * <summary>
+         * Sets the name of the node.
+         * </summary>
+         * 
+         * <param name="p_name">The new name; null gives an empty name.</param>
+         */
+        public unsafe void SetName(string p_name)
+        {
+            // The pinned string is passed as a null-terminated character pointer; the native call
+            // copies it, so nothing stays pinned afterwards.
+            fixed (char* name = p_name)
+            {
+                mootools.C3DSceneNode.SetName(this.m_native, name);
+            }
+        }
+
+        /**
+         * <summary>
+         * Sets the local transformation matrix of the node at a specific point in time.
+         * </summary>
+         * 
+         * <param name="p_time">Point in time to set the transformation for.</param>
+         * <param name="p_matrix">The local transformation; its translation is M14, M24, M34.</param>
+         */
+        public unsafe void SetNodeLocalTM(int p_time, Matrix p_matrix)
+        {
+            // The native call takes 16 floats row by row (Mrc at index (r - 1) * 4 + c - 1), so the
+            // translation column lands at indices 3, 7 and 11.
+            float* m = stackalloc float[16];
+            m[0] = p_matrix.M11; m[1] = p_matrix.M12; m[2] = p_matrix.M13; m[3] = p_matrix.M14;
+            m[4] = p_matrix.M21; m[5] = p_matrix.M22; m[6] = p_matrix.M23; m[7] = p_matrix.M24;
+            m[8] = p_matrix.M31; m[9] = p_matrix.M32; m[10] = p_matrix.M33; m[11] = p_matrix.M34;
+            m[12] = p_matrix.M41; m[13] = p_matrix.M42; m[14] = p_matrix.M43; m[15] = p_matrix.M44;
+            mootools.C3DSceneNode.SetNodeLocalTM(this.m_native, p_time, m);
+        }
+
+        /*
+         * <summary>
+         * Creates a box mesh and attaches it to this scene node.
+         * </summary>
+         * 
+         * <param name="p_sizeX">Size of the box along X.</param>
+         * <param name="p_sizeY">Size of the box along Y.</param>
+         * <param name="p_sizeZ">Size of the box along Z.</param>
+         * <returns>The new box as a C3DGeomObject instance.</returns>
+         */
+        public unsafe C3DGeomObject Create3DCubeObject(float p_sizeX, float p_sizeY, float p_sizeZ)
+        {
+            // The box is centred on the node's origin: 8 corners and 6 quads wound
+            // counter-clockwise seen from outside. Its faces get no material (-1). As with
+            // Create3DGeomObject, the node keeps the object and the wrapper does not own it.
+            C3DGeomObject result = this.Create3DGeomObject();
+            float x = p_sizeX / 2f;
+            float y = p_sizeY / 2f;
+            float z = p_sizeZ / 2f;
+
+            C3DPointList points = result.GetPointList();
+            points.SetSize(8);
+            points.SetElementAt(0, -x, -y, -z);
+            points.SetElementAt(1, x, -y, -z);
+            points.SetElementAt(2, x, y, -z);
+            points.SetElementAt(3, -x, y, -z);
+            points.SetElementAt(4, -x, -y, z);
+            points.SetElementAt(5, x, -y, z);
+            points.SetElementAt(6, x, y, z);
+            points.SetElementAt(7, -x, y, z);
+
+            C3DFaceList faces = result.GetFaceList();
+            faces.SetSize(6);
+            faces.SetPolySize(0, 4, new int[] { 0, 3, 2, 1 });
+            faces.SetPolySize(1, 4, new int[] { 4, 5, 6, 7 });
+            faces.SetPolySize(2, 4, new int[] { 0, 1, 5, 4 });
+            faces.SetPolySize(3, 4, new int[] { 1, 2, 6, 5 });
+            faces.SetPolySize(4, 4, new int[] { 2, 3, 7, 6 });
+            faces.SetPolySize(5, 4, new int[] { 3, 0, 4, 7 });
+            return result;
+        }
+
+        /**
          * @cond NEVER
          */
         internal unsafe C3DSceneNode(mootools.C3DSceneNode* p_node, bool p_ownsNativeObject)
@@ -498,6 +588,38 @@ namespace DalnoRo.Framework.Mootools
         public unsafe void SetTransparencyFactor(uint p_time, float p_value)
         {
             Module1.atk(this.m_native, p_time, p_value);
+        }
+
+        /// <summary>
+        /// A null name gives an empty name. The native call copies the characters.
+        /// </summary>
+        public unsafe void SetName(string p_name)
+        {
+            fixed (char* name = p_name)
+            {
+                mootools.C3DMaterial.SetName(this.m_native, name);
+            }
+        }
+
+        /// <summary>
+        /// Channels run from 0 to 1, as in Color3.
+        /// </summary>
+        public unsafe void SetDiffuseColor(uint p_time, Color3 p_color)
+        {
+            mootools.C3DMaterial.SetDiffuseColor(this.m_native, p_time, p_color.Red, p_color.Green, p_color.Blue);
+        }
+
+        /// <summary>
+        /// Sets the path of the diffuse map file; GetDiffuseMaps then returns it. Returns false,
+        /// changing nothing, for a null or empty path. The file is only read when the scene is
+        /// saved with embedded maps.
+        /// </summary>
+        public unsafe bool SetDiffuseMaps(string p_path)
+        {
+            fixed (char* path = p_path)
+            {
+                return mootools.C3DMaterial.SetDiffuseMaps(this.m_native, path);
+            }
         }
 
         /**
@@ -827,6 +949,120 @@ namespace DalnoRo.Framework.Mootools
         }
 
         /**
+         * <summary>
+         * Collapses the objects of the whole scene by a custom data filter: every object whose
+         * custom data under p_mask equals p_values[i] moves under one new child node of the root,
+         * named p_names[i]. A value of -1 takes every object.
+         * </summary>
+         * <param name="p_mask">Custom data channel compared with the values.</param>
+         * <param name="p_values">The values to group by, in order; the first match wins.</param>
+         * <param name="p_names">The node name of each value, same order as p_values.</param>
+         */
+        public unsafe void CollapseSceneByFilter(uint p_mask, int[] p_values, string[] p_names)
+        {
+            IntPtr[] names = C3DScene.allocNames(p_values.Length, p_names);
+            try
+            {
+                fixed (int* values = p_values)
+                fixed (IntPtr* nativeNames = names)
+                {
+                    mootools.C3DScene.CollapseSceneByFilter(this.m_native, p_mask, values, (char**)nativeNames, p_values.Length);
+                }
+            }
+            finally
+            {
+                C3DScene.freeNames(names);
+            }
+        }
+
+        /**
+         * <summary>
+         * Same as CollapseSceneByFilter, for the objects of p_node and its descendants only; the
+         * new nodes are children of p_node.
+         * </summary>
+         */
+        public unsafe void CollapseNodeByFilter(C3DSceneNode p_node, uint p_mask, int[] p_values, string[] p_names)
+        {
+            // p_node must not be null, because its native pointer is read before the call.
+            IntPtr[] names = C3DScene.allocNames(p_values.Length, p_names);
+            try
+            {
+                fixed (int* values = p_values)
+                fixed (IntPtr* nativeNames = names)
+                {
+                    mootools.C3DScene.CollapseNodeByFilter(this.m_native, p_node.getNative(), p_mask, values, (char**)nativeNames, p_values.Length);
+                }
+            }
+            finally
+            {
+                C3DScene.freeNames(names);
+            }
+        }
+
+        /**
+         * <summary>
+         * Collapses the objects of the scene by material: one new child node of the root per
+         * material, named after it, holding the objects whose first material is that one.
+         * </summary>
+         */
+        public unsafe void CollapseByMaterial()
+        {
+            mootools.C3DScene.CollapseByMaterial(this.m_native);
+        }
+
+        /**
+         * <summary>
+         * Clears the hidden flag of every node of the scene.
+         * </summary>
+         */
+        public unsafe void ShowHiddenNodes()
+        {
+            mootools.C3DScene.ShowHiddenNodes(this.m_native);
+        }
+
+        /**
+         * <summary>
+         * Frees the scene and everything in it, whatever the ownership flag says. Wrappers of its
+         * nodes, objects and materials must not be used afterwards.
+         * </summary>
+         */
+        public unsafe void Delete()
+        {
+            // Same two calls as dispose. The pointer and the flag are cleared, so a later Delete
+            // or Dispose frees nothing twice.
+            if (this.m_native != null)
+            {
+                Module1.auj(this.m_native);
+                Module1.ase((void*)this.m_native);
+                this.m_native = null;
+            }
+            this.m_ownsNativeObject = false;
+        }
+
+        /// <summary>
+        /// One unmanaged null-terminated copy per value; a missing or null name gives an empty
+        /// one. freeNames releases them.
+        /// </summary>
+        private static IntPtr[] allocNames(int p_count, string[] p_names)
+        {
+            IntPtr[] result = new IntPtr[p_count];
+            for (int i = 0; i < p_count; i++)
+            {
+                string name = (p_names != null && i < p_names.Length) ? p_names[i] : null;
+                result[i] = Marshal.StringToHGlobalUni(name ?? string.Empty);
+            }
+            return result;
+        }
+
+        private static void freeNames(IntPtr[] p_names)
+        {
+            foreach (IntPtr name in p_names)
+            {
+                Marshal.FreeHGlobal(name);
+            }
+        }
+
+        /**
          * @cond NEVER
          */
         internal unsafe C3DScene(mootools.C3DScene* p_scene, bool p_ownsNativeObject)
@@ -965,6 +1201,18 @@ namespace DalnoRo.Framework.Mootools
 
         /**
          * <summary>
+         * Creates new export options; the wrapper owns them and Dispose frees them.
+         * </summary>
+         * <param name="p_flags">Export flags, passed to the native options as they are.</param>
+         */
+        public unsafe CSceneExportOptions(SceneExportFlags p_flags)
+        {
+            this.m_ownsNativeObject = true;
+            this.m_native = mootools.CSceneExportOptions.Create((int)p_flags);
+        }
+
+        /**
+         * <summary>
          * Enumeration of scene export flags.
          * 
          * See _SCENE_EXPORT_FLAGS in the original x3dsdk's header files.
@@ -1093,6 +1341,38 @@ namespace DalnoRo.Framework.Mootools
         }
 
         /**
+         * <summary>
+         * Creates an IO builder for a file; the wrapper owns it and Dispose frees it.
+         * </summary>
+         * <param name="p_path">Path of the file to save to.</param>
+         * <param name="p_flags">Parser flags, passed to the native object as they are.</param>
+         */
+        public unsafe C3DIo(string p_path, FileParserFlags p_flags)
+        {
+            this.m_ownsNativeObject = true;
+            fixed (char* path = p_path)
+            {
+                this.m_native = mootools.C3DIo.Create(path, (int)p_flags);
+            }
+        }
+
+        /**
+         * <summary>
+         * Saves a scene to the file given to the constructor.
+         * </summary>
+         * <param name="p_scene">The scene to save; must not be null.</param>
+         * <param name="p_options">Export options; null for the defaults.</param>
+         * <returns>
+         * true if the file was written; false otherwise, for instance when the file formats are
+         * not registered (see fileRegisterFiles).
+         * </returns>
+         */
+        public unsafe bool Save(C3DScene p_scene, CSceneExportOptions p_options)
+        {
+            return mootools.C3DIo.Save(this.m_native, p_scene.getNative(), p_options == null ? null : p_options.getNative());
+        }
+
+        /**
          * @cond NEVER
          */
         internal unsafe C3DIo(mootools.C3DIo* p_io, bool p_ownsNativeObject)
@@ -1159,6 +1439,23 @@ namespace DalnoRo.Framework.Mootools
         public Library()
         {
 
+        }
+
+        /// <summary>
+        /// Registers the SDK's file formats, which saving needs. Process-wide: call it once before
+        /// exporting and pair it with Shutdown.
+        /// </summary>
+        public static void Initialize()
+        {
+            C3DIo.fileRegisterFiles();
+        }
+
+        /// <summary>
+        /// Unregisters the file formats; C3DIo.Save fails until Initialize is called again.
+        /// </summary>
+        public static void Shutdown()
+        {
+            C3DIo.fileUnregisterFiles();
         }
     }
 

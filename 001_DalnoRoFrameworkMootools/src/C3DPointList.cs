@@ -69,6 +69,22 @@ namespace DalnoRo.Framework.Mootools
 			return new C3DPoint(pm, false);
 		}
 
+		/// <summary>
+		/// Resizes the native list to p_size points; the first ones keep their values and new ones
+		/// start at zero.
+		/// </summary>
+		public unsafe void SetSize(int p_size)
+		{
+			mootools.CElementArray.SetSize((mootools.CElementArray*)m_native, p_size);
+		}
+		/// <summary>
+		/// Sets the point at p_index; an index outside the list is ignored by the native call.
+		/// </summary>
+		public unsafe void SetElementAt(int p_index, float p_x, float p_y, float p_z)
+		{
+			mootools.CElementArray.SetElementAt((mootools.CElementArray*)m_native, p_index, p_x, p_y, p_z);
+		}
+
 		internal unsafe C3DPointList(mootools.C3DPointList* p_list, bool p_ownsNativeObject)
 		{
 			m_ownsNativeObject = p_ownsNativeObject;

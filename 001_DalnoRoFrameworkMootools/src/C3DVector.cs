@@ -18,6 +18,15 @@ namespace DalnoRo.Framework.Mootools
 			m_native = p_vector;
 		}
 
+		/// <summary>
+		/// Creates a new zero native vector owned by this wrapper, for instance for a matrix to
+		/// write its translation or scale into; Dispose frees it.
+		/// </summary>
+		public unsafe C3DVector()
+			: this(mootools.cl.Create(), true)
+		{
+		}
+
 		private unsafe void CleanUp()
 		{
 			bool flag = true;

@@ -13,6 +13,20 @@ namespace DalnoRo.Framework.Mootools
 		{
 		}
 
+		/// <summary>
+		/// Creates a new empty native face owned by this wrapper, ready to be filled by
+		/// CNormalFaceList.GetFace; Dispose frees it.
+		/// </summary>
+		public unsafe CNormalFace()
+			: this(mootools.CNormalFace.Create(), true)
+		{
+		}
+
+		internal unsafe CNormalFace(mootools.CNormalFace* p_face, bool p_ownsNativeObject)
+			: base((mootools.CFace*) p_face, p_ownsNativeObject)
+		{
+		}
+
 		internal unsafe mootools.CNormalFace* getNativeCNormalFace()
 		{
 			return (mootools.CNormalFace*) m_native;

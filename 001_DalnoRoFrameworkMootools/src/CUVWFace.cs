@@ -13,6 +13,20 @@ namespace DalnoRo.Framework.Mootools
 		{
 		}
 
+		/// <summary>
+		/// Creates a new empty native face owned by this wrapper, ready to be filled by
+		/// CUVWFaceList.GetFace; Dispose frees it.
+		/// </summary>
+		public unsafe CUVWFace()
+			: this(mootools.CUVWFace.Create(), true)
+		{
+		}
+
+		internal unsafe CUVWFace(mootools.CUVWFace* p_face, bool p_ownsNativeObject)
+			: base((mootools.CFace*) p_face, p_ownsNativeObject)
+		{
+		}
+
 		internal unsafe mootools.CUVWFace* getNativeCUVWFace()
 		{
 			return (mootools.CUVWFace*) m_native;

@@ -43,6 +43,23 @@ namespace DalnoRo.Framework.Mootools
 			Module1.axm((mootools.CFaceList*)m_native, 2u, true);
 		}
 
+		/// <summary>
+		/// Gives face p_face a polygon of p_size points, the first p_size indices of p_points. The
+		/// index is reinterpreted as unsigned like in GetFace; a face outside the list is ignored by
+		/// the native call.
+		/// </summary>
+		public unsafe void SetPolySize(int p_face, int p_size, int[] p_points)
+		{
+			if (p_points != null && p_size > p_points.Length)
+			{
+				p_size = p_points.Length;
+			}
+			fixed (int* points = p_points)
+			{
+				mootools.CFaceList.SetPolySize((mootools.CFaceList*)m_native, (uint)p_face, p_size, points);
+			}
+		}
+
 		internal unsafe CUVWFaceList(mootools.CUVWFaceList* p_list, bool p_ownsNativeObject)
 		{
 			m_ownsNativeObject = p_ownsNativeObject;

@@ -10,6 +10,16 @@ namespace MaterialBinding
 	/// </summary>
 	internal class MaterialApplier
 	{
+		internal MaterialApplier(SceneExporter exporter, string key, string name)
+		{
+			this.Exporter = exporter;
+			this.MaterialKey = key;
+			this.MaterialName = name;
+			// The UV scale factors stay 1 until a texture lookup sets them.
+			this.Glossiness = 1f;
+			this.Shininess = 1f;
+		}
+
 		internal string DiffuseMapPath
 		{
 			get

@@ -136,7 +136,7 @@ namespace MaterialLibraryExport
 				{
 					return true;
 				}
-				if (!settings.aVAaCqupu() && element.Category.Id.IntegerValue == -2001360)
+				if (!settings.GetIsSceneCollapsed() && element.Category.Id.IntegerValue == -2001360)
 				{
 					return true;
 				}

@@ -16,6 +16,15 @@ namespace MeshTools
     /// </summary>
     internal class UvMapper
     {
+        internal UvMapper(Naming.SceneExporter sceneExporter, string name, string description)
+        {
+            Exporter = sceneExporter;
+            Name = name;
+            Description = description;
+            vlstVertex = new List<SVertex>();
+            FaceIndices = new List<uint>();
+        }
+
         private string name;
         internal string Name
         {
@@ -338,7 +347,7 @@ namespace MeshTools
 
                 if (applier != null)
                 {
-                    SetFaceMaterial(fclt, i, applier.Material().GetMaterialID());
+                    SetFaceMaterial(fclt, i, applier.Material.GetMaterialID());
                 }
 
                 i++;

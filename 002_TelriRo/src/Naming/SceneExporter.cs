@@ -1,5 +1,4 @@
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Visual;
 using Autodesk.Revit.UI;
 using DalnoRo.Framework.Mootools;
 using System;
@@ -53,6 +52,20 @@ namespace Naming
         // Metadata key/value pairs
         private Dictionary<string, string> metadata;
         #endregion
+
+        /// <summary>
+        /// Starts an export to path; the scene's root is named after the file.
+        /// </summary>
+        internal SceneExporter(string path)
+        {
+            SetOutputPath(path);
+            keyToFilterDefinitionMap = new Dictionary<string, NodeEntry>();
+            filterDefinitions = new List<NodeEntry>();
+            SetProcessors(new Dictionary<string, MaterialApplier>());
+            SetTexturesByMaterial(new Dictionary<string, List<UvMapper>>());
+            SetMetadata(new Dictionary<string, string>());
+            sceneBuilder = new SceneBuilder(this, string.Empty, Path.GetFileNameWithoutExtension(path));
+        }
 
         /// <summary>
         /// Return output file path

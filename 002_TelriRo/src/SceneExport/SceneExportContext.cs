@@ -17,6 +17,7 @@ using System.Threading;
 using TelriRo.Export.Revit;
 using wxs97xoRSKxAWeX4Po;
 using Atom = Autodesk.Revit.UI.Selection.SelElementSet;
+using SceneNode = wxs97xoRSKxAWeX4Po.ExportNode;
 
 
 namespace SceneExport
@@ -193,6 +194,7 @@ namespace SceneExport
                 filteredElement = new FilteredElementCollector(m_DocumentStack.Peek(), m_DocumentStack.Peek().ActiveView.Id);
             }
             filteredElement.WhereElementIsNotElementType();
+            MaterialLibraryExport.MaterialLibraryHelper.PopulateExcludedCategories(m_DocumentStack.Peek().ActiveView);
             // The host document's selection sits at the bottom of the selection stack. OnLinkBegin
             // pushes a selection for each linked document on top of it.
             Atom item = m_UIDoc.Selection.Elements;
@@ -232,16 +234,16 @@ namespace SceneExport
             if(!lstlistSelectionNodectionNode.ContainsKey(m_FaceMaterialId.ToString()))
             {
                 listSelectionNode2 = new UvMapper(m_Scene, "geom-" + node.GetHashCode().ToString(), "Mesh");
-                listSelectionNode2.SetMaterialId(m_FaceMaterialId.ToString());
+                listSelectionNode2.MaterialKey = m_FaceMaterialId.ToString();
                 lstlistSelectionNodectionNode[m_FaceMaterialId.ToString()] = listSelectionNode2;
             }
             listSelectionNode2 = lstlistSelectionNodectionNode[this.m_FaceMaterialId.ToString()];
             // Vertices already in the mesh become the offset for this polymesh's facet indices.
             // For example, with 100 existing vertices, facet (0,1,2) is stored as (100,101,102).
-            uint item2 = (uint)listSelectionNode2.Vertices().Count;
+            uint item2 = (uint)listSelectionNode2.vlstVertex.Count;
             // Capacity is grown once for the incoming points, so the list does not reallocate
             // repeatedly inside the loop.
-            listSelectionNode2.Vertices().Capacity = listSelectionNode2.Vertices().Count + node.NumberOfPoints;
+            listSelectionNode2.vlstVertex.Capacity = listSelectionNode2.vlstVertex.Count + node.NumberOfPoints;
             int num = 0;
             while (num < node.NumberOfPoints)
             {
@@ -258,7 +260,7 @@ namespace SceneExport
                         // UVs are multiplied by the two scale factors that OnMaterial stored in
                         // Glossiness and Shininess from the texture lookup. Without a
                         // MaterialApplier the raw UVs are kept.
-                        uv = new Vector2((float)uv2.U * this.m_Geom.Glossiness(), (float)uv2.V * this.m_Geom.Shininess());
+                        uv = new Vector2((float)uv2.U * this.m_Geom.Glossiness, (float)uv2.V * this.m_Geom.Shininess);
                     }
                     else
                     {
@@ -266,10 +268,10 @@ namespace SceneExport
                     }
                 }
                 SVertex item = new SVertex(position, normal, uv);
-                listSelectionNode2.Vertices().Add(item);
+                listSelectionNode2.vlstVertex.Add(item);
                 num++;
             }
-            listSelectionNode2.FaceIndices().Capacity = listSelectionNode2.FaceIndices().Count + node.NumberOfFacets * 3;
+            listSelectionNode2.FaceIndices.Capacity = listSelectionNode2.FaceIndices.Count + node.NumberOfFacets * 3;
             int i = 0;          
             while (i < node.NumberOfFacets)
             {
@@ -280,9 +282,9 @@ namespace SceneExport
                 num2 += item2;
                 num3 += item2;
                 num4 += item2;
-                listSelectionNode2.FaceIndices().Add(num2);
-                listSelectionNode2.FaceIndices().Add(num3);
-                listSelectionNode2.FaceIndices().Add(num4);
+                listSelectionNode2.FaceIndices.Add(num2);
+                listSelectionNode2.FaceIndices.Add(num3);
+                listSelectionNode2.FaceIndices.Add(num4);
                 i++;
             }
         }
@@ -328,15 +330,15 @@ namespace SceneExport
             m_Geom = new MaterialApplier(m_Scene, hashCode, material2.Name);
             if (material2.Color.IsValid)
             {
-                m_Geom.DiffuseColor(new Color3(material2.Color.Red, material2.Color.Green, material2.Color.Blue));
+                m_Geom.DiffuseColor = new Color3(material2.Color.Red, material2.Color.Green, material2.Color.Blue);
             }
             else
             {
-                m_Geom.DiffuseColor(default(Color3));
+                m_Geom.DiffuseColor = default(Color3);
             }
             // Revit transparency is 0..100, so opacity is 1 - transparency/100. For example, 30
             // gives 0.7, and 0 gives fully opaque 1.0.
-            m_Geom.Opacity(0.01f * (100 - material2.Transparency));
+            m_Geom.Opacity = 0.01f * (100 - material2.Transparency);
 
             Autodesk.Revit.Utility.Asset renderingAsset = null;
             Autodesk.Revit.DB.AppearanceAssetElement appearanceAssetElement = m_Doc.GetElement(material2.AppearanceAssetId) as Autodesk.Revit.DB.AppearanceAssetElement;
@@ -346,7 +348,7 @@ namespace SceneExport
             }
             if (m_ExporterRef != null && renderingAsset != null)
             {
-                Color3 color = m_Geom.DiffuseColor();
+                Color3 color = m_Geom.DiffuseColor;
                 float unk1 = 0;
                 float unk2 = 0;
 
@@ -360,7 +362,7 @@ namespace SceneExport
                 }
                 // The color may have been changed by the texture lookup through the ref parameter,
                 // so it is written back whether or not a texture was found.
-                m_Geom.DiffuseColor(color);
+                m_Geom.DiffuseColor = color;
                 if (text3 != string.Empty)
                 {
                     // The texture key is derived from the path's hash, and AddMetadataOnce
@@ -369,9 +371,9 @@ namespace SceneExport
                     string textureName = "img-" + text3.GetHashCode().ToString();
                     DirectoryInfo directoryInfo = new DirectoryInfo(m_ExporterRef.OutputFolder);
                     m_Scene.AddMetadataOnce(textureName, directoryInfo.Name + "\\" + System.IO.Path.GetFileName(text3));
-                    m_Geom.MaterialKey(textureName);
-                    m_Geom.Glossiness(unk1);
-                    m_Geom.Shininess(unk2);
+                    m_Geom.MaterialKey = textureName;
+                    m_Geom.Glossiness = unk1;
+                    m_Geom.Shininess = unk2;
                 }
             }
             // The material is stored under its id even when no rendering asset exists, so later
@@ -477,7 +479,7 @@ namespace SceneExport
                     // ends.
                     m_DetailLevel = elementId;
                 }
-                skip = MaterialLibraryExport.MaterialLibraryHelper.IsElementExcluded(m_DocumentStack.Peek(), element, m_Doc.ActiveView, m_ExportSettings);
+                skip = MaterialLibraryExport.MaterialLibraryHelper.ShouldSkipElement(m_DocumentStack.Peek(), element, m_Doc.ActiveView, m_ExportSettings);
             }
             if (skip)
             {

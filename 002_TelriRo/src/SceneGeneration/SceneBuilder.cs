@@ -4,14 +4,13 @@ using System.Collections.Generic;
 
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Autodesk.Revit.DB.Structure;
-using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.Attributes;
 
 using DalnoRo.Framework.Mootools;
 
 using Naming;
 using wxs97xoRSKxAWeX4Po;
+using PlantNode = wxs97xoRSKxAWeX4Po.ExportNode;
 
 namespace SceneGeneration
 {
@@ -100,7 +99,6 @@ namespace SceneGeneration
             groupNodes = new Dictionary<int, C3DSceneNode>();
             NamedNodes = new Dictionary<int, C3DSceneNode>();
 
-            laVY5A6bMM3eqLySAVK(this);
             SetExporter(sceneExporter);
             SetGroupPrefix(prefix);
             SetRootName(name);

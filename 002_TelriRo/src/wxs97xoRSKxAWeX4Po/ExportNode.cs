@@ -22,6 +22,16 @@ namespace wxs97xoRSKxAWeX4Po
         private int _layerIndex;
         private int _colorIndex;
 
+        internal ExportNode(Naming.SceneExporter exporter, string name, string displayName)
+        {
+            SetExporter(exporter);
+            SetName2(name);
+            SetDisplayName(displayName);
+            SetLocalTransform(Matrix.Identity);
+            SetMeshTemplates(new List<MeshTools.UvMapper>());
+            SetChildren(new List<ExportNode>());
+        }
+
         internal string GetName()
         {
             return _name;
@@ -191,7 +201,7 @@ namespace wxs97xoRSKxAWeX4Po
                 }
                 else if (GetMeshTemplates().Count > 0)
                 {
-                    placeholder = exporter.GetExportContext().AddPlaceholder(width, depth, height, GetLayerIndex());
+                    placeholder = exporter.GetExportContext().AddPlantCube(width, depth, height, GetLayerIndex());
                     placeholder.MarkAsHidden(true);
                     placeholder.SetNodeLocalTM(0, ComputeWorldTransform());
                 }
@@ -239,7 +249,7 @@ namespace wxs97xoRSKxAWeX4Po
                             // Geometry is shared. The first template to export successfully caches
                             // its mesh, and later uses of the same template become instances of
                             // it.
-                            C3DGeomObject geometry = template.GetCachedGeometry();
+                            C3DGeomObject geometry = template.geomEnemy;
                             if (geometry != null)
                             {
                                 geometry = scene.CreateObjectInstance(geometry, childNode);
@@ -252,7 +262,7 @@ namespace wxs97xoRSKxAWeX4Po
                                 // value below is still set on the failed object.
                                 if (template.ExportToMesh(exporter, scene, geometry))
                                 {
-                                    template.SetCachedGeometry(geometry);
+                                    template.geomEnemy = geometry;
                                 }
                             }
                             geometry.SetIntCustomData(Naming.SceneExporter.FilterMask, GetCustomDataValue());
@@ -261,7 +271,7 @@ namespace wxs97xoRSKxAWeX4Po
                     else
                     {
                         MeshTools.UvMapper template = GetMeshTemplates()[0];
-                        C3DGeomObject geometry = template.GetCachedGeometry();
+                        C3DGeomObject geometry = template.geomEnemy;
                         if (geometry != null)
                         {
                             geometry = scene.CreateObjectInstance(geometry, node);
@@ -271,7 +281,7 @@ namespace wxs97xoRSKxAWeX4Po
                             geometry = node.Create3DGeomObject();
                             if (template.ExportToMesh(exporter, scene, geometry))
                             {
-                                template.SetCachedGeometry(geometry);
+                                template.geomEnemy = geometry;
                             }
                         }
                         geometry.SetIntCustomData(Naming.SceneExporter.FilterMask, GetCustomDataValue());

@@ -296,7 +296,7 @@ namespace TelriRo.Export.Revit {
         private void ShowExportResult(ExportResult result) {
             this.ExportButton.Enabled = true;
             this.progressBar1.Visible = false;
-            if (result == ExportResult.Done) {
+            if (result == ExportResult.AllDone) {
                 MessageBox.Show(this, Localize("DLG_RESULTS_SUCCESS"), Localize("DLG_RESULTS_TITLE"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             } else if (result == ExportResult.NothingDone) {
                 MessageBox.Show(Localize("DLG_RESULTS_NOTHING"), Localize("DLG_RESULTS_TITLE"), MessageBoxButtons.OK, MessageBoxIcon.Hand);

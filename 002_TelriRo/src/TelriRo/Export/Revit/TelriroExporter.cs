@@ -2,11 +2,9 @@ using System;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.UI;
 using System.IO;
 
-using Autodesk.Revit.DB.Structure;
 using DalnoRo.Framework.Mootools;
 using DalnoRo.Framework;
 using System.Windows.Forms;
@@ -222,7 +220,7 @@ namespace TelriRo.Export.Revit
                 {
                     if (ifcUtils.Export(exportData.ExportTextures == ExportSettings.TextureExportKind.Embedded,
                                         exportData.CollapseMode,
-                                        exportData.aVAaCqupu(),
+                                        exportData.GetIsSceneCollapsed(),
                                         exportData.convertToDummy))
                     {
                         result = ExportResult.AllDone;
@@ -287,7 +285,7 @@ namespace TelriRo.Export.Revit
 
             try
             {
-                exporter.vRenvIroQX = this;
+                exporter.m_ExporterRef = this;
 
                 customExporter.IncludeFaces = false;
                 // Errors on single elements do not abort the whole walk.

@@ -358,7 +358,5 @@ namespace Autodesk.Revit.DB
         }
 
         public override int GetHashCode() { return m_hash; }
-        public override bool Equals(object obj) { return ReferenceEquals(this, obj); }
-        public override string ToString() { return "Document '" + SourcePath + "'"; }
     }
 }

@@ -8,10 +8,7 @@ namespace Autodesk.Revit.DB
 {
     public enum RenderNodeAction { Proceed, Skip }
 
-    public abstract class RenderNode
-    {
-        public string NodeName { get; internal set; }
-    }
+    public abstract class RenderNode { public string NodeName { get; internal set; } }
 
     public class ViewNode : RenderNode
     {
@@ -23,20 +20,12 @@ namespace Autodesk.Revit.DB
     {
         private readonly Transform m_transform;
         private readonly ElementId m_symbolId;
-
-        internal GroupNode(string name, ElementId symbolId, Transform transform)
-        {
-            NodeName = name; m_symbolId = symbolId; m_transform = transform;
-        }
-
+        internal GroupNode(string name, ElementId symbolId, Transform transform) { NodeName = name; m_symbolId = symbolId; m_transform = transform; }
         public Transform GetTransform() { return new Transform(m_transform); }
         public ElementId GetSymbolId() { return m_symbolId; }
     }
 
-    public class InstanceNode : GroupNode
-    {
-        internal InstanceNode(string name, ElementId symbolId, Transform transform) : base(name, symbolId, transform) { }
-    }
+    public class InstanceNode : GroupNode { internal InstanceNode(string name, ElementId symbolId, Transform transform) : base(name, symbolId, transform) { } }
 
     public class LinkNode : GroupNode
     {
@@ -69,9 +58,7 @@ namespace Autodesk.Revit.DB
         private readonly List<XYZ> m_points = new List<XYZ>();
         private readonly List<UV> m_uvs = new List<UV>();
         private readonly List<PolymeshFacet> m_facets = new List<PolymeshFacet>();
-
         internal PolymeshTopology() { }
-
         public int NumberOfPoints { get { return m_points.Count; } }
         public int NumberOfUVs { get { return m_uvs.Count; } }
         public int NumberOfFacets { get { return m_facets.Count; } }
@@ -169,9 +156,7 @@ namespace Autodesk.Revit.DB
             if (!m_context.Start()) return;
             try
             {
-                ViewNode viewNode = new ViewNode(view);
-                if (m_context.OnViewBegin(viewNode) == RenderNodeAction.Proceed)
-                    WalkDocument(m_document, 0);
+                if (m_context.OnViewBegin(new ViewNode(view)) == RenderNodeAction.Proceed) WalkDocument(m_document);
                 m_context.OnViewEnd(view.Id);
             }
             finally
@@ -180,18 +165,14 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        private void WalkDocument(Document document, int depth)
+        private void WalkDocument(Document document)
         {
             foreach (Element element in document.ModelElements)
             {
-                if (m_canceled || m_context.IsCanceled())
-                {
-                    m_canceled = true;
-                    return;
-                }
+                if (m_canceled || (m_canceled = m_context.IsCanceled())) return;
                 try
                 {
-                    WalkElement(element, depth);
+                    WalkElement(element);
                 }
                 catch (Exception ex) when (!ShouldStopOnError)
                 {
@@ -200,7 +181,7 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        private void WalkElement(Element element, int depth)
+        private void WalkElement(Element element)
         {
             if (m_context.OnElementBegin(element.Id) == RenderNodeAction.Proceed)
             {
@@ -209,56 +190,39 @@ namespace Autodesk.Revit.DB
                 if (instance != null)
                 {
                     InstanceNode node = new InstanceNode(instance.Symbol.Family.Name, instance.Symbol.Id, instance.InstanceTransform);
-                    if (m_context.OnInstanceBegin(node) == RenderNodeAction.Proceed)
-                        WalkBox(element);
+                    if (m_context.OnInstanceBegin(node) == RenderNodeAction.Proceed) WalkBox(element);
                     m_context.OnInstanceEnd(node);
                 }
                 else if (link != null)
                 {
-                    if (depth > 16) throw new InvalidOperationException("Links nested too deep.");
                     LinkNode node = new LinkNode(link.Name, link.GetTypeId(), link.LinkTransform, link.LinkDocument);
-                    if (m_context.OnLinkBegin(node) == RenderNodeAction.Proceed)
-                        WalkDocument(link.LinkDocument, depth + 1);
+                    if (m_context.OnLinkBegin(node) == RenderNodeAction.Proceed) WalkDocument(link.LinkDocument);
                     m_context.OnLinkEnd(node);
                 }
-                else
-                {
-                    WalkBox(element);
-                }
+                else WalkBox(element);
             }
             m_context.OnElementEnd(element.Id);
         }
 
         private void WalkBox(Element element)
         {
-            if (element.BoxMin == null) return;
             Material material = element.Document.GetElement(element.MaterialId) as Material;
             m_context.OnMaterial(new MaterialNode(element.MaterialId, material != null ? material.Name : ""));
-            if (!IncludeFaces)
+            PolymeshTopology all = new PolymeshTopology();
+            for (int side = 0; side < 6; side++)
             {
-                PolymeshTopology mesh = new PolymeshTopology();
-                for (int axis = 0; axis < 3; axis++)
+                int axis = side / 2, sign = side % 2 == 0 ? -1 : 1;
+                if (!IncludeFaces) { all.AddBoxFace(element.BoxMin, element.BoxMax, axis, sign); continue; }
+                FaceNode face = new FaceNode();
+                if (m_context.OnFaceBegin(face) == RenderNodeAction.Proceed)
                 {
-                    mesh.AddBoxFace(element.BoxMin, element.BoxMax, axis, -1);
-                    mesh.AddBoxFace(element.BoxMin, element.BoxMax, axis, 1);
+                    PolymeshTopology mesh = new PolymeshTopology();
+                    mesh.AddBoxFace(element.BoxMin, element.BoxMax, axis, sign);
+                    m_context.OnPolymesh(mesh);
                 }
-                m_context.OnPolymesh(mesh);
-                return;
+                m_context.OnFaceEnd(face);
             }
-            for (int axis = 0; axis < 3; axis++)
-            {
-                for (int sign = -1; sign <= 1; sign += 2)
-                {
-                    FaceNode face = new FaceNode();
-                    if (m_context.OnFaceBegin(face) == RenderNodeAction.Proceed)
-                    {
-                        PolymeshTopology mesh = new PolymeshTopology();
-                        mesh.AddBoxFace(element.BoxMin, element.BoxMax, axis, sign);
-                        m_context.OnPolymesh(mesh);
-                    }
-                    m_context.OnFaceEnd(face);
-                }
-            }
+            if (!IncludeFaces) m_context.OnPolymesh(all);
         }
     }
 }

@@ -23,11 +23,7 @@ namespace Autodesk.Revit.DB
         public double GetLength() { return Math.Sqrt(X * X + Y * Y + Z * Z); }
         public double DotProduct(XYZ o) { return X * o.X + Y * o.Y + Z * o.Z; }
         public XYZ CrossProduct(XYZ o) { return new XYZ(Y * o.Z - Z * o.Y, Z * o.X - X * o.Z, X * o.Y - Y * o.X); }
-        public XYZ Normalize()
-        {
-            double l = GetLength();
-            return l == 0 ? new XYZ(0, 0, 0) : this / l;
-        }
+        public XYZ Normalize() { double l = GetLength(); return l == 0 ? new XYZ(0, 0, 0) : this / l; }
 
         public static XYZ operator +(XYZ a, XYZ b) { return new XYZ(a.X + b.X, a.Y + b.Y, a.Z + b.Z); }
         public static XYZ operator -(XYZ a, XYZ b) { return new XYZ(a.X - b.X, a.Y - b.Y, a.Z - b.Z); }
@@ -36,10 +32,7 @@ namespace Autodesk.Revit.DB
         public static XYZ operator *(double s, XYZ a) { return a * s; }
         public static XYZ operator /(XYZ a, double s) { return new XYZ(a.X / s, a.Y / s, a.Z / s); }
 
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2})", X, Y, Z);
-        }
+        public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2})", X, Y, Z); }
     }
 
     /// <summary>A 2D parameter value (texture coordinates here, in feet).</summary>
@@ -54,15 +47,8 @@ namespace Autodesk.Revit.DB
     /// <summary>An affine transform: point' = Origin + x*BasisX + y*BasisY + z*BasisZ.</summary>
     public class Transform
     {
-        public Transform(Transform source)
-        {
-            Origin = source.Origin; BasisX = source.BasisX; BasisY = source.BasisY; BasisZ = source.BasisZ;
-        }
-
-        private Transform(XYZ bx, XYZ by, XYZ bz, XYZ origin)
-        {
-            BasisX = bx; BasisY = by; BasisZ = bz; Origin = origin;
-        }
+        public Transform(Transform source) : this(source.BasisX, source.BasisY, source.BasisZ, source.Origin) { }
+        private Transform(XYZ bx, XYZ by, XYZ bz, XYZ origin) { BasisX = bx; BasisY = by; BasisZ = bz; Origin = origin; }
 
         public XYZ Origin { get; set; }
         public XYZ BasisX { get; set; }
@@ -70,17 +56,9 @@ namespace Autodesk.Revit.DB
         public XYZ BasisZ { get; set; }
 
         /// <summary>A new identity transform each time (the result may be changed by the caller).</summary>
-        public static Transform Identity
-        {
-            get { return new Transform(XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ, XYZ.Zero); }
-        }
+        public static Transform Identity { get { return new Transform(XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ, XYZ.Zero); } }
 
-        public static Transform CreateTranslation(XYZ vector)
-        {
-            Transform t = Identity;
-            t.Origin = vector;
-            return t;
-        }
+        public static Transform CreateTranslation(XYZ vector) { return new Transform(XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ, vector); }
 
         /// <summary>Right-handed rotation by angle (radians) about an axis through the origin.</summary>
         public static Transform CreateRotation(XYZ axis, double angle)
@@ -98,17 +76,10 @@ namespace Autodesk.Revit.DB
         public XYZ OfVector(XYZ v) { return BasisX * v.X + BasisY * v.Y + BasisZ * v.Z; }
         public XYZ OfPoint(XYZ p) { return Origin + OfVector(p); }
 
-        public double Determinant
-        {
-            get { return BasisX.DotProduct(BasisY.CrossProduct(BasisZ)); }
-        }
+        public double Determinant { get { return BasisX.DotProduct(BasisY.CrossProduct(BasisZ)); } }
 
         /// <summary>Composition: (a * b).OfPoint(p) == a.OfPoint(b.OfPoint(p)).</summary>
-        public Transform Multiply(Transform right)
-        {
-            return new Transform(OfVector(right.BasisX), OfVector(right.BasisY), OfVector(right.BasisZ), OfPoint(right.Origin));
-        }
-
+        public Transform Multiply(Transform right) { return new Transform(OfVector(right.BasisX), OfVector(right.BasisY), OfVector(right.BasisZ), OfPoint(right.Origin)); }
         public static Transform operator *(Transform left, Transform right) { return left.Multiply(right); }
 
         public Transform Inverse
@@ -116,25 +87,16 @@ namespace Autodesk.Revit.DB
             get
             {
                 double det = Determinant;
-                if (Math.Abs(det) < 1e-12)
-                    throw new InvalidOperationException("The transform is not invertible.");
+                if (Math.Abs(det) < 1e-12) throw new InvalidOperationException("The transform is not invertible.");
                 // Rows of the inverse of the matrix whose columns are the bases.
-                XYZ r0 = BasisY.CrossProduct(BasisZ) / det;
-                XYZ r1 = BasisZ.CrossProduct(BasisX) / det;
-                XYZ r2 = BasisX.CrossProduct(BasisY) / det;
-                XYZ bx = new XYZ(r0.X, r1.X, r2.X);
-                XYZ by = new XYZ(r0.Y, r1.Y, r2.Y);
-                XYZ bz = new XYZ(r0.Z, r1.Z, r2.Z);
-                Transform inv = new Transform(bx, by, bz, XYZ.Zero);
+                XYZ r0 = BasisY.CrossProduct(BasisZ) / det, r1 = BasisZ.CrossProduct(BasisX) / det, r2 = BasisX.CrossProduct(BasisY) / det;
+                Transform inv = new Transform(new XYZ(r0.X, r1.X, r2.X), new XYZ(r0.Y, r1.Y, r2.Y), new XYZ(r0.Z, r1.Z, r2.Z), XYZ.Zero);
                 inv.Origin = -inv.OfVector(Origin);
                 return inv;
             }
         }
 
-        public override string ToString()
-        {
-            return "Transform(X" + BasisX + " Y" + BasisY + " Z" + BasisZ + " O" + Origin + ")";
-        }
+        public override string ToString() { return "Transform(X" + BasisX + " Y" + BasisY + " Z" + BasisZ + " O" + Origin + ")"; }
     }
 
     public class BoundingBoxXYZ
@@ -159,13 +121,9 @@ namespace Autodesk.Revit.DB
 
         internal static BoundingBoxXYZ Union(BoundingBoxXYZ a, BoundingBoxXYZ b)
         {
-            if (a == null) return b;
-            if (b == null) return a;
-            return new BoundingBoxXYZ
-            {
-                Min = new XYZ(Math.Min(a.Min.X, b.Min.X), Math.Min(a.Min.Y, b.Min.Y), Math.Min(a.Min.Z, b.Min.Z)),
-                Max = new XYZ(Math.Max(a.Max.X, b.Max.X), Math.Max(a.Max.Y, b.Max.Y), Math.Max(a.Max.Z, b.Max.Z)),
-            };
+            if (a == null || b == null) return a ?? b;
+            return new BoundingBoxXYZ { Min = new XYZ(Math.Min(a.Min.X, b.Min.X), Math.Min(a.Min.Y, b.Min.Y), Math.Min(a.Min.Z, b.Min.Z)),
+                                        Max = new XYZ(Math.Max(a.Max.X, b.Max.X), Math.Max(a.Max.Y, b.Max.Y), Math.Max(a.Max.Z, b.Max.Z)) };
         }
     }
 
@@ -175,11 +133,7 @@ namespace Autodesk.Revit.DB
     public static class UnitUtils
     {
         /// <summary>Converts a length in the given unit to internal units (feet).</summary>
-        public static double ConvertToInternalUnits(double value, DisplayUnitType displayUnit)
-        {
-            return value / UnitsPerFoot(displayUnit);
-        }
-
+        public static double ConvertToInternalUnits(double value, DisplayUnitType displayUnit) { return value / UnitsPerFoot(displayUnit); }
         private static double UnitsPerFoot(DisplayUnitType unit)
         {
             switch (unit)

@@ -8,10 +8,7 @@ namespace Autodesk.Revit.UI
 {
     public enum Result { Failed = -1, Succeeded = 0, Cancelled = 1 }
 
-    public interface IExternalCommand
-    {
-        Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements);
-    }
+    public interface IExternalCommand { Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements); }
 
     public class UIApplication
     {
@@ -22,7 +19,6 @@ namespace Autodesk.Revit.UI
             Application = application;
             ActiveUIDocument = activeUIDocument;
         }
-
         public ApplicationServices.Application Application { get; }
         public UIDocument ActiveUIDocument { get; }
     }
@@ -35,7 +31,6 @@ namespace Autodesk.Revit.UI
             Document = document;
             Selection = new Selection.Selection(document);
         }
-
         public Document Document { get; }
         public Selection.Selection Selection { get; }
     }
@@ -47,7 +42,6 @@ namespace Autodesk.Revit.UI
             if (application == null) throw new ArgumentNullException("application");
             Application = application;
         }
-
         public UIApplication Application { get; }
     }
 }
@@ -65,17 +59,13 @@ namespace Autodesk.Revit.UI.Selection
             get
             {
                 SelElementSet set = new SelElementSet();
-                foreach (ElementId id in m_document.SelectedIds)
-                    set.Insert(m_document.GetElement(id));
+                foreach (ElementId id in m_document.SelectedIds) set.Insert(m_document.GetElement(id));
                 return set;
             }
         }
     }
 
-    public class SelElementSet : ElementSet
-    {
-        internal SelElementSet() { }
-    }
+    public class SelElementSet : ElementSet { internal SelElementSet() { } }
 }
 
 namespace Autodesk.Revit.Attributes

@@ -52,30 +52,19 @@ namespace Autodesk.Revit.Utility
 
     public class AssetPropertyDistance : AssetProperty
     {
-        internal AssetPropertyDistance(string name, double value, DisplayUnitType unit) : base(name, AssetPropertyType.APT_Distance)
-        {
-            Value = value; DisplayUnitType = unit;
-        }
-
+        internal AssetPropertyDistance(string name, double value, DisplayUnitType unit) : base(name, AssetPropertyType.APT_Distance) { Value = value; DisplayUnitType = unit; }
         public double Value { get; }
         public DisplayUnitType DisplayUnitType { get; }
     }
 
     public class AssetPropertyDoubleArray4d : AssetProperty
     {
-        internal AssetPropertyDoubleArray4d(string name, double a, double b, double c, double d) : base(name, AssetPropertyType.APT_DoubleArray4d)
-        {
-            Value = new DoubleArray(a, b, c, d);
-        }
-
+        internal AssetPropertyDoubleArray4d(string name, double a, double b, double c, double d) : base(name, AssetPropertyType.APT_DoubleArray4d) { Value = new DoubleArray(a, b, c, d); }
         public DoubleArray Value { get; }
     }
 
     /// <summary>A property that refers to other assets through its connected properties.</summary>
-    public class AssetPropertyReference : AssetProperty
-    {
-        internal AssetPropertyReference(string name) : base(name, AssetPropertyType.APT_Reference) { }
-    }
+    public class AssetPropertyReference : AssetProperty { internal AssetPropertyReference(string name) : base(name, AssetPropertyType.APT_Reference) { } }
 
     public class DoubleArray
     {

@@ -14,10 +14,9 @@ namespace TelriRo.Tests
             // in the parent's frame lands at (10, 1, 0).
             Transform parent = Transform.CreateTranslation(new XYZ(10, 0, 0)) * Transform.CreateRotation(XYZ.BasisZ, System.Math.PI / 2);
             Matrix world = MaterialLibraryHelper.TransformToMatrix(parent) * MaterialLibraryHelper.TransformToMatrix(Transform.CreateTranslation(new XYZ(1, 0, 0)));
-            Vector4 origin = world.get_Columns(3);
-            Assert.Equal(10f, origin.X, 4);
-            Assert.Equal(1f, origin.Y, 4);
-            Assert.Equal(1f, origin.W, 4);
+            Assert.Equal(10f, world.M14, 4);
+            Assert.Equal(1f, world.M24, 4);
+            Assert.Equal(1f, world.M44, 4);
         }
 
         [Fact]

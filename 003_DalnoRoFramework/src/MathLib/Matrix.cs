@@ -21,11 +21,6 @@ namespace DalnoRo.Framework.MathLib
             }
         }
 
-        public Vector4 get_Columns(int column)
-        {
-            return new Vector4(this[0, column], this[1, column], this[2, column], this[3, column]);
-        }
-
         public void set_Columns(int column, Vector4 value)
         {
             this[0, column] = value.X;

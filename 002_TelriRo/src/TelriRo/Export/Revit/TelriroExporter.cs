@@ -88,9 +88,9 @@ namespace TelriRo.Export.Revit
 
             m_doc = commandData.Application.ActiveUIDocument.Document;
 
-            // Only a warning: GetSceneName falls back to "scene", so the command continues and
-            // still shows the dialog.
-            if (String.IsNullOrEmpty(GetSceneName()))
+            // Only a warning for a document never saved: GetSceneName falls back to "scene", so the
+            // command continues and still shows the dialog.
+            if (String.IsNullOrEmpty(m_doc.PathName))
             {
                 MessageBox.Show(ExportSettingsDialog.Localize("DLG_SAVE_DOCUMENT"), ExportSettingsDialog.Localize("DLG_SAVE_DOCUMENT_TITLE"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }

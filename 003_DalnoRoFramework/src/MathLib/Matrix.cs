@@ -29,7 +29,7 @@ namespace DalnoRo.Framework.MathLib
             this[3, column] = value.W;
         }
 
-        public float this[int row, int column]
+        private float this[int row, int column]
         {
             get
             {

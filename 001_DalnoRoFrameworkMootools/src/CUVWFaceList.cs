@@ -50,10 +50,6 @@ namespace DalnoRo.Framework.Mootools
 		/// </summary>
 		public unsafe void SetPolySize(int p_face, int p_size, int[] p_points)
 		{
-			if (p_points != null && p_size > p_points.Length)
-			{
-				p_size = p_points.Length;
-			}
 			fixed (int* points = p_points)
 			{
 				mootools.CFaceList.SetPolySize((mootools.CFaceList*)m_native, (uint)p_face, p_size, points);

@@ -246,7 +246,6 @@ namespace Autodesk.Revit.DB
         private int m_index = -1;
         internal ElementSetIterator(List<Element> items) { m_items = items; }
         public bool MoveNext() { return ++m_index < m_items.Count; }
-        public void Reset() { m_index = -1; }
         public object Current { get { return m_index >= 0 && m_index < m_items.Count ? m_items[m_index] : throw new InvalidOperationException("The iterator is not on an element."); } }
     }
 

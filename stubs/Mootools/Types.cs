@@ -263,28 +263,51 @@ namespace mootools
 			return first == null ? uint.MaxValue : first.Id;
 		}
 
-		/// <summary>Reports success; the geometry is left as it is.</summary>
+		/// <summary>Makes every connected piece wind one way (MeshOps.UnifyNormals).</summary>
 		public static bool UnifyNormals(C3DGeomObject* p_object)
 		{
-			return Handles.From<ObjectData>(p_object).IsGeom;
+			MeshData data = mesh(p_object);
+			if (data != null)
+			{
+				MeshOps.UnifyNormals(data);
+			}
+			return data != null;
 		}
 
-		/// <summary>Reports success; the geometry is left as it is.</summary>
+		/// <summary>Reverses the point order of every face and of the channel faces.</summary>
 		public static bool FlipNormals(C3DGeomObject* p_object)
 		{
-			return Handles.From<ObjectData>(p_object).IsGeom;
+			MeshData data = mesh(p_object);
+			for (int i = 0; data != null && i < data.Faces.Items.Count; i++)
+			{
+				MeshOps.Flip(data, i);
+			}
+			return data != null;
 		}
 
-		/// <summary>Reports success; the faces are left as they are.</summary>
+		/// <summary>
+		/// Splits the faces into triangles (MeshOps.Triangulate); every face is taken and materials
+		/// are always kept.
+		/// </summary>
 		public static bool Triangulate(C3DGeomObject* p_object, uint p_polysProperties, _FACE_PROPERTIES p_faceProperties, bool p_keepMaterials)
 		{
-			return Handles.From<ObjectData>(p_object).IsGeom;
+			MeshData data = mesh(p_object);
+			if (data != null)
+			{
+				MeshOps.Triangulate(data);
+			}
+			return data != null;
 		}
 
-		/// <summary>Reports success (nonzero); no point is merged.</summary>
+		/// <summary>Merges the points closer than p_distance (MeshOps.Weld); nonzero for a geom object.</summary>
 		public static int Weld3DPoints(C3DGeomObject* p_object, float p_distance, int p_markField, uint p_polysProperties, uint p_ignoreMaterials)
 		{
-			return Handles.From<ObjectData>(p_object).IsGeom ? 1 : 0;
+			MeshData data = mesh(p_object);
+			if (data != null)
+			{
+				MeshOps.Weld(data, p_distance);
+			}
+			return data != null ? 1 : 0;
 		}
 
 		/// <summary>

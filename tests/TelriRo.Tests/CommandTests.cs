@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Microsoft.Win32;
@@ -22,7 +24,8 @@ namespace TelriRo.Tests
         }
 
         /// <summary>
-        /// Runs the command as the host does, answering every window it opens by closing it; the
+        /// Runs the command as the host does, created from the class the manifest beside TelriRo.dll
+        /// names, answering every window it opens by closing it; the
         /// titles of those windows are returned in order.
         /// </summary>
         private static Result Execute(string model, List<string> answered)
@@ -47,8 +50,12 @@ namespace TelriRo.Tests
             timer.Start();
             try
             {
+                string folder = Path.GetDirectoryName(new System.Uri(typeof(CommandTests).Assembly.CodeBase).LocalPath);
+                XElement addIn = XDocument.Load(Path.Combine(folder, "TelriRo.addin")).Root.Elements("AddIn").Single(element => (string)element.Attribute("Type") == "Command");
+                Assembly assembly = Assembly.LoadFrom(Path.Combine(folder, (string)addIn.Element("Assembly")));
+                IExternalCommand command = (IExternalCommand)System.Activator.CreateInstance(assembly.GetType((string)addIn.Element("FullClassName"), true));
                 string message = string.Empty;
-                return new TelriroExporter().Execute(new ExternalCommandData(new UIApplication(application, active)), ref message, new ElementSet());
+                return command.Execute(new ExternalCommandData(new UIApplication(application, active)), ref message, new ElementSet());
             }
             finally
             {

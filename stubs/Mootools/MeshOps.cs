@@ -72,7 +72,7 @@ namespace mootools
 			{
 				foreach (KeyValuePair<int, int> edge in edges(faces[i]))
 				{
-					long key = ((long)Math.Min(edge.Key, edge.Value) << 32) | (uint)Math.Max(edge.Key, edge.Value);
+					long key = undirected(edge);
 					List<int> sharing;
 					if (!byEdge.TryGetValue(key, out sharing))
 					{
@@ -96,8 +96,7 @@ namespace mootools
 					int current = pending.Dequeue();
 					foreach (KeyValuePair<int, int> edge in edges(faces[current]))
 					{
-						long key = ((long)Math.Min(edge.Key, edge.Value) << 32) | (uint)Math.Max(edge.Key, edge.Value);
-						foreach (int next in byEdge[key].Where(index => !reached[index]))
+						foreach (int next in byEdge[undirected(edge)].Where(index => !reached[index]))
 						{
 							reached[next] = true;
 							if (edges(faces[next]).Contains(edge))
@@ -109,6 +108,12 @@ namespace mootools
 					}
 				}
 			}
+		}
+
+		/// <summary>One key for an edge in either direction.</summary>
+		private static long undirected(KeyValuePair<int, int> p_edge)
+		{
+			return ((long)Math.Min(p_edge.Key, p_edge.Value) << 32) | (uint)Math.Max(p_edge.Key, p_edge.Value);
 		}
 
 		private static List<KeyValuePair<int, int>> edges(FaceData p_face)

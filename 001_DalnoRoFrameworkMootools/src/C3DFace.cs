@@ -4,7 +4,7 @@ namespace DalnoRo.Framework.Mootools
 {
 	/// <summary>
 	/// Unlike the other wrappers this one has no ownership flag, so CleanUp always destroys and
-	/// frees the native face.
+	/// frees the native face, once: the pointer is cleared after.
 	/// </summary>
 	public class C3DFace : IDisposable
 	{
@@ -14,10 +14,13 @@ namespace DalnoRo.Framework.Mootools
 
 		private unsafe void CleanUp()
 		{
+			if (m_native == null)
+				return;
 			Module1.asa(m_native);
 			// Destruction runs before the memory is freed; swapping the two calls would destroy
 			// freed memory.
 			Module1.ase((void*)m_native);
+			m_native = null;
 		}
 		public unsafe int GetMaterialID()
 		{
@@ -28,7 +31,7 @@ namespace DalnoRo.Framework.Mootools
 
 		/// <summary>
 		/// Creates a new empty native face for C3DFaceList.GetFace to fill. The wrapper always owns
-		/// it, which is why CleanUp frees it unconditionally.
+		/// it, which is why CleanUp frees it without checking a flag.
 		/// </summary>
 		public unsafe C3DFace()
 		{

@@ -21,6 +21,7 @@ namespace DalnoRo.Framework.Mootools
 			{
 				Module1.ash(m_native);
 				Module1.ase((void*)m_native);
+				m_ownsNativeObject = false;
 			}
 		}
 		public unsafe int GetSize()

@@ -46,8 +46,7 @@ namespace DalnoRo.Framework.Mootools
 
         /// <summary>
         /// Tears down the native object first and then releases its memory. Reversing the two calls
-        /// would tear down freed memory. A second call frees the same pointer again, because
-        /// nothing is cleared.
+        /// would tear down freed memory. Clearing the flag makes a second call free nothing.
         /// </summary>
         private unsafe void dispose()
         {
@@ -56,6 +55,7 @@ namespace DalnoRo.Framework.Mootools
                 Module1.awu(this.m_native);
 
                 Module1.ase((void*)this.m_native);
+                this.m_ownsNativeObject = false;
             }
         }
 
@@ -207,6 +207,7 @@ namespace DalnoRo.Framework.Mootools
             {
                 Module1.avu(this.m_native);
                 Module1.ase((void*)this.m_native);
+                this.m_ownsNativeObject = false;
             }
         }
         /**
@@ -491,6 +492,7 @@ namespace DalnoRo.Framework.Mootools
                 Module1.axf(this.m_native);
 
                 Module1.ase((void*)this.m_native);
+                this.m_ownsNativeObject = false;
             }
         }
 
@@ -555,6 +557,7 @@ namespace DalnoRo.Framework.Mootools
                 Module1.ath(this.m_native);
 
                 Module1.ase((void*)this.m_native);
+                this.m_ownsNativeObject = false;
             }
         }
 
@@ -675,6 +678,7 @@ namespace DalnoRo.Framework.Mootools
                 Module1.atu(this.m_native);
 
                 Module1.ase((void*)this.m_native);
+                this.m_ownsNativeObject = false;
             }
         }
 
@@ -720,8 +724,8 @@ namespace DalnoRo.Framework.Mootools
     public class C3DScene : IDisposable
     {
         /// <summary>
-        /// When true, Dispose destroys and frees the scene. CreateScene and Copy both pass false,
-        /// so Dispose on those wrappers frees nothing.
+        /// When true, Dispose destroys and frees the scene, once. CreateScene passes true; Copy
+        /// passes false, so Dispose on its wrapper frees nothing.
         /// </summary>
         private bool m_ownsNativeObject;
 
@@ -738,6 +742,7 @@ namespace DalnoRo.Framework.Mootools
                 Module1.auj(this.m_native);
 
                 Module1.ase((void*)this.m_native);
+                this.m_ownsNativeObject = false;
             }
         }
 
@@ -801,14 +806,14 @@ namespace DalnoRo.Framework.Mootools
          * Gets a material by a specific id.
          * </summary>
          * <param name="id">The id of the material which should be returned.</param>
-         * <returns>The material found.</returns>
+         * <returns>The material found; otherwise null.</returns>
          */
         public unsafe C3DMaterial GetMaterialByID(int id)
         {
-            // There is no null check here, unlike the other lookups. An unknown id gives a wrapper
-            // around whatever pointer the native call returns. The cast to uint turns a negative
+            // An unknown id gives null, as in the other lookups. The cast to uint turns a negative
             // id into a large value; for example, -1 becomes 4294967295.
-            return new C3DMaterial(Module1.avl(this.m_native, (uint)id), false);
+            mootools.C3DMaterial* temp = Module1.avl(this.m_native, (uint)id);
+            return temp == null ? null : new C3DMaterial(temp, false);
         }
 
         /**
@@ -887,9 +892,8 @@ namespace DalnoRo.Framework.Mootools
         public static unsafe C3DScene CreateScene()
         {
 
-            // The wrapper is created with ownership false. Despite the summary, Dispose on it will
-            // not free the new scene.
-            return new C3DScene(Module1.avh(), false);
+            // The wrapper owns the new scene, so Dispose on it tears the scene down and frees it.
+            return new C3DScene(Module1.avh(), true);
         }
 
         /**
@@ -1157,6 +1161,7 @@ namespace DalnoRo.Framework.Mootools
                 Module1.axw(this.m_native);
 
                 Module1.ase((void*)this.m_native);
+                this.m_ownsNativeObject = false;
             }
         }
 
@@ -1236,6 +1241,7 @@ namespace DalnoRo.Framework.Mootools
             {
                 Module1.axp(this.m_native);
                 Module1.ase((void*)this.m_native);
+                this.m_ownsNativeObject = false;
             }
         }
 
@@ -1393,6 +1399,7 @@ namespace DalnoRo.Framework.Mootools
                 Module1.ata(this.m_native);
 
                 Module1.ase((void*)this.m_native);
+                this.m_ownsNativeObject = false;
             }
         }
 

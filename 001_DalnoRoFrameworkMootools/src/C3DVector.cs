@@ -34,6 +34,7 @@ namespace DalnoRo.Framework.Mootools
 			{
 				Module1.awj(m_native);
 				Module1.ase((void*)m_native);
+				m_ownsNativeObject = false;
 			}
 		}
 		/// <summary>

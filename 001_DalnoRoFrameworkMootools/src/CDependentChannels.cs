@@ -19,6 +19,7 @@ namespace DalnoRo.Framework.Mootools
 			{
 				Module1.aww(m_native);
 				Module1.ase((void*)m_native);
+				m_ownsNativeObject = false;
 			}
 		}
 		public unsafe int GetChannelsNumber(Channel3DType p_type, bool p_onlyValid)

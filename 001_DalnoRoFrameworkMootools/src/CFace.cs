@@ -21,6 +21,7 @@ namespace DalnoRo.Framework.Mootools
 			{
 				Module1.axc(m_native);
 				Module1.ase((void*)m_native);
+				m_ownsNativeObject = false;
 			}
 		}
 		public unsafe bool IsFlagSet(int p_flag)

@@ -19,6 +19,7 @@ namespace DalnoRo.Framework.Mootools
 			{
 				Module1.axk(m_native);
 				Module1.ase((void*)m_native);
+				m_ownsNativeObject = false;
 			}
 		}
 		public unsafe int GetSize()

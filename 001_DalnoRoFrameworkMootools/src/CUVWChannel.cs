@@ -20,6 +20,7 @@ namespace DalnoRo.Framework.Mootools
 			{
 				Module1.awv(m_native);
 				Module1.ase((void*)m_native);
+				m_ownsNativeObject = false;
 			}
 		}
 		/// <summary>

@@ -19,6 +19,7 @@ namespace DalnoRo.Framework.Mootools
 			{
 				Module1.aza(m_native);
 				Module1.ase((void*)m_native);
+				m_ownsNativeObject = false;
 			}
 		}
 		public unsafe int GetSize()

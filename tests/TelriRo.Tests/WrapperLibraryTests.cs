@@ -60,7 +60,7 @@ namespace TelriRo.Tests
             return mesh;
         }
 
-        private static string[] Save(C3DScene scene, bool embedded)
+        internal static string[] Save(C3DScene scene, bool embedded)
         {
             DalnoRo.Framework.Mootools.Library.Initialize();
             string path = Path.Combine(Path.GetTempPath(), "wrapper-" + Guid.NewGuid().ToString("N") + ".txt");
@@ -123,6 +123,16 @@ namespace TelriRo.Tests
         }
 
         [Fact]
+        public void CreatedSceneIsFreedOnceByDispose()
+        {
+            C3DScene scene = C3DScene.CreateScene();
+            C3DSceneNode root = scene.GetRoot();
+            scene.Dispose();
+            scene.Dispose();
+            Assert.Throws<InvalidOperationException>(() => root.GetNodeID());
+        }
+
+        [Fact]
         public void MeshStoresPointsFacesMaterialsAndUvw()
         {
             C3DScene scene = C3DScene.CreateScene();
@@ -150,6 +160,7 @@ namespace TelriRo.Tests
             Assert.Equal(3, uvw.GetUVWPointList().GetSize());
             Assert.True(uvw.GetUVWFaceList().GetFace(0, new CUVWFace()));
             face.Dispose();
+            face.Dispose();
             scene.Delete();
         }
 
@@ -166,6 +177,7 @@ namespace TelriRo.Tests
             Assert.True(glass.SetDiffuseMaps("glass.png"));
             Assert.NotNull(glass.GetDiffuseMaps());
             Assert.Equal(glass.GetMaterialID(), scene.GetMaterialByID(glass.GetMaterialID()).GetMaterialID());
+            Assert.Null(scene.GetMaterialByID(glass.GetMaterialID() + 1));
             scene.Delete();
         }
 

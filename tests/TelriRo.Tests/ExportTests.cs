@@ -3,7 +3,11 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Autodesk.Revit.DB;
+using DalnoRo.Framework.Graphics;
+using DalnoRo.Framework.MathLib;
+using DalnoRo.Framework.Mootools;
 using MaterialLibraryExport;
+using MeshTools;
 using Naming;
 using TelriRo.Export.Revit;
 using Xunit;
@@ -104,14 +108,16 @@ namespace TelriRo.Tests
         [Theory]
         [InlineData("visible", "Other Wall|Grouped Wall", "Hidden Wall|Tiny Wall|Annex Wall|Maple")]
         [InlineData("selection", "Selected Wall|Grouped Wall", "Other Wall")]
-        [InlineData("links", "Annex Wall", "")]
+        [InlineData("links", "Annex Wall|map=\"textures\\glass.png\"", "")]
         [InlineData("vegetation", "Maple", "")]
         [InlineData("dummy", "cube_0", "points=24")]
         public void ElementRulesKeepAndDropTheRightElements(string rule, string kept, string dropped)
         {
             ExportRun run = new ExportRun(Rules);
-            File.WriteAllText(Path.Combine(run.Folder, "annex.txt"), "element 11 category=-2000011:Walls name=\"Annex Wall\" size=10,0.5,8\n");
+            File.WriteAllText(Path.Combine(run.Folder, "annex.txt"), "material Glass texture=tex/glass.png\nelement 11 category=-2000011:Walls name=\"Annex Wall\" material=Glass size=10,0.5,8\n");
+            run.File("tex/glass.png", 5);
             ExportSettings settings = new ExportSettings();
+            settings.ExportTextures = rule == "links" ? ExportSettings.TextureExportKind.Folder : ExportSettings.TextureExportKind.None;
             settings.MinimalSize = 0.5f;
             settings.ExportContent = rule == "selection" ? ExportSettings.ExportContentKind.Selection : ExportSettings.ExportContentKind.Visible;
             settings.SetIsExportEnabled(rule == "links");
@@ -130,6 +136,28 @@ namespace TelriRo.Tests
             {
                 Assert.DoesNotContain(name, run.Scene);
             }
+        }
+
+        [Fact]
+        public void MeshGetsOneFaceAndOneUvFacePerTriangle()
+        {
+            SceneExporter exporter = new SceneExporter(Path.Combine(Path.GetTempPath(), "mesh.fbx"));
+            C3DScene scene = exporter.GetExportContext().Scene();
+            C3DGeomObject geometry = scene.GetRoot().Create3DGeomObject();
+            UvMapper quad = new UvMapper(exporter, "geom-1", "Mesh");
+            quad.MaterialKey = "1";
+            foreach (Vector3 corner in new[] { new Vector3(0f, 0f, 0f), new Vector3(1f, 0f, 0f), new Vector3(1f, 1f, 0f), new Vector3(0f, 1f, 0f) })
+            {
+                quad.vlstVertex.Add(new SVertex(corner, new Vector3(), new Vector2()));
+            }
+            quad.FaceIndices.AddRange(new uint[] { 0, 1, 2, 0, 2, 3 });
+
+            Assert.True(quad.ExportToMesh(exporter, scene, geometry));
+            Assert.Equal(2, geometry.GetFaceList().GetSize());
+            CUVWChannel uvw = (CUVWChannel)geometry.GetChannels().GetChannelByIndex(0, Channel3DType.UVW_CHANNEL);
+            Assert.Equal(2, uvw.GetUVWFaceList().GetSize());
+            // The saved file counts the faces that got a polygon.
+            Assert.Contains("  object kind=1 points=4 faces=2 materials=- uvw=1 custom=-", WrapperLibraryTests.Save(scene, false));
         }
 
         [Theory]

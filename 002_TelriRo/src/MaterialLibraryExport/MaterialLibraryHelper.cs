@@ -141,12 +141,11 @@ namespace MaterialLibraryExport
 					return true;
 				}
 			}
-			// Elements without a bounding box are kept even if they were found hidden above,
-			// because this returns false before result is checked.
+			// Elements without a bounding box skip the size check, and only visibility decides.
 			BoundingBoxXYZ boundingBox = element.get_BoundingBox(null);
 			if (boundingBox == null)
 			{
-				return false;
+				return result;
 			}
 			double size = (boundingBox.Max - boundingBox.Min).GetLength();
 			// MinimalSize is multiplied by 3.28 to compare it in Revit's internal feet. The

@@ -331,7 +331,7 @@ namespace MeshTools
             }
 
             C3DFaceList fclt = geomobj.GetFaceList();
-            fclt.SetSize(FaceIndices.Count);
+            fclt.SetSize(FaceIndices.Count / 3);
             i = 0;
             // One three-slot buffer is refilled per triangle and sent once every third index.
             int[] v = new int[3];
@@ -347,13 +347,13 @@ namespace MeshTools
 
                 if (applier != null)
                 {
-                    SetFaceMaterial(fclt, i, applier.Material.GetMaterialID());
+                    SetFaceMaterial(fclt, i / 3, applier.Material.GetMaterialID());
                 }
 
                 i++;
 
                 if (i % 3 == 0)
-                    fclt.SetPolySize(i / 3, 3, v);
+                    fclt.SetPolySize(i / 3 - 1, 3, v);
             }
 
             CUVWChannel uvwChannel = (CUVWChannel)CreateUvwChannel(geomobj);
@@ -368,7 +368,7 @@ namespace MeshTools
             }
 
             CUVWFaceList uvfclt = uvwChannel.GetUVWFaceList();
-            ResizeUvwFaces(uvfclt, FaceIndices.Count);
+            ResizeUvwFaces(uvfclt, FaceIndices.Count / 3);
 
             i = 0;
             // There is exactly one UV per vertex, so UV faces reuse the same vertex indices as the
@@ -379,7 +379,7 @@ namespace MeshTools
                 i++;
 
                 if (i % 3 == 0)
-                    uvfclt.SetPolySize(i / 3, 3, v);
+                    uvfclt.SetPolySize(i / 3 - 1, 3, v);
             }
 
             return true;

@@ -41,6 +41,7 @@ namespace SceneExport
         Stack<Atom> m_SelectionStack;
 
         int m_TotalStep = 0;
+        CultureInfo m_HostCulture;
 
         Autodesk.Revit.UI.UIDocument m_UIDoc;
         Document     m_Doc;
@@ -178,8 +179,9 @@ namespace SceneExport
         {
             
             // The culture is cloned and its decimal separator forced to ".", so numbers formatted
-            // on this thread during the export never use a locale comma.
-            CultureInfo currentCulture = (CultureInfo)Thread.CurrentThread.CurrentCulture.Clone();
+            // on this thread during the export never use a locale comma. Finish restores it.
+            m_HostCulture = Thread.CurrentThread.CurrentCulture;
+            CultureInfo currentCulture = (CultureInfo)m_HostCulture.Clone();
 
             string strSeperator = ".";
             currentCulture.NumberFormat.NumberDecimalSeparator = strSeperator;
@@ -208,6 +210,7 @@ namespace SceneExport
         }
         public void Finish()
         {
+            Thread.CurrentThread.CurrentCulture = m_HostCulture;
         }
         public void OnPolymesh(PolymeshTopology node)
         {
@@ -341,7 +344,7 @@ namespace SceneExport
             m_Geom.Opacity = 0.01f * (100 - material2.Transparency);
 
             Autodesk.Revit.Utility.Asset renderingAsset = null;
-            Autodesk.Revit.DB.AppearanceAssetElement appearanceAssetElement = m_Doc.GetElement(material2.AppearanceAssetId) as Autodesk.Revit.DB.AppearanceAssetElement;
+            Autodesk.Revit.DB.AppearanceAssetElement appearanceAssetElement = m_DocumentStack.Peek().GetElement(material2.AppearanceAssetId) as Autodesk.Revit.DB.AppearanceAssetElement;
             if (appearanceAssetElement != null)
             {
                 renderingAsset = appearanceAssetElement.GetRenderingAsset();

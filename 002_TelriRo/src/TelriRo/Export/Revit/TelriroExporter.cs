@@ -261,6 +261,7 @@ namespace TelriRo.Export.Revit
             }
             catch(Exception ex) {
                 DalnoRo.Framework.Diag.Trace(ex);
+                result = ExportResult.ErrorReturned;
             }
 
             // Committed on both success and failure paths, so the transaction opened above is

@@ -29,7 +29,7 @@ namespace TelriRo.Tests
         {
             ExportSettings settings = new ExportSettings();
             settings.CollapseMode = mode;
-            settings.SetIsSceneCollapsed(true);
+            settings.SetExportVegetation(true);
             return settings;
         }
 
@@ -59,7 +59,7 @@ namespace TelriRo.Tests
         {
             ExportRun run = new ExportRun(model);
             ExportSettings settings = Settings();
-            settings.SetIsSceneCollapsed(false);
+            settings.SetExportVegetation(false);
             Assert.Equal(ExportResult.NothingDone, run.Export(settings));
             Assert.Null(run.Scene);
         }
@@ -120,10 +120,10 @@ namespace TelriRo.Tests
             settings.ExportTextures = rule == "links" ? ExportSettings.TextureExportKind.Folder : ExportSettings.TextureExportKind.None;
             settings.MinimalSize = 0.5f;
             settings.ExportContent = rule == "selection" ? ExportSettings.ExportContentKind.Selection : ExportSettings.ExportContentKind.Visible;
-            settings.SetIsExportEnabled(rule == "links");
-            settings.SetIsSceneCollapsed(rule == "vegetation");
-            settings.convertToDummy = rule == "dummy";
-            if (settings.convertToDummy)
+            settings.SetIncludeLinkedFiles(rule == "links");
+            settings.SetExportVegetation(rule == "vegetation");
+            settings.ConvertToDummy = rule == "dummy";
+            if (settings.ConvertToDummy)
             {
                 settings.CollapseMode = ExportSettings.CollapseStrategy.Application;
             }

@@ -21,7 +21,7 @@ namespace DalnoRo.Framework.MathLib
             }
         }
 
-        public void set_Columns(int column, Vector4 value)
+        public void SetColumn(int column, Vector4 value)
         {
             this[0, column] = value.X;
             this[1, column] = value.Y;

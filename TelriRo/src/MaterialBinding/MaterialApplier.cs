@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using DalnoRo.Framework.MathLib;
 using DalnoRo.Framework.Mootools;
 using Naming;
@@ -16,8 +15,8 @@ namespace MaterialBinding
 			this.MaterialKey = key;
 			this.MaterialName = name;
 			// The UV scale factors stay 1 until a texture lookup sets them.
-			this.Glossiness = 1f;
-			this.Shininess = 1f;
+			this.ScaleU = 1f;
+			this.ScaleV = 1f;
 		}
 
 		internal string DiffuseMapPath
@@ -104,31 +103,30 @@ namespace MaterialBinding
 			}
 		}
 
-		internal float Glossiness
+		internal float ScaleU
 		{
 			get
 			{
-				return this.glossiness;
+				return this.scaleU;
 			}
 			set
 			{
-				this.glossiness = value;
+				this.scaleU = value;
 			}
 		}
 
-		internal float Shininess
+		internal float ScaleV
 		{
 			get
 			{
-				return this.shininess;
+				return this.scaleV;
 			}
 			set
 			{
-				this.shininess = value;
+				this.scaleV = value;
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal void ApplyMaterial(SceneExporter exporter, C3DScene scene)
 		{
 			// Falls back to an empty path when there is no key or the metadata has no entry for
@@ -150,14 +148,8 @@ namespace MaterialBinding
 			// A metadata entry mapped to an empty string is treated the same as a missing entry.
 			if (diffuseMap != string.Empty)
 			{
-				MaterialApplier.ApplyDiffuseMap(this.Material, diffuseMap);
+				this.Material.SetDiffuseMaps(diffuseMap);
 			}
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object ApplyDiffuseMap(object material, object path)
-		{
-			return ((C3DMaterial)material).SetDiffuseMaps((string)path);
 		}
 
 		private string diffuseMapPath;
@@ -174,8 +166,8 @@ namespace MaterialBinding
 
 		private C3DMaterial material;
 
-		private float glossiness;
+		private float scaleU;
 
-		private float shininess;
+		private float scaleV;
 	}
 }

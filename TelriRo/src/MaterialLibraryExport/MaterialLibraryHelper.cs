@@ -91,9 +91,9 @@ namespace MaterialLibraryExport
 				return true;
 			}
 			bool result = false;
-			// Visibility is checked only when ExportContent is 0 and a view is given. Otherwise
+			// Visibility is checked only when ExportContent is Visible and a view is given. Otherwise
 			// hidden elements and hidden categories are still exported.
-			if ((int)settings.ExportContent == 0 && view != null)
+			if (settings.ExportContent == ExportSettings.ExportContentKind.Visible && view != null)
 			{
 				result = element.IsHidden(view);
 				Category category = element.Category;
@@ -136,7 +136,7 @@ namespace MaterialLibraryExport
 				{
 					return true;
 				}
-				if (!settings.GetIsSceneCollapsed() && element.Category.Id.IntegerValue == -2001360)
+				if (!settings.GetExportVegetation() && element.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Planting)
 				{
 					return true;
 				}
@@ -168,10 +168,10 @@ namespace MaterialLibraryExport
 		internal static Matrix TransformToMatrix(Transform t)
 		{
 			Matrix result = default(Matrix);
-			result.set_Columns(0, new Vector4((float)t.BasisX.X, (float)t.BasisX.Y, (float)t.BasisX.Z, 0f));
-			result.set_Columns(1, new Vector4((float)t.BasisY.X, (float)t.BasisY.Y, (float)t.BasisY.Z, 0f));
-			result.set_Columns(2, new Vector4((float)t.BasisZ.X, (float)t.BasisZ.Y, (float)t.BasisZ.Z, 0f));
-			result.set_Columns(3, new Vector4((float)t.Origin.X, (float)t.Origin.Y, (float)t.Origin.Z, 1f));
+			result.SetColumn(0, new Vector4((float)t.BasisX.X, (float)t.BasisX.Y, (float)t.BasisX.Z, 0f));
+			result.SetColumn(1, new Vector4((float)t.BasisY.X, (float)t.BasisY.Y, (float)t.BasisY.Z, 0f));
+			result.SetColumn(2, new Vector4((float)t.BasisZ.X, (float)t.BasisZ.Y, (float)t.BasisZ.Z, 0f));
+			result.SetColumn(3, new Vector4((float)t.Origin.X, (float)t.Origin.Y, (float)t.Origin.Z, 1f));
 			return result;
 		}
 

@@ -39,7 +39,7 @@ namespace MeshTools
         }
 
         private C3DGeomObject geomObject;
-        internal C3DGeomObject geomEnemy
+        internal C3DGeomObject CachedGeometry
         {
             get
             {
@@ -176,7 +176,7 @@ namespace MeshTools
                 u += 3;
             }
 
-            int normalCount = GetVertexCount(vlstVertex);
+            int normalCount = vlstVertex.Count;
             for (int idx = 0; idx < normalCount; idx++)
             {
                 SVertex vertex = vlstVertex[idx];
@@ -262,7 +262,7 @@ namespace MeshTools
                 sizeY = unit;
             }
 
-            count = GetVertexCount(vlstVertex);
+            count = vlstVertex.Count;
             i = 0;
 
             while (i < count)
@@ -286,12 +286,12 @@ namespace MeshTools
                         // value runs 0..1 upward from the minimum.
                         v = -((pos.Y - minVertex.Y) / sizeY);
                     }
-                    else if (Math.Abs(n.Z) >= AbsValue(n.Y) && AbsValue(n.Z) >= Math.Abs(n.X))
+                    else if (Math.Abs(n.Z) >= Math.Abs(n.Y) && Math.Abs(n.Z) >= Math.Abs(n.X))
                     {
                         u = -(n.Z / Math.Abs(n.Z)) * ((pos.X - minVertex.X) / sizeX);
                         v = -((pos.Y - minVertex.Y) / sizeY);
                     }
-                    else if (AbsValue(n.Y) >= AbsValue(n.Z) && Math.Abs(n.Y) >= Math.Abs(n.X))
+                    else if (Math.Abs(n.Y) >= Math.Abs(n.Z) && Math.Abs(n.Y) >= Math.Abs(n.X))
                     {
                         u = n.Y / Math.Abs(n.Y) * ((pos.X - minVertex.X) / sizeX);
                         v = -((pos.Z - minVertex.Z) / sizeZ);
@@ -317,17 +317,17 @@ namespace MeshTools
             if (vlstVertex.Count == 0)
                 return false;
 
-            if (GetIndexCount(FaceIndices) == 0)
+            if (FaceIndices.Count == 0)
                 return false;
 
             C3DPointList pntLst = geomobj.GetPointList();
 
-            ResizePointList(pntLst, vlstVertex.Count);
+            pntLst.SetSize(vlstVertex.Count);
 
             int i = 0;
             foreach (SVertex elem in vlstVertex)
             {
-                SetPointAt(pntLst, i++, elem.Position.X, elem.Position.Y, elem.Position.Z);
+                pntLst.SetElementAt(i++, elem.Position.X, elem.Position.Y, elem.Position.Z);
             }
 
             C3DFaceList fclt = geomobj.GetFaceList();
@@ -347,7 +347,7 @@ namespace MeshTools
 
                 if (applier != null)
                 {
-                    SetFaceMaterial(fclt, i / 3, applier.Material.GetMaterialID());
+                    fclt.SetMaterialID(i / 3, applier.Material.GetMaterialID());
                 }
 
                 i++;
@@ -356,9 +356,9 @@ namespace MeshTools
                     fclt.SetPolySize(i / 3 - 1, 3, v);
             }
 
-            CUVWChannel uvwChannel = (CUVWChannel)CreateUvwChannel(geomobj);
+            CUVWChannel uvwChannel = geomobj.CreateUVWChannel();
             CUVWPointList uvLst = uvwChannel.GetUVWPointList();
-            ResizeUvwPoints(uvLst, GetVertexCount(vlstVertex));
+            uvLst.SetSize(vlstVertex.Count);
 
             i = 0;
             foreach (var vertex in vlstVertex)
@@ -368,7 +368,7 @@ namespace MeshTools
             }
 
             CUVWFaceList uvfclt = uvwChannel.GetUVWFaceList();
-            ResizeUvwFaces(uvfclt, FaceIndices.Count / 3);
+            uvfclt.SetSize(FaceIndices.Count / 3);
 
             i = 0;
             // There is exactly one UV per vertex, so UV faces reuse the same vertex indices as the
@@ -383,55 +383,6 @@ namespace MeshTools
             }
 
             return true;
-        }
-
-        /// <summary>
-        /// These helpers cast their object argument to the concrete type. Passing any other type
-        /// throws InvalidCastException.
-        /// </summary>
-        internal static int GetVertexCount(object list)
-        {
-            return ((List<SVertex>)list).Count;
-        }
-
-        internal static float AbsValue(float value)
-        {
-            return Math.Abs(value);
-        }
-
-        internal static int GetIndexCount(object list)
-        {
-            return ((List<uint>)list).Count;
-        }
-
-        internal static void ResizePointList(object pointList, int size)
-        {
-            ((C3DPointList)pointList).SetSize(size);
-        }
-
-        internal static void SetPointAt(object pointList, int index, float x, float y, float z)
-        {
-            ((C3DPointList)pointList).SetElementAt(index, x, y, z);
-        }
-
-        internal static void SetFaceMaterial(object faceList, int index, int materialId)
-        {
-            ((C3DFaceList)faceList).SetMaterialID(index, materialId);
-        }
-
-        internal static object CreateUvwChannel(object geom)
-        {
-            return ((C3DGeomObject)geom).CreateUVWChannel();
-        }
-
-        internal static void ResizeUvwPoints(object pointList, int size)
-        {
-            ((CUVWPointList)pointList).SetSize(size);
-        }
-
-        internal static void ResizeUvwFaces(object faceList, int size)
-        {
-            ((CUVWFaceList)faceList).SetSize(size);
         }
     }
 }

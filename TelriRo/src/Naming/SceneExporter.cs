@@ -41,13 +41,13 @@ namespace Naming
         private List<NodeEntry> filterDefinitions;
 
         // Output file path
-        private string name;
+        private string outputPath;
 
         // Material processors
-        private Dictionary<string, MaterialApplier> revitMaterialIDToNodePtrMap;
+        private Dictionary<string, MaterialApplier> processors;
 
-        // Textures by material
-        Dictionary<string, List<UvMapper>> revitIDToSceneObjectIDMap;
+        // Meshes cached by family symbol
+        Dictionary<string, List<UvMapper>> meshesBySymbol;
 
         // Metadata key/value pairs
         private Dictionary<string, string> metadata;
@@ -62,7 +62,7 @@ namespace Naming
             keyToFilterDefinitionMap = new Dictionary<string, NodeEntry>();
             filterDefinitions = new List<NodeEntry>();
             SetProcessors(new Dictionary<string, MaterialApplier>());
-            SetTexturesByMaterial(new Dictionary<string, List<UvMapper>>());
+            SetMeshesBySymbol(new Dictionary<string, List<UvMapper>>());
             SetMetadata(new Dictionary<string, string>());
             sceneBuilder = new SceneBuilder(this, string.Empty, Path.GetFileNameWithoutExtension(path));
         }
@@ -72,42 +72,42 @@ namespace Naming
         /// </summary>
         internal string GetOutputPath()
         {
-            return name;
+            return outputPath;
         }
         /// <summary>
         /// Define output file path
         /// </summary>
         internal void SetOutputPath(string value)
         {
-            name = value;
+            outputPath = value;
         }
         /// <summary>
         /// Return material processors
         /// </summary>
         internal Dictionary<string, MaterialApplier> GetProcessors()
         {
-            return revitMaterialIDToNodePtrMap;
+            return processors;
         }
         /// <summary>
         /// Set material processors
         /// </summary>
         internal void SetProcessors(Dictionary<string, MaterialApplier> mp)
         {
-            revitMaterialIDToNodePtrMap = mp;
+            processors = mp;
         }
         /// <summary>
-        /// Return textures by material
+        /// Return meshes cached by family symbol
         /// </summary>
-        internal Dictionary<string, List<UvMapper>> GetTexturesByMaterial()
+        internal Dictionary<string, List<UvMapper>> GetMeshesBySymbol()
         {
-            return revitIDToSceneObjectIDMap;
+            return meshesBySymbol;
         }
         /// <summary>
-        /// Set textures by material
+        /// Set meshes cached by family symbol
         /// </summary>
-        internal void SetTexturesByMaterial(Dictionary<string, List<UvMapper>> mp)
+        internal void SetMeshesBySymbol(Dictionary<string, List<UvMapper>> mp)
         {
-            revitIDToSceneObjectIDMap = mp;
+            meshesBySymbol = mp;
         }
         /// <summary>
         /// Return current export context
@@ -150,10 +150,10 @@ namespace Naming
         internal bool Export(
             bool exportAsEmbedded, 
             ExportSettings.CollapseStrategy collapseMode, 
-            bool noCatalogText, 
-            bool exportEmptyNodes)
+            bool exportVegetation, 
+            bool convertToDummy)
         {
-            return ExportScene(GetOutputPath(), exportAsEmbedded, collapseMode, noCatalogText, exportEmptyNodes);
+            return ExportScene(GetOutputPath(), exportAsEmbedded, collapseMode, exportVegetation, convertToDummy);
         }
 
         internal int RegisterNode(string filterName, string filterValue)
@@ -202,8 +202,8 @@ namespace Naming
             string fileName,
             bool exportAsEmbedded,
             ExportSettings.CollapseStrategy collapseMode,
-            bool noCatalogText,
-            bool exportEmptyNodes)
+            bool exportVegetation,
+            bool convertToDummy)
         {
             bool res = false;
 
@@ -216,16 +216,16 @@ namespace Naming
 
             // Materials and vegetation have to be applied before the scene is taken and collapsed,
             // because collapsing merges geometry by material and filter.
-            PostProcessMaterials(collapseMode == ExportSettings.CollapseStrategy.CollapseByNode, noCatalogText, exportEmptyNodes);
+            PostProcessMaterials(collapseMode == ExportSettings.CollapseStrategy.CollapseByNode, exportVegetation, convertToDummy);
 
             C3DIo file = new C3DIo(fileName, default(C3DIo.FileParserFlags));
             CSceneExportOptions exportOptions = new CSceneExportOptions(default(CSceneExportOptions.SceneExportFlags));
 
             exportOptions.SetEmbeddedCustomData(exportAsEmbedded);
             C3DScene scene = GetExportContext().Scene();
-            // The scene is collapsed and saved only when plants are not yet resolved; otherwise
+            // The scene is collapsed and saved only when it holds something to export; otherwise
             // nothing is written and the method returns false.
-            if (!GetExportContext().ArePlantsResolved())
+            if (!GetExportContext().IsEmpty())
             {
                 if (collapseMode == ExportSettings.CollapseStrategy.CollapseAll)
                 {
@@ -309,8 +309,8 @@ namespace Naming
 
         private void PostProcessMaterials(
            bool collapseByNode,
-           bool noCatalogText,
-           bool exportEmptyNodes)
+           bool exportVegetation,
+           bool convertToDummy)
         {
             //  Process all materials
             foreach (var item in GetProcessors().Values)
@@ -321,7 +321,7 @@ namespace Naming
 
             // The CollapseByNode flag is passed here because vegetation placement depends on
             // whether nodes are later collapsed one by one.
-            GetExportContext().BuildVegetation(this, noCatalogText, collapseByNode, exportEmptyNodes);
+            GetExportContext().BuildVegetation(this, exportVegetation, collapseByNode, convertToDummy);
         }
         #endregion
     }

@@ -15,9 +15,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using TelriRo.Export.Revit;
-using wxs97xoRSKxAWeX4Po;
-using Atom = Autodesk.Revit.UI.Selection.SelElementSet;
-using SceneNode = wxs97xoRSKxAWeX4Po.ExportNode;
+using SceneNode = SceneGeneration.ExportNode;
 
 
 namespace SceneExport
@@ -27,18 +25,18 @@ namespace SceneExport
         internal Action<float> ProgressReported;
         bool m_Cancel = false;
         int m_Step = 0;
-        ElementId m_DetailLevel = ElementId.InvalidElementId;
-        ElementId m_SelectedId = ElementId.InvalidElementId;
-        ElementId m_ExcludedMaterialId;
+        ElementId m_IncludedId = ElementId.InvalidElementId;
+        ElementId m_SkippedId = ElementId.InvalidElementId;
+        ElementId m_CachedSymbolId;
         Dictionary<int, string> m_idStrMap;
         ElementId m_FaceMaterialId;
-        MaterialApplier m_Geom;
+        MaterialApplier m_Material;
         Stack<Document> m_DocumentStack;
         Stack<ElementId> m_NodeStack;
         Stack<SceneNode> m_SceneNodeStack;
         Stack<Transform> m_Transforms;
         Stack<Dictionary<string, UvMapper>> m_GeometryStack;
-        Stack<Atom> m_SelectionStack;
+        Stack<SelElementSet> m_SelectionStack;
 
         int m_TotalStep = 0;
         CultureInfo m_HostCulture;
@@ -59,13 +57,13 @@ namespace SceneExport
 
         ExportSettings m_ExportSettings;
 
-        bool m_IsTransparent;
-        bool m_IsPerspective;
+        bool m_IsLeaf;
+        bool m_IsPlanting;
 
-        Category m_ExlcudedCategory;
+        Category m_PlantingCategory;
         Dictionary<string, string> m_docSceneMap;
 
-        internal SceneExportContext(Autodesk.Revit.ApplicationServices.Application app, SceneExporter man, UIDocument uidoc, SceneBuilder te, Document doc, ExportSettings settings)
+        internal SceneExportContext(Autodesk.Revit.ApplicationServices.Application app, SceneExporter sceneExporter, UIDocument uidoc, SceneBuilder sceneBuilder, Document doc, ExportSettings settings)
         {
             m_idStrMap      = new Dictionary<int, string>();
             m_FaceMaterialId= ElementId.InvalidElementId;
@@ -74,12 +72,12 @@ namespace SceneExport
             m_SceneNodeStack = new Stack<SceneNode>();
             m_Transforms    = new Stack<Transform>();
             m_GeometryStack = new Stack<Dictionary<string, UvMapper>>();
-            m_SelectionStack = new Stack<Atom>();
+            m_SelectionStack = new Stack<SelElementSet>();
             m_AppearanceAssets = new Dictionary<string, Autodesk.Revit.Utility.Asset>();
             m_docSceneMap   = new Dictionary<string, string>();
 
             m_Doc           = doc;
-            m_Scene         = man;
+            m_Scene         = sceneExporter;
             m_ExportSettings= settings;
             m_UIDoc         = uidoc;
 
@@ -107,7 +105,7 @@ namespace SceneExport
             m_SceneNodeStack.Push(sceneNode);
             sceneNode.SetIsSelected(true);
             m_GeometryStack.Push(new Dictionary<string, UvMapper>());
-            m_ExlcudedCategory = doc.Settings.Categories.get_Item(BuiltInCategory.OST_Planting);
+            m_PlantingCategory = doc.Settings.Categories.get_Item(BuiltInCategory.OST_Planting);
         }
 
         private ElementId NodeId()
@@ -119,7 +117,7 @@ namespace SceneExport
             return m_NodeStack.Peek();
         }
 
-        private Element SelectedElement()
+        private Element CurrentElement()
         {
             var doc = m_DocumentStack.Peek();
             return doc.GetElement(NodeId());
@@ -199,7 +197,7 @@ namespace SceneExport
             MaterialLibraryExport.MaterialLibraryHelper.PopulateExcludedCategories(m_DocumentStack.Peek().ActiveView);
             // The host document's selection sits at the bottom of the selection stack. OnLinkBegin
             // pushes a selection for each linked document on top of it.
-            Atom item = m_UIDoc.Selection.Elements;
+            SelElementSet item = m_UIDoc.Selection.Elements;
             m_SelectionStack.Push(item);
             System.Collections.Generic.IList<Autodesk.Revit.DB.Element> list = filteredElement.ToElements();
             // Bitwise OR with 1 keeps the total odd and never zero, so the progress division in
@@ -218,35 +216,35 @@ namespace SceneExport
             {
                 return;
             }
-            // A non-invalid m_SelectedId means the walk is inside a skipped element, so none of
+            // A non-invalid m_SkippedId means the walk is inside a skipped element, so none of
             // its geometry is collected.
-            if (this.m_SelectedId != ElementId.InvalidElementId)
+            if (this.m_SkippedId != ElementId.InvalidElementId)
             {
                 return;
             }
             // A non-null value means the current instance reuses mesh templates cached for its
             // symbol. Collecting its polymesh again would duplicate geometry.
-            if(this.m_ExcludedMaterialId != null)
+            if(this.m_CachedSymbolId != null)
             {
                 return;
             }
-            Dictionary<string, UvMapper> lstlistSelectionNodectionNode = m_GeometryStack.Peek();
-            UvMapper listSelectionNode2;
+            Dictionary<string, UvMapper> meshes = m_GeometryStack.Peek();
+            UvMapper mesh;
             // Meshes are grouped per material within the current element or instance, so all faces
             // with the same material append to one UvMapper.
-            if(!lstlistSelectionNodectionNode.ContainsKey(m_FaceMaterialId.ToString()))
+            if(!meshes.ContainsKey(m_FaceMaterialId.ToString()))
             {
-                listSelectionNode2 = new UvMapper(m_Scene, "geom-" + node.GetHashCode().ToString(), "Mesh");
-                listSelectionNode2.MaterialKey = m_FaceMaterialId.ToString();
-                lstlistSelectionNodectionNode[m_FaceMaterialId.ToString()] = listSelectionNode2;
+                mesh = new UvMapper(m_Scene, "geom-" + node.GetHashCode().ToString(), "Mesh");
+                mesh.MaterialKey = m_FaceMaterialId.ToString();
+                meshes[m_FaceMaterialId.ToString()] = mesh;
             }
-            listSelectionNode2 = lstlistSelectionNodectionNode[this.m_FaceMaterialId.ToString()];
+            mesh = meshes[this.m_FaceMaterialId.ToString()];
             // Vertices already in the mesh become the offset for this polymesh's facet indices.
             // For example, with 100 existing vertices, facet (0,1,2) is stored as (100,101,102).
-            uint item2 = (uint)listSelectionNode2.vlstVertex.Count;
+            uint item2 = (uint)mesh.vlstVertex.Count;
             // Capacity is grown once for the incoming points, so the list does not reallocate
             // repeatedly inside the loop.
-            listSelectionNode2.vlstVertex.Capacity = listSelectionNode2.vlstVertex.Count + node.NumberOfPoints;
+            mesh.vlstVertex.Capacity = mesh.vlstVertex.Count + node.NumberOfPoints;
             int num = 0;
             while (num < node.NumberOfPoints)
             {
@@ -258,12 +256,12 @@ namespace SceneExport
                 if (node.NumberOfUVs > 0)
                 {
                     Autodesk.Revit.DB.UV uv2 = node.GetUV(num);
-                    if (this.m_Geom != null)
+                    if (this.m_Material != null)
                     {
                         // UVs are multiplied by the two scale factors that OnMaterial stored in
-                        // Glossiness and Shininess from the texture lookup. Without a
+                        // ScaleU and ScaleV from the texture lookup. Without a
                         // MaterialApplier the raw UVs are kept.
-                        uv = new Vector2((float)uv2.U * this.m_Geom.Glossiness, (float)uv2.V * this.m_Geom.Shininess);
+                        uv = new Vector2((float)uv2.U * this.m_Material.ScaleU, (float)uv2.V * this.m_Material.ScaleV);
                     }
                     else
                     {
@@ -271,10 +269,10 @@ namespace SceneExport
                     }
                 }
                 SVertex item = new SVertex(position, normal, uv);
-                listSelectionNode2.vlstVertex.Add(item);
+                mesh.vlstVertex.Add(item);
                 num++;
             }
-            listSelectionNode2.FaceIndices.Capacity = listSelectionNode2.FaceIndices.Count + node.NumberOfFacets * 3;
+            mesh.FaceIndices.Capacity = mesh.FaceIndices.Count + node.NumberOfFacets * 3;
             int i = 0;          
             while (i < node.NumberOfFacets)
             {
@@ -285,16 +283,16 @@ namespace SceneExport
                 num2 += item2;
                 num3 += item2;
                 num4 += item2;
-                listSelectionNode2.FaceIndices.Add(num2);
-                listSelectionNode2.FaceIndices.Add(num3);
-                listSelectionNode2.FaceIndices.Add(num4);
+                mesh.FaceIndices.Add(num2);
+                mesh.FaceIndices.Add(num3);
+                mesh.FaceIndices.Add(num4);
                 i++;
             }
         }
 
-        private string GetMaterialName()
+        private string GetElementName()
         {
-            Element element = SelectedElement();
+            Element element = CurrentElement();
             if (element != null)
             {
                 return element.Name;
@@ -306,13 +304,13 @@ namespace SceneExport
         {
             // Both values are reset first, so a skipped element or a non-Material id never leaves
             // the previous face material active for the next polymesh.
-            m_Geom = null;
+            m_Material = null;
             m_FaceMaterialId = ElementId.InvalidElementId;
             if (SceneNode() == null)
             {
                 return;
             }
-            if (m_SelectedId != ElementId.InvalidElementId)
+            if (m_SkippedId != ElementId.InvalidElementId)
             {
                 return;
             }
@@ -321,7 +319,7 @@ namespace SceneExport
             string hashCode = m_FaceMaterialId.ToString();
             // Materials are cached by id string across the whole export. A hit reuses the existing
             // MaterialApplier and skips rebuilding the color and texture.
-            if (m_Scene.GetProcessors().TryGetValue(hashCode, out m_Geom))
+            if (m_Scene.GetProcessors().TryGetValue(hashCode, out m_Material))
             {
                 return;
             }
@@ -330,18 +328,18 @@ namespace SceneExport
             {
                 return;
             }
-            m_Geom = new MaterialApplier(m_Scene, hashCode, material2.Name);
+            m_Material = new MaterialApplier(m_Scene, hashCode, material2.Name);
             if (material2.Color.IsValid)
             {
-                m_Geom.DiffuseColor = new Color3(material2.Color.Red, material2.Color.Green, material2.Color.Blue);
+                m_Material.DiffuseColor = new Color3(material2.Color.Red, material2.Color.Green, material2.Color.Blue);
             }
             else
             {
-                m_Geom.DiffuseColor = default(Color3);
+                m_Material.DiffuseColor = default(Color3);
             }
             // Revit transparency is 0..100, so opacity is 1 - transparency/100. For example, 30
             // gives 0.7, and 0 gives fully opaque 1.0.
-            m_Geom.Opacity = 0.01f * (100 - material2.Transparency);
+            m_Material.Opacity = 0.01f * (100 - material2.Transparency);
 
             Autodesk.Revit.Utility.Asset renderingAsset = null;
             Autodesk.Revit.DB.AppearanceAssetElement appearanceAssetElement = m_DocumentStack.Peek().GetElement(material2.AppearanceAssetId) as Autodesk.Revit.DB.AppearanceAssetElement;
@@ -351,37 +349,37 @@ namespace SceneExport
             }
             if (m_ExporterRef != null && renderingAsset != null)
             {
-                Color3 color = m_Geom.DiffuseColor;
-                float unk1 = 0;
-                float unk2 = 0;
+                Color3 color = m_Material.DiffuseColor;
+                float scaleU = 0;
+                float scaleV = 0;
 
-                string text3 = MaterialLibraryExport.MaterialLibraryHelper.GetTexturePathAndScale(renderingAsset, m_ExporterRef.OutputFolder, ref color, out unk1, out unk2);
+                string texturePath = MaterialLibraryExport.MaterialLibraryHelper.GetTexturePathAndScale(renderingAsset, m_ExporterRef.OutputFolder, ref color, out scaleU, out scaleV);
                 // An empty texture path from the document's rendering asset triggers a retry with
                 // the application appearance asset of the same name, which was collected in the
                 // constructor.
-                if (text3 == string.Empty && m_AppearanceAssets.TryGetValue(renderingAsset.Name, out renderingAsset))
+                if (texturePath == string.Empty && m_AppearanceAssets.TryGetValue(renderingAsset.Name, out renderingAsset))
                 {
-                    text3 = MaterialLibraryExport.MaterialLibraryHelper.GetTexturePathAndScale(renderingAsset, m_ExporterRef.OutputFolder, ref color, out unk1, out unk2);
+                    texturePath = MaterialLibraryExport.MaterialLibraryHelper.GetTexturePathAndScale(renderingAsset, m_ExporterRef.OutputFolder, ref color, out scaleU, out scaleV);
                 }
                 // The color may have been changed by the texture lookup through the ref parameter,
                 // so it is written back whether or not a texture was found.
-                m_Geom.DiffuseColor = color;
-                if (text3 != string.Empty)
+                m_Material.DiffuseColor = color;
+                if (texturePath != string.Empty)
                 {
                     // The texture key is derived from the path's hash, and AddMetadataOnce
                     // registers each key a single time. Materials that share a texture file
                     // therefore share one entry.
-                    string textureName = "img-" + text3.GetHashCode().ToString();
+                    string textureName = "img-" + texturePath.GetHashCode().ToString();
                     DirectoryInfo directoryInfo = new DirectoryInfo(m_ExporterRef.OutputFolder);
-                    m_Scene.AddMetadataOnce(textureName, directoryInfo.Name + "\\" + System.IO.Path.GetFileName(text3));
-                    m_Geom.MaterialKey = textureName;
-                    m_Geom.Glossiness = unk1;
-                    m_Geom.Shininess = unk2;
+                    m_Scene.AddMetadataOnce(textureName, directoryInfo.Name + "\\" + System.IO.Path.GetFileName(texturePath));
+                    m_Material.MaterialKey = textureName;
+                    m_Material.ScaleU = scaleU;
+                    m_Material.ScaleV = scaleV;
                 }
             }
             // The material is stored under its id even when no rendering asset exists, so later
             // faces with this material hit the cache.
-            m_Scene.GetProcessors()[hashCode] = m_Geom;
+            m_Scene.GetProcessors()[hashCode] = m_Material;
         }
 
         private string GetMaterialName(ElementId materialId)
@@ -451,46 +449,46 @@ namespace SceneExport
             SelElementSet selElementSet = m_SelectionStack.Peek();
             Element element = m_DocumentStack.Peek().GetElement(elementId);
 
-            m_IsTransparent = m_ExportSettings.convertToDummy;
-            // Planting elements are flagged as leaf nodes with geometry whatever convertToDummy
-            // says. All other elements take the convertToDummy setting, with the geometry flag
+            m_IsLeaf = m_ExportSettings.ConvertToDummy;
+            // Planting elements are flagged as leaf nodes with geometry whatever ConvertToDummy
+            // says. All other elements take the ConvertToDummy setting, with the geometry flag
             // cleared.
-            if (element.Category != null && element.Category.Id.IntegerValue == m_ExlcudedCategory.Id.IntegerValue)
+            if (element.Category != null && element.Category.Id.IntegerValue == m_PlantingCategory.Id.IntegerValue)
             {
-                m_IsTransparent = true;
-                m_IsPerspective = true;
+                m_IsLeaf = true;
+                m_IsPlanting = true;
             }
             else
             {
-                m_IsPerspective = false;
+                m_IsPlanting = false;
             }
 
             bool skip = false;
-            // Selection filtering applies only at the outermost included level. Once m_DetailLevel
+            // Selection filtering applies only at the outermost included level. Once m_IncludedId
             // is set, nested elements are accepted without checking the selection again.
-            if (m_ExportSettings.ExportContent == ExportSettings.ExportContentKind.Selection && m_DetailLevel == ElementId.InvalidElementId && !selElementSet.Contains(element))
+            if (m_ExportSettings.ExportContent == ExportSettings.ExportContentKind.Selection && m_IncludedId == ElementId.InvalidElementId && !selElementSet.Contains(element))
             {
                 // An unselected element is still kept if it belongs to a group that is selected.
                 skip = element.GroupId == ElementId.InvalidElementId || !selElementSet.Contains(m_DocumentStack.Peek().GetElement(element.GroupId));
             }
             if (!skip)
             {
-                if (m_DetailLevel == ElementId.InvalidElementId)
+                if (m_IncludedId == ElementId.InvalidElementId)
                 {
                     // This records the outermost element that passed the selection test, so its
                     // nested elements are included. OnElementEnd clears it when that same element
                     // ends.
-                    m_DetailLevel = elementId;
+                    m_IncludedId = elementId;
                 }
                 skip = MaterialLibraryExport.MaterialLibraryHelper.ShouldSkipElement(m_DocumentStack.Peek(), element, m_Doc.ActiveView, m_ExportSettings);
             }
             if (skip)
             {
-                if (m_SelectedId == ElementId.InvalidElementId)
+                if (m_SkippedId == ElementId.InvalidElementId)
                 {
                     // Only the first skipped element is recorded. Everything inside it stays
                     // skipped until OnElementEnd for that id clears the mark.
-                    m_SelectedId = elementId;
+                    m_SkippedId = elementId;
                 }
                 // A null scene node keeps the stack depth matched while marking the subtree as
                 // skipped. OnPolymesh and OnMaterial check for that null.
@@ -501,15 +499,15 @@ namespace SceneExport
 
             // The node is keyed by the element's hash code and named after the element, with the
             // current scene node as its parent.
-            SceneNode listSelectionNode = m_Scene.GetExportContext().AddPlant(SelectedElement().GetHashCode().ToString(), GetMaterialName(), SceneNode());
-            m_SceneNodeStack.Push(listSelectionNode);
+            SceneNode exportNode = m_Scene.GetExportContext().AddPlant(CurrentElement().GetHashCode().ToString(), GetElementName(), SceneNode());
+            m_SceneNodeStack.Push(exportNode);
             m_GeometryStack.Push(new Dictionary<string, UvMapper>());
-            listSelectionNode.SetCustomDataValue(customData);
-            listSelectionNode.SetColorIndex(colorIndex);
-            listSelectionNode.SetLayerIndex(layerIndex);
-            listSelectionNode.SetNodeIndex(nodeIndex);
-            listSelectionNode.SetIsLeaf(m_IsTransparent);
-            listSelectionNode.SetHasGeometry(m_IsPerspective);
+            exportNode.SetCustomDataValue(customData);
+            exportNode.SetColorIndex(colorIndex);
+            exportNode.SetLayerIndex(layerIndex);
+            exportNode.SetNodeIndex(nodeIndex);
+            exportNode.SetIsLeaf(m_IsLeaf);
+            exportNode.SetHasGeometry(m_IsPlanting);
             // The transform on top of the stack at this point is the link's or the base point
             // transform, and it becomes the element node's local transform.
             Matrix matrix = MaterialLibraryExport.MaterialLibraryHelper.TransformToMatrix(m_Transforms.Peek());
@@ -586,17 +584,17 @@ namespace SceneExport
             return RenderNodeAction.Proceed;
         }
 
-        public void OnElementEnd(ElementId editMode)
+        public void OnElementEnd(ElementId elementId)
         {
             // Leaving the element that started a skip, or the outermost selected element, clears
             // that mark so the next sibling is evaluated again.
-            if (editMode == m_SelectedId)
+            if (elementId == m_SkippedId)
             {
-                m_SelectedId = ElementId.InvalidElementId;
+                m_SkippedId = ElementId.InvalidElementId;
             }
-            if (m_DetailLevel == editMode)
+            if (m_IncludedId == elementId)
             {
-                m_DetailLevel = ElementId.InvalidElementId;
+                m_IncludedId = ElementId.InvalidElementId;
             }
             Dictionary<string, UvMapper> dictionary = m_GeometryStack.Peek();
             if (SceneNode() != null)
@@ -618,7 +616,7 @@ namespace SceneExport
             m_GeometryStack.Pop();
             // Clearing the mark ensures that mesh reuse from an instance never carries over into
             // the next element.
-            m_ExcludedMaterialId = null;
+            m_CachedSymbolId = null;
         }
         public RenderNodeAction OnFaceBegin(FaceNode node)
         {
@@ -631,16 +629,16 @@ namespace SceneExport
         {
             // OnInstanceEnd returns early under the same condition, so no transform or scene node
             // is pushed or popped for skipped content.
-            if (m_SelectedId != ElementId.InvalidElementId)
+            if (m_SkippedId != ElementId.InvalidElementId)
             {
                 return RenderNodeAction.Proceed;
             }
-            if (SelectedElement() is Autodesk.Revit.DB.FamilyInstance && m_ExportSettings.convertToDummy)
+            if (CurrentElement() is Autodesk.Revit.DB.FamilyInstance && m_ExportSettings.ConvertToDummy)
             {
-                LocationPoint locationPoint = SelectedElement().Location as LocationPoint;
+                LocationPoint locationPoint = CurrentElement().Location as LocationPoint;
                 if (locationPoint != null)
                 {
-                    Autodesk.Revit.DB.FamilyInstance familyInstance = SelectedElement() as Autodesk.Revit.DB.FamilyInstance;
+                    Autodesk.Revit.DB.FamilyInstance familyInstance = CurrentElement() as Autodesk.Revit.DB.FamilyInstance;
                     Transform transform;
                     if (!familyInstance.Mirrored)
                     {
@@ -648,7 +646,7 @@ namespace SceneExport
                     }
                     else
                     {
-                        // Mirrored instances get an extra half turn about Z. When convertToDummy
+                        // Mirrored instances get an extra half turn about Z. When ConvertToDummy
                         // is on, the placement is rebuilt from the location point instead of the
                         // instance transform.
                         transform = Transform.CreateRotation(XYZ.BasisZ, locationPoint.Rotation + Math.PI);
@@ -667,17 +665,17 @@ namespace SceneExport
             }
 
             SceneNode sceneNode = SceneNode();
-            SceneNode listSelectionNode = m_Scene.GetExportContext().AddPlant(SelectedElement().GetHashCode().ToString(), node.NodeName, sceneNode);
+            SceneNode exportNode = m_Scene.GetExportContext().AddPlant(CurrentElement().GetHashCode().ToString(), node.NodeName, sceneNode);
             // The instance node inherits the grouping indices and custom data of its parent
             // element node.
-            listSelectionNode.SetCustomDataValue(sceneNode.GetCustomDataValue());
-            listSelectionNode.SetColorIndex(sceneNode.GetColorIndex());
-            listSelectionNode.SetNodeIndex(sceneNode.GetNodeIndex());
-            listSelectionNode.SetLayerIndex(sceneNode.GetLayerIndex());
-            listSelectionNode.SetIsLeaf(m_IsTransparent);
-            listSelectionNode.SetHasGeometry(m_IsPerspective);
+            exportNode.SetCustomDataValue(sceneNode.GetCustomDataValue());
+            exportNode.SetColorIndex(sceneNode.GetColorIndex());
+            exportNode.SetNodeIndex(sceneNode.GetNodeIndex());
+            exportNode.SetLayerIndex(sceneNode.GetLayerIndex());
+            exportNode.SetIsLeaf(m_IsLeaf);
+            exportNode.SetHasGeometry(m_IsPlanting);
 
-            m_SceneNodeStack.Push(listSelectionNode);
+            m_SceneNodeStack.Push(exportNode);
             m_GeometryStack.Push(new Dictionary<string, UvMapper>());
             Transform transformPrevious = m_Transforms.Peek();
             Matrix matrix = MaterialLibraryExport.MaterialLibraryHelper.TransformToMatrix(transformPrevious);
@@ -686,15 +684,15 @@ namespace SceneExport
             // When meshes for this symbol are already cached, the instance takes them and the mark
             // stays set, so OnPolymesh ignores its geometry. Otherwise the mark is cleared, so
             // geometry is collected and later cached in OnInstanceEnd.
-            m_ExcludedMaterialId = node.GetSymbolId();
-            if (m_Scene.GetTexturesByMaterial().ContainsKey("geom-" + m_ExcludedMaterialId.ToString()))
+            m_CachedSymbolId = node.GetSymbolId();
+            if (m_Scene.GetMeshesBySymbol().ContainsKey("geom-" + m_CachedSymbolId.ToString()))
             {
-                List<UvMapper> list = m_Scene.GetTexturesByMaterial()["geom-" + m_ExcludedMaterialId.ToString()];
+                List<UvMapper> list = m_Scene.GetMeshesBySymbol()["geom-" + m_CachedSymbolId.ToString()];
                 SceneNode().SetMeshTemplates(list);
             }
             else
             {
-                m_ExcludedMaterialId = null;
+                m_CachedSymbolId = null;
             }
 
             return RenderNodeAction.Proceed;
@@ -702,7 +700,7 @@ namespace SceneExport
 
         public void OnInstanceEnd(InstanceNode node)
         {
-            if (m_SelectedId != ElementId.InvalidElementId)
+            if (m_SkippedId != ElementId.InvalidElementId)
             {
                 return;
             }
@@ -717,13 +715,13 @@ namespace SceneExport
                     SceneNode().GetMeshTemplates().Add(current.Value);
                 }
                 dictionary.Clear();
-                if (m_ExcludedMaterialId == null)
+                if (m_CachedSymbolId == null)
                 {
-                    m_ExcludedMaterialId = node.GetSymbolId();
-                    m_Scene.GetTexturesByMaterial()["geom-" + m_ExcludedMaterialId.ToString()] = SceneNode().GetMeshTemplates();
+                    m_CachedSymbolId = node.GetSymbolId();
+                    m_Scene.GetMeshesBySymbol()["geom-" + m_CachedSymbolId.ToString()] = SceneNode().GetMeshTemplates();
                 }
             }
-            m_ExcludedMaterialId = null;
+            m_CachedSymbolId = null;
             m_Transforms.Pop();
             m_SceneNodeStack.Pop();
             m_GeometryStack.Pop();
@@ -733,7 +731,7 @@ namespace SceneExport
         public RenderNodeAction OnLinkBegin(LinkNode node)
         {
             // OnLinkEnd checks the same setting, so a skipped link pushes and pops nothing.
-            if (!m_ExportSettings.GetIsExportEnabled())
+            if (!m_ExportSettings.GetIncludeLinkedFiles())
             {
                 return RenderNodeAction.Skip;
             }
@@ -749,9 +747,9 @@ namespace SceneExport
                 {
                     m_docSceneMap.Add(document.PathName, str);
                 }
-                SceneNode listSelectionNode = m_Scene.GetExportContext().AddPlant(document.GetHashCode().ToString(), str, null);
-                m_SceneNodeStack.Push(listSelectionNode);
-                listSelectionNode.SetIsSelected(true);
+                SceneNode exportNode = m_Scene.GetExportContext().AddPlant(document.GetHashCode().ToString(), str, null);
+                m_SceneNodeStack.Push(exportNode);
+                exportNode.SetIsSelected(true);
                 m_GeometryStack.Push(new Dictionary<string, UvMapper>());
                 FilteredElementCollector filteredElement;
                 if (document.ActiveView != null)
@@ -784,9 +782,9 @@ namespace SceneExport
                         // are exported.
                         if (revitLinkInstance.GetTypeId() == node.GetSymbolId())
                         {
-                            if (m_DetailLevel == ElementId.InvalidElementId)
+                            if (m_IncludedId == ElementId.InvalidElementId)
                             {
-                                m_DetailLevel = node.GetSymbolId();
+                                m_IncludedId = node.GetSymbolId();
                             }
                             break;
                         }
@@ -806,13 +804,13 @@ namespace SceneExport
 
         public void OnLinkEnd(LinkNode node)
         {
-            if (!m_ExportSettings.GetIsExportEnabled())
+            if (!m_ExportSettings.GetIncludeLinkedFiles())
             {
                 return;
             }
-            if (m_DetailLevel == node.GetSymbolId())
+            if (m_IncludedId == node.GetSymbolId())
             {
-                m_DetailLevel = ElementId.InvalidElementId;
+                m_IncludedId = ElementId.InvalidElementId;
             }
             m_Transforms.Pop();
             if (node.GetDocument() != null)

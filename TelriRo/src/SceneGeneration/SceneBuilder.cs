@@ -9,8 +9,7 @@ using Autodesk.Revit.Attributes;
 using DalnoRo.Framework.Mootools;
 
 using Naming;
-using wxs97xoRSKxAWeX4Po;
-using PlantNode = wxs97xoRSKxAWeX4Po.ExportNode;
+using PlantNode = SceneGeneration.ExportNode;
 
 namespace SceneGeneration
 {
@@ -222,7 +221,7 @@ namespace SceneGeneration
             plantStack.Pop();
         }
 
-        internal void BuildVegetation(SceneExporter sceneExporter, bool createVegetationRoot, bool firstFlag, bool secondFlag)
+        internal void BuildVegetation(SceneExporter sceneExporter, bool createVegetationRoot, bool createGroup, bool notifyBuilder)
         {
             C3DSceneNode root = Scene().GetRoot();
             // The root is renamed on every call, so calling this again only creates another
@@ -240,7 +239,7 @@ namespace SceneGeneration
             // Only top-level plants are walked here. Children are reached through their parents.
             foreach (PlantNode plant in Plants())
             {
-                plant.BuildSceneNodes(sceneExporter, Scene(), null, firstFlag, secondFlag);
+                plant.BuildSceneNodes(sceneExporter, Scene(), null, createGroup, notifyBuilder);
             }
         }
 
@@ -257,7 +256,7 @@ namespace SceneGeneration
             return plant;
         }
 
-        internal bool ArePlantsResolved()
+        internal bool IsEmpty()
         {
             // Once any cube has been added, this reports false, whatever the plants' selection
             // state.
@@ -265,9 +264,9 @@ namespace SceneGeneration
 
             foreach (PlantNode plant in ExtraPlants())
             {
-                // Every tracked plant, nested ones included, needs a selected descendant for the
-                // result to be true. An empty list gives true.
-                if (!plant.HasSelectedDescendants()) return false;
+                // Every tracked plant, nested ones included, must be empty for the result to be
+                // true. An empty list gives true.
+                if (!plant.IsEmpty()) return false;
             }
             return true;
         }

@@ -6,15 +6,15 @@ namespace TelriRo.Export.Revit
     public partial class ExportSettings
     {
         /// <summary>
-        /// Read only through GetIsExportEnabled and SetIsExportEnabled, which add no checks, so any
-        /// value passes straight through.
+        /// Read only through GetIncludeLinkedFiles and SetIncludeLinkedFiles, which add no checks,
+        /// so any value passes straight through.
         /// </summary>
-        private bool isExportEnabled;
+        private bool includeLinkedFiles;
         /// <summary>
         /// Stored with no check against CollapseMode; nothing in this class keeps the two
         /// consistent.
         /// </summary>
-        private bool isSceneCollapsed;
+        private bool exportVegetation;
         /// <summary>
         /// Holds its default enum value until SetExportMode is called, because no constructor sets
         /// it.
@@ -42,31 +42,31 @@ namespace TelriRo.Export.Revit
         internal CollapseStrategy CollapseMode { get; set; }
 
         /// <summary>
-        /// Lower-case name kept as is; other code refers to it by this exact name.
+        /// Every element becomes a hidden box
         /// </summary>
-        internal bool convertToDummy { get; set; }
+        internal bool ConvertToDummy { get; set; }
 
         /// <summary>
-        /// Returns the stored flag unchanged, which is false until SetIsExportEnabled is called.
+        /// Returns the stored flag unchanged, which is false until SetIncludeLinkedFiles is called.
         /// </summary>
-        internal bool GetIsExportEnabled()
+        internal bool GetIncludeLinkedFiles()
         {
-            return isExportEnabled;
+            return includeLinkedFiles;
         }
 
-        internal void SetIsExportEnabled(bool value)
+        internal void SetIncludeLinkedFiles(bool value)
         {
-            isExportEnabled = value;
+            includeLinkedFiles = value;
         }
 
-        internal bool GetIsSceneCollapsed()
+        internal bool GetExportVegetation()
         {
-            return isSceneCollapsed;
+            return exportVegetation;
         }
 
-        internal void SetIsSceneCollapsed(bool value)
+        internal void SetExportVegetation(bool value)
         {
-            isSceneCollapsed = value;
+            exportVegetation = value;
         }
 
         /// <summary>

@@ -232,13 +232,13 @@ namespace TelriRo.Export.Revit {
                 settingsK.SetValue("ExportTextures", ExportTextures.SelectedIndex);
                 exportSettings.ExportDetail = (ExportSettings.DetailLevel)ExportDetail.SelectedIndex;
 
-                exportSettings.convertToDummy = this.convertToDummyCheckBox.Checked;
-                settingsK.SetValue("convertToDummy", exportSettings.convertToDummy);
+                exportSettings.ConvertToDummy = this.convertToDummyCheckBox.Checked;
+                settingsK.SetValue("convertToDummy", exportSettings.ConvertToDummy);
 
-                exportSettings.SetIsExportEnabled(this.IncludeLinkedFiles.Checked);
-                settingsK.SetValue("IncludeLinkedFiles", exportSettings.GetIsExportEnabled());
-                exportSettings.SetIsSceneCollapsed(this.exportVegetationCheckBox.Checked);
-                settingsK.SetValue("exportVegetation", exportSettings.GetIsSceneCollapsed());
+                exportSettings.SetIncludeLinkedFiles(this.IncludeLinkedFiles.Checked);
+                settingsK.SetValue("IncludeLinkedFiles", exportSettings.GetIncludeLinkedFiles());
+                exportSettings.SetExportVegetation(this.exportVegetationCheckBox.Checked);
+                settingsK.SetValue("exportVegetation", exportSettings.GetExportVegetation());
                 // With the checkbox ticked, CollapseMode is disabled and the strategy is forced to
                 // Application. The registry still stores the index the user last saw in the combo
                 // box.

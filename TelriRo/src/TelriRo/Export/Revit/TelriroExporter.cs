@@ -192,19 +192,18 @@ namespace TelriRo.Export.Revit
 
                 m_exportDialog.UpdateProgress(20);
 
-                SceneExporter ifcUtils = new SceneExporter(path);
+                SceneExporter sceneExporter = new SceneExporter(path);
                    
 
 
-                View3D view = null;
-                view = m_doc.ActiveView as View3D;
+                View3D view = m_doc.ActiveView as View3D;
 
-                bool fixed_result = false;
+                bool walked = false;
                     
                 if (view != null)
                 { 
-                    fixed_result = ExportScene( ifcUtils,
-                    (SceneBuilder)ifcUtils.GetExportContext(),
+                    walked = ExportScene( sceneExporter,
+                    sceneExporter.GetExportContext(),
                     m_doc,
                     view,
                     exportData
@@ -216,16 +215,16 @@ namespace TelriRo.Export.Revit
 
                 // If the active view is not a 3D view, or the scene walk threw, no export is
                 // attempted and the result stays NothingDone.
-                if (fixed_result)
+                if (walked)
                 {
-                    if (ifcUtils.Export(exportData.ExportTextures == ExportSettings.TextureExportKind.Embedded,
+                    if (sceneExporter.Export(exportData.ExportTextures == ExportSettings.TextureExportKind.Embedded,
                                         exportData.CollapseMode,
-                                        exportData.GetIsSceneCollapsed(),
-                                        exportData.convertToDummy))
+                                        exportData.GetExportVegetation(),
+                                        exportData.ConvertToDummy))
                     {
                         result = ExportResult.AllDone;
                     }
-                    else if (ifcUtils.GetExportContext() == null || !((SceneBuilder)ifcUtils.GetExportContext()).ArePlantsResolved())
+                    else if (sceneExporter.GetExportContext() == null || !sceneExporter.GetExportContext().IsEmpty())
                     {
                         result = ExportResult.ErrorReturned;
                     }
@@ -255,8 +254,8 @@ namespace TelriRo.Export.Revit
                     Directory.Delete(OutputFolder, true);
                 }
                     
-                ifcUtils.CollectGarbage();
-                ifcUtils = null;
+                sceneExporter.CollectGarbage();
+                sceneExporter = null;
                 m_exportDialog.UpdateProgress(100);
             }
             catch(Exception ex) {
@@ -276,22 +275,22 @@ namespace TelriRo.Export.Revit
         /// Walks the view with a Revit CustomExporter into the given builder; returns false if the
         /// walk throws, true otherwise.
         /// </summary>
-        internal bool ExportScene(SceneExporter ifcUtils, SceneBuilder clearAll, Document doc, View3D exViewId, ExportSettings exportData)
+        internal bool ExportScene(SceneExporter sceneExporter, SceneBuilder sceneBuilder, Document doc, View3D view, ExportSettings exportData)
         {
-            SceneExport.SceneExportContext exporter = new SceneExport.SceneExportContext(m_application, ifcUtils, m_uidoc, clearAll, doc, exportData);
+            SceneExport.SceneExportContext context = new SceneExport.SceneExportContext(m_application, sceneExporter, m_uidoc, sceneBuilder, doc, exportData);
 
-            CustomExporter customExporter = new CustomExporter(doc, exporter);
+            CustomExporter customExporter = new CustomExporter(doc, context);
 
-            exporter.ProgressReported += OnExportProgress;
+            context.ProgressReported += OnExportProgress;
 
             try
             {
-                exporter.m_ExporterRef = this;
+                context.m_ExporterRef = this;
 
                 customExporter.IncludeFaces = false;
                 // Errors on single elements do not abort the whole walk.
                 customExporter.ShouldStopOnError = false;
-                customExporter.Export(exViewId);
+                customExporter.Export(view);
             }
             catch (Exception)
             {
@@ -301,7 +300,7 @@ namespace TelriRo.Export.Revit
             {
                 // Unsubscribed in every case so the context does not keep this command alive or
                 // report into a closed dialog.
-                exporter.ProgressReported -= OnExportProgress;
+                context.ProgressReported -= OnExportProgress;
             }
 
             return true;

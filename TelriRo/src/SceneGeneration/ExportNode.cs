@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using DalnoRo.Framework.MathLib;
 using DalnoRo.Framework.Mootools;
-using wxs97xoRSKxAWeX4Po;
 
-namespace wxs97xoRSKxAWeX4Po
+namespace SceneGeneration
 {
     internal class ExportNode
     {
@@ -25,7 +24,7 @@ namespace wxs97xoRSKxAWeX4Po
         internal ExportNode(Naming.SceneExporter exporter, string name, string displayName)
         {
             SetExporter(exporter);
-            SetName2(name);
+            SetName(name);
             SetDisplayName(displayName);
             SetLocalTransform(Matrix.Identity);
             SetMeshTemplates(new List<MeshTools.UvMapper>());
@@ -36,7 +35,7 @@ namespace wxs97xoRSKxAWeX4Po
         {
             return _name;
         }
-        internal void SetName2(string value)
+        internal void SetName(string value)
         {
             _name = value;
         }
@@ -249,7 +248,7 @@ namespace wxs97xoRSKxAWeX4Po
                             // Geometry is shared. The first template to export successfully caches
                             // its mesh, and later uses of the same template become instances of
                             // it.
-                            C3DGeomObject geometry = template.geomEnemy;
+                            C3DGeomObject geometry = template.CachedGeometry;
                             if (geometry != null)
                             {
                                 geometry = scene.CreateObjectInstance(geometry, childNode);
@@ -262,7 +261,7 @@ namespace wxs97xoRSKxAWeX4Po
                                 // value below is still set on the failed object.
                                 if (template.ExportToMesh(exporter, scene, geometry))
                                 {
-                                    template.geomEnemy = geometry;
+                                    template.CachedGeometry = geometry;
                                 }
                             }
                             geometry.SetIntCustomData(Naming.SceneExporter.FilterMask, GetCustomDataValue());
@@ -271,7 +270,7 @@ namespace wxs97xoRSKxAWeX4Po
                     else
                     {
                         MeshTools.UvMapper template = GetMeshTemplates()[0];
-                        C3DGeomObject geometry = template.geomEnemy;
+                        C3DGeomObject geometry = template.CachedGeometry;
                         if (geometry != null)
                         {
                             geometry = scene.CreateObjectInstance(geometry, node);
@@ -281,7 +280,7 @@ namespace wxs97xoRSKxAWeX4Po
                             geometry = node.Create3DGeomObject();
                             if (template.ExportToMesh(exporter, scene, geometry))
                             {
-                                template.geomEnemy = geometry;
+                                template.CachedGeometry = geometry;
                             }
                         }
                         geometry.SetIntCustomData(Naming.SceneExporter.FilterMask, GetCustomDataValue());
@@ -304,7 +303,7 @@ namespace wxs97xoRSKxAWeX4Po
         /// otherwise, including for a node with no templates and no children. A null template list
         /// is treated as empty.
         /// </summary>
-        internal bool HasSelectedDescendants()
+        internal bool IsEmpty()
         {
             if (GetMeshTemplates() != null && GetMeshTemplates().Count > 0)
             {
@@ -312,7 +311,7 @@ namespace wxs97xoRSKxAWeX4Po
             }
             foreach (ExportNode child in GetChildren())
             {
-                if (!child.HasSelectedDescendants())
+                if (!child.IsEmpty())
                 {
                     return false;
                 }

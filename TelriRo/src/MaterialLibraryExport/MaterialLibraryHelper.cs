@@ -666,16 +666,16 @@ namespace MaterialLibraryExport
 		/// </summary>
 		internal static string GetTexturePathAndScale(Asset parentAssetDescription, string projDir, ref Color3 diffuseColor, out float ScaleU, out float ScaleV)
 		{
-			string text = string.Empty;
+			string texturePath = string.Empty;
 			string result = string.Empty;
 			ScaleU = 1f;
 			ScaleV = 1f;
 			try
 			{
 				bool fromLibrary = false;
-				// This is always true here, because text was just set to empty. The whole block
-				// always runs.
-				if (text == string.Empty)
+				// This is always true here, because texturePath was just set to empty. The whole
+				// block always runs.
+				if (texturePath == string.Empty)
 				{
 					AssetPropertyString bitmap = parentAssetDescription["unifiedbitmap_Bitmap"] as AssetPropertyString;
 					if (bitmap != null)
@@ -686,40 +686,40 @@ namespace MaterialLibraryExport
 						string[] parts = bitmap.Value.Split(new char[] { '|' });
 						if (parts != null && parts.Length > 0)
 						{
-							text = parts[0];
+							texturePath = parts[0];
 						}
 						else
 						{
-							text = bitmap.Value;
+							texturePath = bitmap.Value;
 						}
 					}
 					// The fallbacks run in a fixed order: bitmap path, then VersionGUID, then
 					// AssetLibID, then UIName. Each one is tried only while no texture has been
 					// found.
-					if (text == string.Empty)
+					if (texturePath == string.Empty)
 					{
 						AssetPropertyString versionGuid = parentAssetDescription["VersionGUID"] as AssetPropertyString;
 						if (versionGuid != null && _textureMap.ContainsKey(versionGuid.Value))
 						{
-							text = _textureMap[versionGuid.Value];
+							texturePath = _textureMap[versionGuid.Value];
 							fromLibrary = true;
 						}
 					}
-					if (text == string.Empty)
+					if (texturePath == string.Empty)
 					{
 						AssetPropertyString libraryId = parentAssetDescription["AssetLibID"] as AssetPropertyString;
 						if (libraryId != null && _textureMap.ContainsKey(libraryId.Value))
 						{
-							text = _textureMap[libraryId.Value];
+							texturePath = _textureMap[libraryId.Value];
 							fromLibrary = true;
 						}
 					}
-					if (text == string.Empty)
+					if (texturePath == string.Empty)
 					{
 						AssetPropertyString uiName = parentAssetDescription["UIName"] as AssetPropertyString;
 						if (uiName != null && _textureMap.ContainsKey(uiName.Value))
 						{
-							text = _textureMap[uiName.Value];
+							texturePath = _textureMap[uiName.Value];
 							fromLibrary = true;
 						}
 					}
@@ -753,8 +753,8 @@ namespace MaterialLibraryExport
 					}
 					for (int i = 0; i < parentAssetDescription.Size; i++)
 					{
-						AssetProperty val = parentAssetDescription[i];
-						IList<AssetProperty> connectedProperties = val.GetAllConnectedProperties();
+						AssetProperty property = parentAssetDescription[i];
+						IList<AssetProperty> connectedProperties = property.GetAllConnectedProperties();
 						if (connectedProperties != null && connectedProperties.Count > 0)
 						{
 							foreach (AssetProperty connectedProperty in connectedProperties)
@@ -776,98 +776,98 @@ namespace MaterialLibraryExport
 								{
 									// Later connected assets overwrite earlier ones, so the last
 									// texture found wins, together with its own scales.
-									text = textureFilename;
+									texturePath = textureFilename;
 									ScaleU = scaleU;
 									ScaleV = scaleV;
 								}
 							}
 						}
-						if (val is AssetPropertyDoubleArray4d)
+						if (property is AssetPropertyDoubleArray4d)
 						{
-							AssetPropertyDoubleArray4d val5 = val as AssetPropertyDoubleArray4d;
-							if (val5 != null && val5.Name == "generic_diffuse")
+							AssetPropertyDoubleArray4d diffuseProperty = property as AssetPropertyDoubleArray4d;
+							if (diffuseProperty != null && diffuseProperty.Name == "generic_diffuse")
 							{
-								DoubleArray value2 = val5.Value;
+								DoubleArray diffuseValues = diffuseProperty.Value;
 								// The DoubleArray is read as R, G, B, A at indices 0 to 3, and
 								// Color4 takes alpha first, so index 3 is passed first.
-								Color4 val6 = new Color4((float)value2[3], (float)value2[0], (float)value2[1], (float)value2[2]);
+								Color4 tint = new Color4((float)diffuseValues[3], (float)diffuseValues[0], (float)diffuseValues[1], (float)diffuseValues[2]);
 								// The tint is applied only when every channel is strictly between
 								// 0 and 1. Pure white or black channels usually mean "no tint" and
 								// would otherwise wash out or blacken the texture.
-								if (val6.Red != 1f && val6.Green != 1f && val6.Blue != 1f && val6.Red != 0f && val6.Green != 0f && val6.Blue != 0f)
+								if (tint.Red != 1f && tint.Green != 1f && tint.Blue != 1f && tint.Red != 0f && tint.Green != 0f && tint.Blue != 0f)
 								{
-									diffuseColor.Red = val6.Red;
-									diffuseColor.Green = val6.Green;
-									diffuseColor.Blue = val6.Blue;
+									diffuseColor.Red = tint.Red;
+									diffuseColor.Green = tint.Green;
+									diffuseColor.Blue = tint.Blue;
 								}
 							}
 						}
-						else if (val is AssetPropertyString)
+						else if (property is AssetPropertyString)
 						{
-							AssetPropertyString val2 = val as AssetPropertyString;
-							if (val2 == null || val2.Value == string.Empty)
+							AssetPropertyString stringProperty = property as AssetPropertyString;
+							if (stringProperty == null || stringProperty.Value == string.Empty)
 							{
 								continue;
 							}
-							if (val2.Name == "thumbnail")
+							if (stringProperty.Name == "thumbnail")
 							{
-								int num = val2.Value.LastIndexOf("/");
-								if (num == -1)
+								int slash = stringProperty.Value.LastIndexOf("/");
+								if (slash == -1)
 								{
-									num = val2.Value.LastIndexOf("\\");
+									slash = stringProperty.Value.LastIndexOf("\\");
 								}
-								if (num == -1)
+								if (slash == -1)
 								{
 									continue;
 								}
-								num++;
-								string text2 = val2.Value.Substring(num, val2.Value.Length - num).Replace(".", "_");
-								if (!_textureMap.ContainsKey(text2))
+								slash++;
+								string key = stringProperty.Value.Substring(slash, stringProperty.Value.Length - slash).Replace(".", "_");
+								if (!_textureMap.ContainsKey(key))
 								{
 									continue;
 								}
-								text = _textureMap[text2];
-								if (_textureScalesU.ContainsKey(text2))
+								texturePath = _textureMap[key];
+								if (_textureScalesU.ContainsKey(key))
 								{
-									float num2 = _textureScalesU[text2];
+									float scale = _textureScalesU[key];
 									// The same conversion is used in GetTextureFilename. Keep the
 									// two in step, or thumbnail-mapped textures will tile
 									// differently depending on which path found them.
-									num2 /= 3.937008f;
+									scale /= 3.937008f;
 									// Worked example: a stored scale of 39.37008 becomes 10 after
 									// the division, then 10 * 0.1 / 0.3048 ≈ 3.28, so ScaleU is
 									// divided by about 3.28. This compounds with any scale already
 									// read from the RealWorldScale properties above.
-									ScaleU /= num2 * 0.1f / 0.3048f;
+									ScaleU /= scale * 0.1f / 0.3048f;
 								}
-								if (_textureScalesV.ContainsKey(text2))
+								if (_textureScalesV.ContainsKey(key))
 								{
-									float num3 = _textureScalesV[text2];
-									num3 /= 3.937008f;
-									ScaleV /= num3 * 0.1f / 0.3048f;
+									float scale = _textureScalesV[key];
+									scale /= 3.937008f;
+									ScaleV /= scale * 0.1f / 0.3048f;
 								}
 								continue;
 							}
 							// Once a texture came from the library map, plain file-path strings
 							// must not override it. Bump, pattern and map images are skipped so
 							// that only the diffuse image is taken.
-							if (fromLibrary || val2.Value.IndexOf("bump") != -1 || val2.Value.IndexOf("_map") != -1 || val2.Value.IndexOf("_pattern") != -1)
+							if (fromLibrary || stringProperty.Value.IndexOf("bump") != -1 || stringProperty.Value.IndexOf("_map") != -1 || stringProperty.Value.IndexOf("_pattern") != -1)
 							{
 								continue;
 							}
-							string value = val2.Value;
+							string value = stringProperty.Value;
 							if (value.EndsWith(".jpg", true, null) || value.EndsWith(".png", true, null) || value.EndsWith(".bmp", true, null) || value.EndsWith(".tga", true, null) || value.EndsWith(".dds", true, null))
 							{
-								text = value;
+								texturePath = value;
 								// The first diffuse image file found on the asset itself ends the
 								// scan. Connected assets earlier in the loop may already have set
-								// text, and this overrides them.
+								// texturePath, and this overrides them.
 								break;
 							}
 						}
-						else if (val is AssetPropertyReference)
+						else if (property is AssetPropertyReference)
 						{
-							AssetPropertyReference reference = val as AssetPropertyReference;
+							AssetPropertyReference reference = property as AssetPropertyReference;
 							if (reference == null)
 							{
 								continue;
@@ -883,18 +883,18 @@ namespace MaterialLibraryExport
 								{
 									continue;
 								}
-								Asset val3 = referencedProperty as Asset;
-								Asset val4 = FindTextureAsset(val3);
-								if (val4 != null)
+								Asset referencedAsset = referencedProperty as Asset;
+								Asset textureAsset = FindTextureAsset(referencedAsset);
+								if (textureAsset != null)
 								{
-									val3 = val4;
+									referencedAsset = textureAsset;
 								}
 								float referenceScaleU = 1f;
 								float referenceScaleV = 1f;
-								string textureNameFromMaterial = GetTextureFilename(val3, ref referenceScaleU, ref referenceScaleV);
+								string textureNameFromMaterial = GetTextureFilename(referencedAsset, ref referenceScaleU, ref referenceScaleV);
 								if (textureNameFromMaterial != string.Empty)
 								{
-									text = textureNameFromMaterial;
+									texturePath = textureNameFromMaterial;
 									ScaleU = referenceScaleU;
 									ScaleV = referenceScaleV;
 								}
@@ -902,9 +902,9 @@ namespace MaterialLibraryExport
 						}
 					}
 				}
-				if (text != string.Empty)
+				if (texturePath != string.Empty)
 				{
-					result = ResolveAssetPath(text);
+					result = ResolveAssetPath(texturePath);
 					if (result == string.Empty)
 					{
 						return string.Empty;
@@ -944,23 +944,23 @@ namespace MaterialLibraryExport
 			string result = string.Empty;
 			for (int i = 0; i < imageAsset.Size; i++)
 			{
-				AssetProperty val = imageAsset[i];
-				if (val.Type == AssetPropertyType.APT_String)
+				AssetProperty property = imageAsset[i];
+				if (property.Type == AssetPropertyType.APT_String)
 				{
-					AssetPropertyString val2 = imageAsset[i] as AssetPropertyString;
-					if (val2 == null || val2.Value == string.Empty)
+					AssetPropertyString stringProperty = imageAsset[i] as AssetPropertyString;
+					if (stringProperty == null || stringProperty.Value == string.Empty)
 					{
 						continue;
 					}
-					if (val2.Name != "thumbnail")
+					if (stringProperty.Name != "thumbnail")
 					{
 						// The name filters here are case-sensitive, unlike the ones in
 						// FindTextureAsset.
-						if (val2.Value.IndexOf("bump") != -1 || val2.Value.IndexOf("_map") != -1 || val2.Value.IndexOf("_pattern") != -1)
+						if (stringProperty.Value.IndexOf("bump") != -1 || stringProperty.Value.IndexOf("_map") != -1 || stringProperty.Value.IndexOf("_pattern") != -1)
 						{
 							continue;
 						}
-						string[] parts = val2.Value.Split(new char[] { '|' });
+						string[] parts = stringProperty.Value.Split(new char[] { '|' });
 						if (parts == null || parts.Length <= 0)
 						{
 							continue;
@@ -972,19 +972,19 @@ namespace MaterialLibraryExport
 						}
 						continue;
 					}
-					int num = val2.Value.LastIndexOf("/");
-					if (num == -1)
+					int slash = stringProperty.Value.LastIndexOf("/");
+					if (slash == -1)
 					{
-						num = val2.Value.LastIndexOf("\\");
+						slash = stringProperty.Value.LastIndexOf("\\");
 					}
-					if (num == -1)
+					if (slash == -1)
 					{
 						continue;
 					}
-					num++;
+					slash++;
 					// The thumbnail's file name, with dots replaced by underscores, is the lookup
 					// key. For example, ".../Wood_01.png" becomes "Wood_01_png".
-					string key = val2.Value.Substring(num, val2.Value.Length - num).Replace(".", "_");
+					string key = stringProperty.Value.Substring(slash, stringProperty.Value.Length - slash).Replace(".", "_");
 					if (!_textureMap.ContainsKey(key))
 					{
 						continue;
@@ -992,34 +992,34 @@ namespace MaterialLibraryExport
 					result = _textureMap[key];
 					if (_textureScalesU.ContainsKey(key))
 					{
-						float num2 = _textureScalesU[key];
-						num2 /= 3.937008f;
-						scaleU = scaleU / (num2 * 0.1f / 0.3048f);
+						float scale = _textureScalesU[key];
+						scale /= 3.937008f;
+						scaleU = scaleU / (scale * 0.1f / 0.3048f);
 					}
 					if (_textureScalesV.ContainsKey(key))
 					{
-						float num3 = _textureScalesV[key];
-						num3 /= 3.937008f;
-						scaleV = scaleV / (num3 * 0.1f / 0.3048f);
+						float scale = _textureScalesV[key];
+						scale /= 3.937008f;
+						scaleV = scaleV / (scale * 0.1f / 0.3048f);
 					}
 				}
-				else if (val is AssetPropertyDistance)
+				else if (property is AssetPropertyDistance)
 				{
-					AssetPropertyDistance val3 = val as AssetPropertyDistance;
+					AssetPropertyDistance distance = property as AssetPropertyDistance;
 					// A name containing "scalex" is accepted only if it is one of the two
 					// real-world scale names. Other scale-X properties are ignored.
-					if (val3 != null && val3.Name.ToLower().IndexOf("scalex") != -1)
+					if (distance != null && distance.Name.ToLower().IndexOf("scalex") != -1)
 					{
-						if (val3.Name == "texture_RealWorldScaleX" || val3.Name == "unifiedbitmap_RealWorldScaleX")
+						if (distance.Name == "texture_RealWorldScaleX" || distance.Name == "unifiedbitmap_RealWorldScaleX")
 						{
-							scaleU = (float)(1.0 / UnitUtils.ConvertToInternalUnits(val3.Value, val3.DisplayUnitType));
+							scaleU = (float)(1.0 / UnitUtils.ConvertToInternalUnits(distance.Value, distance.DisplayUnitType));
 						}
 					}
-					else if (val3 != null && val3.Name.ToLower().IndexOf("scaley") != -1)
+					else if (distance != null && distance.Name.ToLower().IndexOf("scaley") != -1)
 					{
-						if (val3.Name == "texture_RealWorldScaleY" || val3.Name == "unifiedbitmap_RealWorldScaleY")
+						if (distance.Name == "texture_RealWorldScaleY" || distance.Name == "unifiedbitmap_RealWorldScaleY")
 						{
-							scaleV = (float)(1.0 / UnitUtils.ConvertToInternalUnits(val3.Value, val3.DisplayUnitType));
+							scaleV = (float)(1.0 / UnitUtils.ConvertToInternalUnits(distance.Value, distance.DisplayUnitType));
 						}
 					}
 				}

@@ -142,7 +142,7 @@ namespace TelriRo.Tests
         public void MeshGetsOneFaceAndOneUvFacePerTriangle()
         {
             SceneExporter exporter = new SceneExporter(Path.Combine(Path.GetTempPath(), "mesh.fbx"));
-            C3DScene scene = exporter.GetExportContext().Scene();
+            C3DScene scene = exporter.GetSceneBuilder().Scene();
             C3DGeomObject geometry = scene.GetRoot().Create3DGeomObject();
             UvMapper quad = new UvMapper(exporter, "geom-1", "Mesh");
             quad.MaterialKey = "1";
@@ -176,10 +176,10 @@ namespace TelriRo.Tests
             MaterialLibraryHelper.InitializeTextureMap();
             SceneExporter scene = new SceneExporter(Path.Combine(output, "scene.fbx"));
 
-            Assert.True(exporter.ExportScene(scene, scene.GetExportContext(), run.Doc, (View3D)run.Doc.ActiveView, Settings()));
+            Assert.True(exporter.ExportScene(scene, scene.GetSceneBuilder(), run.Doc, (View3D)run.Doc.ActiveView, Settings()));
 
             Assert.Equal(7, new FileInfo(Path.Combine(output, copy)).Length);
-            var vertices = scene.GetExportContext().ExtraPlants().SelectMany(p => p.GetMeshTemplates()).SelectMany(m => m.vlstVertex).ToList();
+            var vertices = scene.GetSceneBuilder().ExtraPlants().SelectMany(p => p.GetMeshTemplates()).SelectMany(m => m.vlstVertex).ToList();
             Assert.Equal(24, vertices.Count);
             Assert.Equal(maxU, vertices.Max(v => v.TextureCoordinates.X), 3);
             Assert.Equal(maxV, vertices.Max(v => v.TextureCoordinates.Y), 3);

@@ -110,9 +110,9 @@ namespace Naming
             meshesBySymbol = mp;
         }
         /// <summary>
-        /// Return current export context
+        /// Return the builder of the current scene
         /// </summary>
-        internal SceneBuilder GetExportContext()
+        internal SceneBuilder GetSceneBuilder()
         {
             return sceneBuilder;
         }
@@ -222,10 +222,10 @@ namespace Naming
             CSceneExportOptions exportOptions = new CSceneExportOptions(default(CSceneExportOptions.SceneExportFlags));
 
             exportOptions.SetEmbeddedCustomData(exportAsEmbedded);
-            C3DScene scene = GetExportContext().Scene();
+            C3DScene scene = GetSceneBuilder().Scene();
             // The scene is collapsed and saved only when it holds something to export; otherwise
             // nothing is written and the method returns false.
-            if (!GetExportContext().IsEmpty())
+            if (!GetSceneBuilder().IsEmpty())
             {
                 if (collapseMode == ExportSettings.CollapseStrategy.CollapseAll)
                 {
@@ -316,12 +316,12 @@ namespace Naming
             foreach (var item in GetProcessors().Values)
             {
                 // Every material processor runs against the same scene before vegetation is built.
-                item.ApplyMaterial(this, GetExportContext().Scene());
+                item.ApplyMaterial(this, GetSceneBuilder().Scene());
             }
 
             // The CollapseByNode flag is passed here because vegetation placement depends on
             // whether nodes are later collapsed one by one.
-            GetExportContext().BuildVegetation(this, exportVegetation, collapseByNode, convertToDummy);
+            GetSceneBuilder().BuildVegetation(this, exportVegetation, collapseByNode, convertToDummy);
         }
         #endregion
     }

@@ -101,7 +101,7 @@ namespace SceneExport
                 m_docSceneMap.Add(doc.PathName, text);
             }
 
-            SceneNode sceneNode = m_Scene.GetExportContext().AddPlant(doc.GetHashCode().ToString(), text, null);
+            SceneNode sceneNode = m_Scene.GetSceneBuilder().AddPlant(doc.GetHashCode().ToString(), text, null);
             m_SceneNodeStack.Push(sceneNode);
             sceneNode.SetIsSelected(true);
             m_GeometryStack.Push(new Dictionary<string, UvMapper>());
@@ -499,7 +499,7 @@ namespace SceneExport
 
             // The node is keyed by the element's hash code and named after the element, with the
             // current scene node as its parent.
-            SceneNode exportNode = m_Scene.GetExportContext().AddPlant(CurrentElement().GetHashCode().ToString(), GetElementName(), SceneNode());
+            SceneNode exportNode = m_Scene.GetSceneBuilder().AddPlant(CurrentElement().GetHashCode().ToString(), GetElementName(), SceneNode());
             m_SceneNodeStack.Push(exportNode);
             m_GeometryStack.Push(new Dictionary<string, UvMapper>());
             exportNode.SetCustomDataValue(customData);
@@ -665,7 +665,7 @@ namespace SceneExport
             }
 
             SceneNode sceneNode = SceneNode();
-            SceneNode exportNode = m_Scene.GetExportContext().AddPlant(CurrentElement().GetHashCode().ToString(), node.NodeName, sceneNode);
+            SceneNode exportNode = m_Scene.GetSceneBuilder().AddPlant(CurrentElement().GetHashCode().ToString(), node.NodeName, sceneNode);
             // The instance node inherits the grouping indices and custom data of its parent
             // element node.
             exportNode.SetCustomDataValue(sceneNode.GetCustomDataValue());
@@ -747,7 +747,7 @@ namespace SceneExport
                 {
                     m_docSceneMap.Add(document.PathName, str);
                 }
-                SceneNode exportNode = m_Scene.GetExportContext().AddPlant(document.GetHashCode().ToString(), str, null);
+                SceneNode exportNode = m_Scene.GetSceneBuilder().AddPlant(document.GetHashCode().ToString(), str, null);
                 m_SceneNodeStack.Push(exportNode);
                 exportNode.SetIsSelected(true);
                 m_GeometryStack.Push(new Dictionary<string, UvMapper>());

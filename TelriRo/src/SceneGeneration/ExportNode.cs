@@ -179,7 +179,7 @@ namespace SceneGeneration
         {
             if (IsSelected() && notifyBuilder)
             {
-                exporter.GetExportContext().BeginPlant(this);
+                exporter.GetSceneBuilder().BeginPlant(this);
             }
             // A leaf with no children gets no visible node, only a hidden 1x1x1 box. A leaf that
             // has neither geometry nor mesh templates produces nothing.
@@ -191,7 +191,7 @@ namespace SceneGeneration
                 C3DSceneNode placeholder = null;
                 if (HasGeometry())
                 {
-                    placeholder = exporter.GetExportContext().AddCube(width, depth, height, GetLayerIndex());
+                    placeholder = exporter.GetSceneBuilder().AddCube(width, depth, height, GetLayerIndex());
                     placeholder.MarkAsHidden(true);
                     // The placeholder is not parented to parentNode, so it takes the full world
                     // transform. That transform composes every ancestor's local matrix, for
@@ -200,7 +200,7 @@ namespace SceneGeneration
                 }
                 else if (GetMeshTemplates().Count > 0)
                 {
-                    placeholder = exporter.GetExportContext().AddPlantCube(width, depth, height, GetLayerIndex());
+                    placeholder = exporter.GetSceneBuilder().AddPlantCube(width, depth, height, GetLayerIndex());
                     placeholder.MarkAsHidden(true);
                     placeholder.SetNodeLocalTM(0, ComputeWorldTransform());
                 }
@@ -213,7 +213,7 @@ namespace SceneGeneration
                 // beneath it.
                 if (createGroup && parentNode != null)
                 {
-                    targetParent = exporter.GetExportContext().GetOrCreateNode(parentNode, GetColorIndex(), GetNodeIndex());
+                    targetParent = exporter.GetSceneBuilder().GetOrCreateNode(parentNode, GetColorIndex(), GetNodeIndex());
                     createGroup = false;
                 }
                 // With no parent and no group, the node attaches to the scene root.
@@ -295,7 +295,7 @@ namespace SceneGeneration
             }
             if (IsSelected() && notifyBuilder)
             {
-                exporter.GetExportContext().EndPlant(this);
+                exporter.GetSceneBuilder().EndPlant(this);
             }
         }
         /// <summary>

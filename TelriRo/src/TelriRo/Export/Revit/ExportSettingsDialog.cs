@@ -27,13 +27,13 @@ namespace TelriRo.Export.Revit {
                     Localize("ExportDetail.Items1")});
 
                 // 
-                // componentTelriRoSourcetContent
+                // ExportContent
                 // 
                 this.ExportContent.Items.AddRange(new object[] {
                     Localize("ExportContent.Items"),
                     Localize("ExportContent.Items1")});
                 // 
-                // componentTelriRoSourcetTextures
+                // ExportTextures
                 // 
                 this.ExportTextures.Items.AddRange(new object[] {
                     Localize("ExportTextures.Items"),

@@ -203,7 +203,7 @@ namespace TelriRo.Export.Revit
                 if (view != null)
                 { 
                     walked = ExportScene( sceneExporter,
-                    sceneExporter.GetExportContext(),
+                    sceneExporter.GetSceneBuilder(),
                     m_doc,
                     view,
                     exportData
@@ -224,7 +224,7 @@ namespace TelriRo.Export.Revit
                     {
                         result = ExportResult.AllDone;
                     }
-                    else if (sceneExporter.GetExportContext() == null || !sceneExporter.GetExportContext().IsEmpty())
+                    else if (sceneExporter.GetSceneBuilder() == null || !sceneExporter.GetSceneBuilder().IsEmpty())
                     {
                         result = ExportResult.ErrorReturned;
                     }

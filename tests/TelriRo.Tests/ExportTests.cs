@@ -170,8 +170,8 @@ namespace TelriRo.Tests
             TelriroExporter exporter = run.Open();
             // As StartExport does before the walk.
             string output = Path.Combine(run.Folder, "out");
-            exporter.OutputFolder = Path.Combine(output, "textures");
-            Directory.CreateDirectory(exporter.OutputFolder);
+            exporter.TextureFolder = Path.Combine(output, "textures");
+            Directory.CreateDirectory(exporter.TextureFolder);
             MaterialLibraryHelper.LoadLibraryPaths(output);
             MaterialLibraryHelper.InitializeTextureMap();
             SceneExporter scene = new SceneExporter(Path.Combine(output, "scene.fbx"));

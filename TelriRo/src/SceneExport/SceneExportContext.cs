@@ -241,7 +241,7 @@ namespace SceneExport
             mesh = meshes[this.m_FaceMaterialId.ToString()];
             // Vertices already in the mesh become the offset for this polymesh's facet indices.
             // For example, with 100 existing vertices, facet (0,1,2) is stored as (100,101,102).
-            uint item2 = (uint)mesh.vlstVertex.Count;
+            uint offset = (uint)mesh.vlstVertex.Count;
             // Capacity is grown once for the incoming points, so the list does not reallocate
             // repeatedly inside the loop.
             mesh.vlstVertex.Capacity = mesh.vlstVertex.Count + node.NumberOfPoints;
@@ -280,9 +280,9 @@ namespace SceneExport
                 uint num2 = (uint)facet.V1;
                 uint num3 = (uint)facet.V2;
                 uint num4 = (uint)facet.V3;
-                num2 += item2;
-                num3 += item2;
-                num4 += item2;
+                num2 += offset;
+                num3 += offset;
+                num4 += offset;
                 mesh.FaceIndices.Add(num2);
                 mesh.FaceIndices.Add(num3);
                 mesh.FaceIndices.Add(num4);
@@ -316,22 +316,22 @@ namespace SceneExport
             }
 
             m_FaceMaterialId = node.MaterialId;
-            string hashCode = m_FaceMaterialId.ToString();
+            string materialKey = m_FaceMaterialId.ToString();
             // Materials are cached by id string across the whole export. A hit reuses the existing
             // MaterialApplier and skips rebuilding the color and texture.
-            if (m_Scene.GetProcessors().TryGetValue(hashCode, out m_Material))
+            if (m_Scene.GetProcessors().TryGetValue(materialKey, out m_Material))
             {
                 return;
             }
-            Autodesk.Revit.DB.Material material2 = m_DocumentStack.Peek().GetElement(m_FaceMaterialId) as Autodesk.Revit.DB.Material;
-            if (material2 == null)
+            Autodesk.Revit.DB.Material material = m_DocumentStack.Peek().GetElement(m_FaceMaterialId) as Autodesk.Revit.DB.Material;
+            if (material == null)
             {
                 return;
             }
-            m_Material = new MaterialApplier(m_Scene, hashCode, material2.Name);
-            if (material2.Color.IsValid)
+            m_Material = new MaterialApplier(m_Scene, materialKey, material.Name);
+            if (material.Color.IsValid)
             {
-                m_Material.DiffuseColor = new Color3(material2.Color.Red, material2.Color.Green, material2.Color.Blue);
+                m_Material.DiffuseColor = new Color3(material.Color.Red, material.Color.Green, material.Color.Blue);
             }
             else
             {
@@ -339,10 +339,10 @@ namespace SceneExport
             }
             // Revit transparency is 0..100, so opacity is 1 - transparency/100. For example, 30
             // gives 0.7, and 0 gives fully opaque 1.0.
-            m_Material.Opacity = 0.01f * (100 - material2.Transparency);
+            m_Material.Opacity = 0.01f * (100 - material.Transparency);
 
             Autodesk.Revit.Utility.Asset renderingAsset = null;
-            Autodesk.Revit.DB.AppearanceAssetElement appearanceAssetElement = m_DocumentStack.Peek().GetElement(material2.AppearanceAssetId) as Autodesk.Revit.DB.AppearanceAssetElement;
+            Autodesk.Revit.DB.AppearanceAssetElement appearanceAssetElement = m_DocumentStack.Peek().GetElement(material.AppearanceAssetId) as Autodesk.Revit.DB.AppearanceAssetElement;
             if (appearanceAssetElement != null)
             {
                 renderingAsset = appearanceAssetElement.GetRenderingAsset();
@@ -353,13 +353,13 @@ namespace SceneExport
                 float scaleU = 0;
                 float scaleV = 0;
 
-                string texturePath = MaterialLibraryExport.MaterialLibraryHelper.GetTexturePathAndScale(renderingAsset, m_ExporterRef.OutputFolder, ref color, out scaleU, out scaleV);
+                string texturePath = MaterialLibraryExport.MaterialLibraryHelper.GetTexturePathAndScale(renderingAsset, m_ExporterRef.TextureFolder, ref color, out scaleU, out scaleV);
                 // An empty texture path from the document's rendering asset triggers a retry with
                 // the application appearance asset of the same name, which was collected in the
                 // constructor.
                 if (texturePath == string.Empty && m_AppearanceAssets.TryGetValue(renderingAsset.Name, out renderingAsset))
                 {
-                    texturePath = MaterialLibraryExport.MaterialLibraryHelper.GetTexturePathAndScale(renderingAsset, m_ExporterRef.OutputFolder, ref color, out scaleU, out scaleV);
+                    texturePath = MaterialLibraryExport.MaterialLibraryHelper.GetTexturePathAndScale(renderingAsset, m_ExporterRef.TextureFolder, ref color, out scaleU, out scaleV);
                 }
                 // The color may have been changed by the texture lookup through the ref parameter,
                 // so it is written back whether or not a texture was found.
@@ -370,7 +370,7 @@ namespace SceneExport
                     // registers each key a single time. Materials that share a texture file
                     // therefore share one entry.
                     string textureName = "img-" + texturePath.GetHashCode().ToString();
-                    DirectoryInfo directoryInfo = new DirectoryInfo(m_ExporterRef.OutputFolder);
+                    DirectoryInfo directoryInfo = new DirectoryInfo(m_ExporterRef.TextureFolder);
                     m_Scene.AddMetadataOnce(textureName, directoryInfo.Name + "\\" + System.IO.Path.GetFileName(texturePath));
                     m_Material.MaterialKey = textureName;
                     m_Material.ScaleU = scaleU;
@@ -379,7 +379,7 @@ namespace SceneExport
             }
             // The material is stored under its id even when no rendering asset exists, so later
             // faces with this material hit the cache.
-            m_Scene.GetProcessors()[hashCode] = m_Material;
+            m_Scene.GetProcessors()[materialKey] = m_Material;
         }
 
         private string GetMaterialName(ElementId materialId)
@@ -536,9 +536,9 @@ namespace SceneExport
                 colorIndex = m_Scene.RegisterNode(text, familySymbol.Category.Name);
                 text = text + "/" + family.Name;
                 nodeIndex = m_Scene.RegisterNode(text, family.Name);
-                Element element2 = m_DocumentStack.Peek().GetElement(element.GetTypeId());
-                text = text + "/" + element2.Name;
-                layerIndex = m_Scene.RegisterNode(text, element2.Name);
+                Element elementType = m_DocumentStack.Peek().GetElement(element.GetTypeId());
+                text = text + "/" + elementType.Name;
+                layerIndex = m_Scene.RegisterNode(text, elementType.Name);
                 SceneNode().SetColorIndex(colorIndex);
                 SceneNode().SetLayerIndex(layerIndex);
                 SceneNode().SetNodeIndex(nodeIndex);

@@ -147,7 +147,7 @@ namespace TelriRo.Export.Revit
 
 
 
-        internal string OutputFolder = "";
+        internal string TextureFolder = "";
 
         public ExportResult StartExport(string destPath, ExportSettings exportData)
         {
@@ -179,13 +179,13 @@ namespace TelriRo.Export.Revit
 
                 // The folder sits next to the destination file: "textures" when textures are
                 // written beside the scene, "tmp" when they are embedded and later deleted.
-                OutputFolder = dir + @"\" + addDir;
+                TextureFolder = dir + @"\" + addDir;
 
                 // With no texture export no folder is created and the texture map is not
                 // initialised.
                 if (exportData.ExportTextures != ExportSettings.TextureExportKind.None)
                 {
-                    Directory.CreateDirectory(OutputFolder);
+                    Directory.CreateDirectory(TextureFolder);
                     MaterialLibraryExport.MaterialLibraryHelper.LoadLibraryPaths(dir);
                     MaterialLibraryExport.MaterialLibraryHelper.InitializeTextureMap();
                 }
@@ -239,9 +239,9 @@ namespace TelriRo.Export.Revit
                 // Embedded textures are staged in the "tmp" folder only for the duration of the
                 // export and are removed once the scene holds them; the "textures" folder of the
                 // other modes is kept.
-                if (exportData.ExportTextures == ExportSettings.TextureExportKind.Embedded && Directory.Exists(OutputFolder))
+                if (exportData.ExportTextures == ExportSettings.TextureExportKind.Embedded && Directory.Exists(TextureFolder))
                 {
-                    string[] files = Directory.GetFiles(OutputFolder);
+                    string[] files = Directory.GetFiles(TextureFolder);
                     for (int i = 0; i < files.Length; i++)
                     {
                         string filePath = files[i];
@@ -251,7 +251,7 @@ namespace TelriRo.Export.Revit
                         info.Attributes = FileAttributes.Normal;
                     }
 
-                    Directory.Delete(OutputFolder, true);
+                    Directory.Delete(TextureFolder, true);
                 }
                     
                 sceneExporter.CollectGarbage();

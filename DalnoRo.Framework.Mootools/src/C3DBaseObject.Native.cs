@@ -15,7 +15,7 @@ namespace DalnoRo.Framework.Mootools
 			if (m_ownsNativeObject == flag)
 			{
 				mootools.C3DBaseObject.Destroy(m_native);
-				Module1.ase((void*)m_native);
+				Module1.AFR_Memory_free((void*)m_native);
 				m_ownsNativeObject = false;
 			}
 		}

@@ -29,7 +29,7 @@ namespace DalnoRo.Framework.Mootools
 		public unsafe C3DBaseObject.OBJECT_KINDOF GetKindOf()
 		{
 			mootools._OBJECT_KINDOF _KINDOF;
-			_KINDOF = Module1.arz(m_native);
+			_KINDOF = mootools.C3DBaseObject.GetKindOf(m_native);
 			// The native enum value is cast straight across, so both enums must keep the same
 			// numbers.
 			return ((C3DBaseObject.OBJECT_KINDOF)_KINDOF);
@@ -37,19 +37,19 @@ namespace DalnoRo.Framework.Mootools
 		public unsafe uint GetObjectID()
 		{
 			uint num;
-			num = Module1.ary(m_native);
+			num = mootools.C3DBaseObject.GetObjectID(m_native);
 			return num;
 		}
 		public unsafe bool IsInstanciated()
 		{
 			bool flag;
-			flag = Module1.arx(m_native);
+			flag = mootools.C3DBaseObject.IsInstanciated(m_native);
 			return flag;
 		}
 		public unsafe bool IsGeomObject()
 		{
 			bool flag;
-			flag = Module1.arw(m_native);
+			flag = mootools.C3DBaseObject.IsGeomObject(m_native);
 			return flag;
 		}
 		/// <summary>
@@ -59,7 +59,7 @@ namespace DalnoRo.Framework.Mootools
 		public unsafe C3DBaseObject Copy(int p_copyflags, C3DPolygonCruncherObjectCreator p_objectCreator)
 		{
 			mootools.C3DBaseObject* objPtr;
-			objPtr = Module1.arv(m_native, p_copyflags, (mootools.C3DObjectCreator*)p_objectCreator.getNative());
+			objPtr = mootools.C3DBaseObject.Copy(m_native, p_copyflags, (mootools.C3DObjectCreator*)p_objectCreator.getNative());
 			if (objPtr != null)
 			{
 				return new C3DBaseObject(objPtr, false);
@@ -79,7 +79,7 @@ namespace DalnoRo.Framework.Mootools
 		{
 			// The custom-data store is fetched from the object first, then the integer is written
 			// to it under p_channelId.
-			Module1.art(Module1.aru(m_native), p_channelId, p_data);
+			mootools.CCustomData.SetIntCustomData(mootools.C3DBaseObject.GetCustomData(m_native), p_channelId, p_data);
 		}
 
 		internal unsafe C3DBaseObject(mootools.C3DBaseObject* p_object, bool p_ownsNativeObject)

@@ -16,16 +16,16 @@ namespace DalnoRo.Framework.Mootools
 		{
 			if (m_native == null)
 				return;
-			Module1.asa(m_native);
+			mootools.C3DFace.Destroy(m_native);
 			// Destruction runs before the memory is freed; swapping the two calls would destroy
 			// freed memory.
-			Module1.ase((void*)m_native);
+			Module1.AFR_Memory_free((void*)m_native);
 			m_native = null;
 		}
 		public unsafe int GetMaterialID()
 		{
 			int num;
-			num = (int)Module1.asd(m_native);
+			num = (int)mootools.C3DFace.GetMaterialID(m_native);
 			return num;
 		}
 

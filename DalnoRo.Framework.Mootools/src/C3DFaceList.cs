@@ -19,15 +19,15 @@ namespace DalnoRo.Framework.Mootools
 			// owner can free them.
 			if (m_ownsNativeObject == flag)
 			{
-				Module1.ash(m_native);
-				Module1.ase((void*)m_native);
+				mootools.C3DFaceList.Destroy(m_native);
+				Module1.AFR_Memory_free((void*)m_native);
 				m_ownsNativeObject = false;
 			}
 		}
 		public unsafe int GetSize()
 		{
 			int num;
-			num = Module1.asn((mootools.CFaceList*)m_native);
+			num = mootools.CFaceList.GetSize((mootools.CFaceList*)m_native);
 			return num;
 		}
 		/// <summary>
@@ -37,13 +37,13 @@ namespace DalnoRo.Framework.Mootools
 		public unsafe bool GetFace(int p_index, C3DFace p_face)
 		{
 			bool flag;
-			flag = Module1.asm((mootools.CFaceList*)m_native, (UInt32)p_index, (mootools.CFace*)p_face.getNative());
+			flag = mootools.CFaceList.GetFace((mootools.CFaceList*)m_native, (UInt32)p_index, (mootools.CFace*)p_face.getNative());
 			return flag;
 		}
 		public unsafe void SetSize(int p_size)
 		{
 			// The extra arguments 4, mode 0 and -1 are passed unchanged to the native resize.
-			Module1.asl((mootools.CFaceList*)m_native, p_size, 4, (mootools.CFaceList.SetSizeMode)0, -1);
+			mootools.CFaceList.SetSize((mootools.CFaceList*)m_native, p_size, 4, (mootools.CFaceList.SetSizeMode)0, -1);
 		}
 
 		/// <summary>

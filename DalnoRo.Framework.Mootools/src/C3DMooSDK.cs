@@ -23,13 +23,13 @@ namespace DalnoRo.Framework.Mootools
         /// Native matrix this wrapper reads from. It is never reset after freeing, so the wrapper
         /// must not be used after Dispose when it owns the matrix.
         /// </summary>
-        private unsafe mootools.qd* m_native;
+        private unsafe mootools.C4x4Matrix* m_native;
 
         /// <summary>
         /// p_ownsNativeObject decides whether Dispose frees p_matrix. Pass true only for a matrix
         /// nobody else will free, or it is freed twice.
         /// </summary>
-        internal unsafe C4x4Matrix(mootools.qd* p_matrix, bool p_ownsNativeObject)
+        internal unsafe C4x4Matrix(mootools.C4x4Matrix* p_matrix, bool p_ownsNativeObject)
         {
             this.m_ownsNativeObject = p_ownsNativeObject;
             this.m_native = p_matrix;
@@ -40,7 +40,7 @@ namespace DalnoRo.Framework.Mootools
         /// node calls (GetNodeTM, GetNodeLocalTM...) write into such a matrix.
         /// </summary>
         public unsafe C4x4Matrix()
-            : this(mootools.qd.Create(), true)
+            : this(mootools.C4x4Matrix.Create(), true)
         {
         }
 
@@ -52,9 +52,9 @@ namespace DalnoRo.Framework.Mootools
         {
             if (this.m_ownsNativeObject == true)
             {
-                Module1.awu(this.m_native);
+                mootools.C4x4Matrix.Destroy(this.m_native);
 
-                Module1.ase((void*)this.m_native);
+                Module1.AFR_Memory_free((void*)this.m_native);
                 this.m_ownsNativeObject = false;
             }
         }
@@ -70,7 +70,7 @@ namespace DalnoRo.Framework.Mootools
             // The vector is created first so the native call can write the translation into its
             // storage. Each call returns a fresh vector that the caller disposes.
             C3DVector result = new C3DVector();
-            Module1.awr(this.m_native, result.getNative());
+            mootools.C4x4Matrix.GetTranslation(this.m_native, result.getNative());
             return result;
         }
 
@@ -85,14 +85,14 @@ namespace DalnoRo.Framework.Mootools
             // Same pattern as GetTranslation. The native call fills the new vector with the matrix
             // scale.
             C3DVector result = new C3DVector();
-            Module1.aws(this.m_native, result.getNative());
+            mootools.C4x4Matrix.GetScale(this.m_native, result.getNative());
             return result;
         }
 
         /**
          * @cond NEVER
          */
-        internal unsafe mootools.qd* getNative()
+        internal unsafe mootools.C4x4Matrix* getNative()
         {
             return this.m_native;
         }
@@ -205,8 +205,8 @@ namespace DalnoRo.Framework.Mootools
         {
             if (this.m_ownsNativeObject == true)
             {
-                Module1.avu(this.m_native);
-                Module1.ase((void*)this.m_native);
+                mootools.C3DSceneNode.Destroy(this.m_native);
+                Module1.AFR_Memory_free((void*)this.m_native);
                 this.m_ownsNativeObject = false;
             }
         }
@@ -222,7 +222,7 @@ namespace DalnoRo.Framework.Mootools
         {
             // A null result means there is no geom object at p_time, and null is returned. The
             // wrapper does not own the object, so disposing it never frees the node's geometry.
-            mootools.C3DGeomObject* t = Module1.awg(this.m_native, p_time);
+            mootools.C3DGeomObject* t = mootools.C3DSceneNode.GetGeomObject(this.m_native, p_time);
             return t == null ? null : new C3DGeomObject(t, false);
         }
         /**
@@ -238,7 +238,7 @@ namespace DalnoRo.Framework.Mootools
             // The native call writes the local transform into the new matrix. The caller disposes
             // the returned matrix.
             C4x4Matrix result = new C4x4Matrix();
-            Module1.avy(this.m_native, p_time, result.getNative());
+            mootools.C3DSceneNode.GetNodeLocalTM(this.m_native, p_time, result.getNative());
             return result;
         }
 
@@ -249,7 +249,7 @@ namespace DalnoRo.Framework.Mootools
         public unsafe C4x4Matrix GetObjectLocalTM(int p_time)
         {
             C4x4Matrix result = new C4x4Matrix();
-            Module1.avx(this.m_native, p_time, result.getNative());
+            mootools.C3DSceneNode.GetObjectLocalTM(this.m_native, p_time, result.getNative());
             return result;
         }
         /**
@@ -269,7 +269,7 @@ namespace DalnoRo.Framework.Mootools
             // The native call fills the matrix with the transform accumulated through the parent
             // nodes, as the summary states. p_includeRootOrientation is passed through unchanged.
             C4x4Matrix result = new C4x4Matrix();
-            Module1.avw(this.m_native, p_time, result.getNative(), p_includeRootOrientation);
+            mootools.C3DSceneNode.GetNodeTM(this.m_native, p_time, result.getNative(), p_includeRootOrientation);
             return result;
         }
 
@@ -281,7 +281,7 @@ namespace DalnoRo.Framework.Mootools
          */
         public unsafe uint GetNodeID()
         {
-            return Module1.avv(this.m_native);
+            return mootools.C3DSceneNode.GetNodeID(this.m_native);
         }
 
         /*
@@ -295,12 +295,12 @@ namespace DalnoRo.Framework.Mootools
         {
             // Kind 1 creates the object that is cast to C3DGeomObject below. The next call sets
             // its six numeric parameters to zero.
-            mootools.C3DObject* result = (mootools.C3DObject*)Module1.awf((mootools._OBJECT_KINDOF)(1));
-            Module1.awe(result, 0, 0, 0, 0, 0, 0);
+            mootools.C3DObject* result = (mootools.C3DObject*)mootools.C3DBaseObject.Create((mootools._OBJECT_KINDOF)(1));
+            mootools.C3DObject.SetParameters(result, 0, 0, 0, 0, 0, 0);
 
             // After this call the object is attached to the node, and the returned wrapper does
             // not own it. Disposing the wrapper leaves the object with the node.
-            Module1.avf(this.m_native, (mootools.C3DBaseObject*)result, true);
+            mootools.C3DSceneNode.SetObject(this.m_native, (mootools.C3DBaseObject*)result, true);
             return new C3DGeomObject((mootools.C3DGeomObject*)result, false);
         }
 
@@ -315,11 +315,11 @@ namespace DalnoRo.Framework.Mootools
         {
             // Kind 8 creates the group object. It gets no zeroing call, unlike the geom object
             // above.
-            mootools.C3DGroup* result = (mootools.C3DGroup*)Module1.awf((mootools._OBJECT_KINDOF)(8));
+            mootools.C3DGroup* result = (mootools.C3DGroup*)mootools.C3DBaseObject.Create((mootools._OBJECT_KINDOF)(8));
 
             // Attaches the group to the node. The wrapper below takes no ownership, so the node
             // keeps the object.
-            Module1.avf(this.m_native, (mootools.C3DBaseObject*)result, true);
+            mootools.C3DSceneNode.SetObject(this.m_native, (mootools.C3DBaseObject*)result, true);
             return new C3DGroupObject(result, false);
         }
 
@@ -334,7 +334,7 @@ namespace DalnoRo.Framework.Mootools
         {
             // Flag 1 is the hidden flag; MarkAsSelected uses flag 2. Both are raw flag values, so
             // keep them in line with the native flag enumeration.
-            Module1.aux(this.m_native, (mootools._SCENE_NODE_FLAGS)(1), p_state);
+            mootools.C3DSceneNode.SetFlag(this.m_native, (mootools._SCENE_NODE_FLAGS)(1), p_state);
         }
 
         /**
@@ -346,7 +346,7 @@ namespace DalnoRo.Framework.Mootools
          */
         public unsafe void MarkAsSelected(bool p_state)
         {
-            Module1.aux(this.m_native, (mootools._SCENE_NODE_FLAGS)(2), p_state);
+            mootools.C3DSceneNode.SetFlag(this.m_native, (mootools._SCENE_NODE_FLAGS)(2), p_state);
         }
 
         /// <summary>
@@ -355,7 +355,7 @@ namespace DalnoRo.Framework.Mootools
         /// </summary>
         public unsafe bool IsFlagSet(uint flag)
         {
-            return Module1.ava(this.m_native, flag);
+            return mootools.C3DSceneNode.IsFlagSet(this.m_native, flag);
         }
 
         /**
@@ -489,16 +489,16 @@ namespace DalnoRo.Framework.Mootools
         {
             if (this.m_ownsNativeObject == true)
             {
-                Module1.axf(this.m_native);
+                mootools.CMaterialMap.Destroy(this.m_native);
 
-                Module1.ase((void*)this.m_native);
+                Module1.AFR_Memory_free((void*)this.m_native);
                 this.m_ownsNativeObject = false;
             }
         }
 
         public unsafe uint GetChannelID()
         {
-            return Module1.axg(this.m_native);
+            return mootools.CMaterialMap.GetChannelID(this.m_native);
         }
 
         /**
@@ -554,9 +554,9 @@ namespace DalnoRo.Framework.Mootools
         {
             if (this.m_ownsNativeObject == true)
             {
-                Module1.ath(this.m_native);
+                mootools.C3DMaterial.Destroy(this.m_native);
 
-                Module1.ase((void*)this.m_native);
+                Module1.AFR_Memory_free((void*)this.m_native);
                 this.m_ownsNativeObject = false;
             }
         }
@@ -564,17 +564,17 @@ namespace DalnoRo.Framework.Mootools
         public unsafe int GetMaterialID()
         {
             // The native ID is cast to int. An ID above int.MaxValue would come back negative.
-            return (int)Module1.atr(this.m_native);
+            return (int)mootools.C3DMaterial.GetMaterialID(this.m_native);
         }
 
         public unsafe float GetTransparencyFactor(uint time)
         {
-            return Module1.atp(this.m_native, time);
+            return mootools.C3DMaterial.GetTransparencyFactor(this.m_native, time);
         }
 
         public unsafe bool IsTransparent(uint time)
         {
-            return Module1.ato(this.m_native, time);
+            return mootools.C3DMaterial.IsTransparent(this.m_native, time);
         }
 
         /// <summary>
@@ -583,14 +583,14 @@ namespace DalnoRo.Framework.Mootools
         /// </summary>
         public unsafe CMaterialMap GetDiffuseMaps()
         {
-            mootools.CMaterialMap* p_map = Module1.atn(this.m_native);
+            mootools.CMaterialMap* p_map = mootools.C3DMaterial.GetDiffuseMaps(this.m_native);
             return p_map == null ? null : new CMaterialMap(p_map, false);
         }
 
 
         public unsafe void SetTransparencyFactor(uint p_time, float p_value)
         {
-            Module1.atk(this.m_native, p_time, p_value);
+            mootools.C3DMaterial.SetTransparencyFactor(this.m_native, p_time, p_value);
         }
 
         /// <summary>
@@ -675,9 +675,9 @@ namespace DalnoRo.Framework.Mootools
         {
             if (this.m_ownsNativeObject == true)
             {
-                Module1.atu(this.m_native);
+                mootools.C3DNodePos.Destroy(this.m_native);
 
-                Module1.ase((void*)this.m_native);
+                Module1.AFR_Memory_free((void*)this.m_native);
                 this.m_ownsNativeObject = false;
             }
         }
@@ -739,9 +739,9 @@ namespace DalnoRo.Framework.Mootools
         {
             if (this.m_ownsNativeObject == true)
             {
-                Module1.auj(this.m_native);
+                mootools.C3DScene.Destroy(this.m_native);
 
-                Module1.ase((void*)this.m_native);
+                Module1.AFR_Memory_free((void*)this.m_native);
                 this.m_ownsNativeObject = false;
             }
         }
@@ -755,7 +755,7 @@ namespace DalnoRo.Framework.Mootools
         public unsafe C3DSceneNode GetRoot()
         {
             // Returns null if the scene has no root. The node wrapper does not own the node.
-            mootools.C3DSceneNode* p_node = Module1.avr(this.m_native);
+            mootools.C3DSceneNode* p_node = mootools.C3DScene.GetRoot(this.m_native);
             return p_node == null ? null : new C3DSceneNode(p_node, false);
         }
 
@@ -770,7 +770,7 @@ namespace DalnoRo.Framework.Mootools
         {
             // Unlike GetParent, a null p_node is not checked here and throws
             // NullReferenceException.
-            mootools.C3DSceneNode* temp = Module1.avq(this.m_native, p_node.getNative());
+            mootools.C3DSceneNode* temp = mootools.C3DScene.GetChildNode(this.m_native, p_node.getNative());
             return temp == null ? null : new C3DSceneNode(temp, false);
         }
 
@@ -780,7 +780,7 @@ namespace DalnoRo.Framework.Mootools
         /// </summary>
         public unsafe C3DSceneNode GetRightNode(C3DSceneNode node)
         {
-            mootools.C3DSceneNode* temp = Module1.avp(this.m_native, node.getNative());
+            mootools.C3DSceneNode* temp = mootools.C3DScene.GetRightNode(this.m_native, node.getNative());
             return temp == null ? null : new C3DSceneNode(temp, false);
         }
 
@@ -797,7 +797,7 @@ namespace DalnoRo.Framework.Mootools
             // A null node returns null before any native call.
             if (p_node == null)
                 return null;
-            mootools.C3DSceneNode* temp = Module1.avm(this.m_native, p_node.getNative());
+            mootools.C3DSceneNode* temp = mootools.C3DScene.GetParent(this.m_native, p_node.getNative());
             return temp == null ? null : new C3DSceneNode(temp, false);
         }
 
@@ -812,7 +812,7 @@ namespace DalnoRo.Framework.Mootools
         {
             // An unknown id gives null, as in the other lookups. The cast to uint turns a negative
             // id into a large value; for example, -1 becomes 4294967295.
-            mootools.C3DMaterial* temp = Module1.avl(this.m_native, (uint)id);
+            mootools.C3DMaterial* temp = mootools.C3DScene.GetMaterialByID(this.m_native, (uint)id);
             return temp == null ? null : new C3DMaterial(temp, false);
         }
 
@@ -825,12 +825,12 @@ namespace DalnoRo.Framework.Mootools
          */
         public unsafe C3DBaseObject GetObjectByID(uint id)
         {
-            mootools.C3DBaseObject* temp = Module1.avk(this.m_native, id);
+            mootools.C3DBaseObject* temp = mootools.C3DScene.GetObjectByID(this.m_native, id);
             if (temp != null)
             {
                 // Objects whose native check returns true are wrapped as C3DGeomObject so callers
                 // can downcast. All others get the base wrapper. Neither wrapper owns the object.
-                return Module1.arw(temp) == true ? new C3DGeomObject((mootools.C3DGeomObject*)temp, false) :
+                return mootools.C3DBaseObject.IsGeomObject(temp) == true ? new C3DGeomObject((mootools.C3DGeomObject*)temp, false) :
                                                    new C3DBaseObject(temp, false);
             }
             return null;
@@ -848,7 +848,7 @@ namespace DalnoRo.Framework.Mootools
         {
             // p_Object and p_objectCreator must not be null. Returns null when the native copy
             // fails. The new scene's wrapper does not own it.
-            mootools.C3DScene* temp = Module1.avj(this.m_native, p_flags, p_Object.getNative(), (mootools.C3DObjectCreator*)p_objectCreator.getNative());
+            mootools.C3DScene* temp = mootools.C3DScene.Copy(this.m_native, p_flags, p_Object.getNative(), (mootools.C3DObjectCreator*)p_objectCreator.getNative());
             return temp == null ? null : new C3DScene(temp, false);
         }
 
@@ -859,15 +859,15 @@ namespace DalnoRo.Framework.Mootools
         public unsafe int ConvertToType(C3DSceneNode p_ParentNode, C3DPolygonCruncherObjectCreator p_objectCreator)
         {
             if (p_ParentNode == null)
-                return Module1.avi(this.m_native, null, (mootools.C3DObjectCreator*)p_objectCreator.getNative());
+                return mootools.C3DScene.ConvertToType(this.m_native, null, (mootools.C3DObjectCreator*)p_objectCreator.getNative());
             else
-                return Module1.avi(this.m_native, p_ParentNode.getNative(), (mootools.C3DObjectCreator*)p_objectCreator.getNative());
+                return mootools.C3DScene.ConvertToType(this.m_native, p_ParentNode.getNative(), (mootools.C3DObjectCreator*)p_objectCreator.getNative());
         }
 
         public unsafe void ConvertToGlobalCoordinates()
         {
             // The null argument is passed straight to the native call.
-            Module1.auz(this.m_native, null);
+            mootools.C3DScene.ConvertToGlobalCoordinates(this.m_native, null);
         }
 
         /**
@@ -878,7 +878,7 @@ namespace DalnoRo.Framework.Mootools
          */
         public unsafe double GetScaleFactor()
         {
-            return Module1.aup(this.m_native);
+            return mootools.C3DScene.GetScaleFactor(this.m_native);
         }
 
         /**
@@ -893,7 +893,7 @@ namespace DalnoRo.Framework.Mootools
         {
 
             // The wrapper owns the new scene, so Dispose on it tears the scene down and frees it.
-            return new C3DScene(Module1.avh(), true);
+            return new C3DScene(mootools.C3DScene.Create(), true);
         }
 
         /**
@@ -907,7 +907,7 @@ namespace DalnoRo.Framework.Mootools
         public unsafe C3DMaterial CreateMaterial()
         {
             // The material is created through this scene, and the wrapper does not own it.
-            return new C3DMaterial(Module1.avc(this.m_native), false);
+            return new C3DMaterial(mootools.C3DScene.CreateMaterial(this.m_native), false);
         }
 
         /**
@@ -923,8 +923,8 @@ namespace DalnoRo.Framework.Mootools
         {
             // Creates a detached node and then links it under p_parent. The node belongs to the
             // scene only after the second call, and p_parent must not be null.
-            mootools.C3DSceneNode* p_child = Module1.ave();
-            Module1.avd(this.m_native, p_parent.getNative(), p_child);
+            mootools.C3DSceneNode* p_child = mootools.C3DSceneNode.Create();
+            mootools.C3DScene.AppendChildNode(this.m_native, p_parent.getNative(), p_child);
             return new C3DSceneNode(p_child, false);
         }
 
@@ -935,8 +935,8 @@ namespace DalnoRo.Framework.Mootools
         public unsafe C3DGeomObject CreateObjectInstance(C3DGeomObject p_source, C3DSceneNode p_node)
         {
             mootools.C3DGeomObject* p_geom = (mootools.C3DGeomObject*)
-            Module1.avg(this.m_native, (mootools.C3DBaseObject*)p_source.getNative());
-            Module1.avf(p_node.getNative(), (mootools.C3DBaseObject*)p_geom, true);
+            mootools.C3DScene.CreateObjectInstance(this.m_native, (mootools.C3DBaseObject*)p_source.getNative());
+            mootools.C3DSceneNode.SetObject(p_node.getNative(), (mootools.C3DBaseObject*)p_geom, true);
             return new C3DGeomObject(p_geom, false);
         }
 
@@ -949,7 +949,7 @@ namespace DalnoRo.Framework.Mootools
         public unsafe void SetScaleFactor(float p_scale)
         {
             // The float is passed as is. GetScaleFactor returns a double.
-            Module1.aut(this.m_native, p_scale);
+            mootools.C3DScene.SetScaleFactor(this.m_native, p_scale);
         }
 
         /**
@@ -1036,8 +1036,8 @@ namespace DalnoRo.Framework.Mootools
             // or Dispose frees nothing twice.
             if (this.m_native != null)
             {
-                Module1.auj(this.m_native);
-                Module1.ase((void*)this.m_native);
+                mootools.C3DScene.Destroy(this.m_native);
+                Module1.AFR_Memory_free((void*)this.m_native);
                 this.m_native = null;
             }
             this.m_ownsNativeObject = false;
@@ -1158,9 +1158,9 @@ namespace DalnoRo.Framework.Mootools
         {
             if (this.m_ownsNativeObject == true)
             {
-                Module1.axw(this.m_native);
+                mootools.CSceneImportOptions.Destroy(this.m_native);
 
-                Module1.ase((void*)this.m_native);
+                Module1.AFR_Memory_free((void*)this.m_native);
                 this.m_ownsNativeObject = false;
             }
         }
@@ -1239,8 +1239,8 @@ namespace DalnoRo.Framework.Mootools
         {
             if (this.m_ownsNativeObject == true)
             {
-                Module1.axp(this.m_native);
-                Module1.ase((void*)this.m_native);
+                mootools.CSceneExportOptions.Destroy(this.m_native);
+                Module1.AFR_Memory_free((void*)this.m_native);
                 this.m_ownsNativeObject = false;
             }
         }
@@ -1250,13 +1250,13 @@ namespace DalnoRo.Framework.Mootools
         /// </summary>
         public unsafe void SetBoolCustomData(uint p_id, bool p_value)
         {
-            Module1.axt(Module1.axu(this.m_native), p_id, p_value == true ? 1 : 0);
+            mootools.CCustomData.SetIntCustomData(mootools.CSceneExportOptions.GetCustomData(this.m_native), p_id, p_value == true ? 1 : 0);
         }
 
         public unsafe void SetEmbeddedCustomData(bool p_value)
         {
             // Uses the same store as SetBoolCustomData, with the fixed key 0x454D4244.
-            Module1.axt(Module1.axu(this.m_native), 0x454D4244, p_value == true ? 1 : 0);
+            mootools.CCustomData.SetIntCustomData(mootools.CSceneExportOptions.GetCustomData(this.m_native), 0x454D4244, p_value == true ? 1 : 0);
         }
 
         /**
@@ -1335,7 +1335,7 @@ namespace DalnoRo.Framework.Mootools
         /// </summary>
         public static void fileRegisterFiles()
         {
-            Module1.atc();
+            mootools.C3DIo.RegisterFiles();
         }
 
         /// <summary>
@@ -1343,7 +1343,7 @@ namespace DalnoRo.Framework.Mootools
         /// </summary>
         public static void fileUnregisterFiles()
         {
-            Module1.atb();
+            mootools.C3DIo.UnregisterFiles();
         }
 
         /**
@@ -1396,9 +1396,9 @@ namespace DalnoRo.Framework.Mootools
             // owns it.
             if (this.m_ownsNativeObject == true)
             {
-                Module1.ata(this.m_native);
+                mootools.C3DIo.Destroy(this.m_native);
 
-                Module1.ase((void*)this.m_native);
+                Module1.AFR_Memory_free((void*)this.m_native);
                 this.m_ownsNativeObject = false;
             }
         }

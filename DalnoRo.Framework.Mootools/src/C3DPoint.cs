@@ -10,7 +10,7 @@ namespace DalnoRo.Framework.Mootools
 		#region CC3DPoint
 
 		private bool m_ownsNativeObject = false;
-		private unsafe mootools.cm* m_native;
+		private unsafe mootools.C3DPoint* m_native;
 
 		private unsafe void CleanUp()
 		{
@@ -18,8 +18,8 @@ namespace DalnoRo.Framework.Mootools
 			// The native point is destroyed and freed only when this wrapper owns it.
 			if (m_ownsNativeObject == flag)
 			{
-				Module1.atv(m_native);
-				Module1.ase((void*)m_native);
+				mootools.C3DPoint.Destroy(m_native);
+				Module1.AFR_Memory_free((void*)m_native);
 				m_ownsNativeObject = false;
 			}
 		}
@@ -28,7 +28,7 @@ namespace DalnoRo.Framework.Mootools
 			bool flag;
 			// p_flag is cast to the native point property enum, so it must match one of its
 			// values.
-			flag = Module1.atx((mootools.CPt*)m_native, (mootools._POINT_PROPERTIES)p_flag);
+			flag = mootools.CPt.IsFlagSet((mootools.CPt*)m_native, (mootools._POINT_PROPERTIES)p_flag);
 			return flag;
 		}
 		/// <summary>
@@ -37,16 +37,16 @@ namespace DalnoRo.Framework.Mootools
 		public unsafe bool IsOneFlagSet(int p_flag)
 		{
 			bool flag;
-			flag = Module1.atw((mootools.CPt*)m_native, p_flag);
+			flag = mootools.CPt.IsOneFlagSet((mootools.CPt*)m_native, p_flag);
 			return flag;
 		}
 
-		internal unsafe C3DPoint(mootools.cm* p_point, bool p_ownsNativeObject)
+		internal unsafe C3DPoint(mootools.C3DPoint* p_point, bool p_ownsNativeObject)
 		{
 			m_ownsNativeObject = p_ownsNativeObject;
 			m_native = p_point;
 		}
-		internal unsafe mootools.cm* getNative()
+		internal unsafe mootools.C3DPoint* getNative()
 		{
 			return m_native;
 		} 

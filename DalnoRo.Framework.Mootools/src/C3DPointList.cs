@@ -18,15 +18,15 @@ namespace DalnoRo.Framework.Mootools
 			bool flag = true;
 			if (m_ownsNativeObject == flag)
 			{
-				Module1.aty(m_native);
-				Module1.ase((void*)m_native);
+				mootools.C3DPointList.Destroy(m_native);
+				Module1.AFR_Memory_free((void*)m_native);
 				m_ownsNativeObject = false;
 			}
 		}
 		public unsafe int GetSize()
 		{
 			int num;
-			num = Module1.aud((mootools.CElementArray*)m_native);
+			num = mootools.CElementArray.GetSize((mootools.CElementArray*)m_native);
 			return num;
 		}
 		/// <summary>
@@ -34,8 +34,8 @@ namespace DalnoRo.Framework.Mootools
 		/// </summary>
 		public unsafe C3DPoint GetFirst()
 		{
-			mootools.cm* pm;
-			pm = Module1.auc(m_native);
+			mootools.C3DPoint* pm;
+			pm = mootools.C3DPointList.GetFirst(m_native);
 			if (pm == null)
 			{
 				return null;
@@ -48,8 +48,8 @@ namespace DalnoRo.Framework.Mootools
 		/// </summary>
 		public unsafe C3DPoint GetNext(C3DPoint point)
 		{
-			mootools.cm* pm;
-			pm = Module1.aub(m_native, point.getNative());
+			mootools.C3DPoint* pm;
+			pm = mootools.C3DPointList.GetNext(m_native, point.getNative());
 			if (pm == null)
 			{
 				return null;
@@ -61,8 +61,8 @@ namespace DalnoRo.Framework.Mootools
 		/// </summary>
 		public unsafe C3DPoint ElementAt(int p_index)
 		{
-			mootools.cm* pm;
-			pm = Module1.aua(m_native, p_index);
+			mootools.C3DPoint* pm;
+			pm = mootools.C3DPointList.GetElementAt(m_native, p_index);
 			if (pm == null)
 			{
 				return null;

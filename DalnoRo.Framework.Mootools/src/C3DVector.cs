@@ -10,9 +10,9 @@ namespace DalnoRo.Framework.Mootools
 		#region CC3DVector
 
 		private bool m_ownsNativeObject = false;
-		private unsafe mootools.cl* m_native;
+		private unsafe mootools.C3DVector* m_native;
 
-		internal unsafe C3DVector(mootools.cl* p_vector, bool p_ownsNativeObject)
+		internal unsafe C3DVector(mootools.C3DVector* p_vector, bool p_ownsNativeObject)
 		{
 			m_ownsNativeObject = p_ownsNativeObject;
 			m_native = p_vector;
@@ -23,7 +23,7 @@ namespace DalnoRo.Framework.Mootools
 		/// write its translation or scale into; Dispose frees it.
 		/// </summary>
 		public unsafe C3DVector()
-			: this(mootools.cl.Create(), true)
+			: this(mootools.C3DVector.Create(), true)
 		{
 		}
 
@@ -32,8 +32,8 @@ namespace DalnoRo.Framework.Mootools
 			bool flag = true;
 			if (m_ownsNativeObject == flag)
 			{
-				Module1.awj(m_native);
-				Module1.ase((void*)m_native);
+				mootools.C3DVector.Destroy(m_native);
+				Module1.AFR_Memory_free((void*)m_native);
 				m_ownsNativeObject = false;
 			}
 		}
@@ -43,17 +43,17 @@ namespace DalnoRo.Framework.Mootools
 		public unsafe bool IsFlagSet(int p_flag)
 		{
 			bool flag;
-			flag = Module1.atx((mootools.CPt*)m_native, (mootools._POINT_PROPERTIES)p_flag);
+			flag = mootools.CPt.IsFlagSet((mootools.CPt*)m_native, (mootools._POINT_PROPERTIES)p_flag);
 			return flag;
 		}
 		public unsafe bool IsOneFlagSet(int p_flag)
 		{
 			bool flag;
-			flag = Module1.atw((mootools.CPt*)m_native, p_flag);
+			flag = mootools.CPt.IsOneFlagSet((mootools.CPt*)m_native, p_flag);
 			return flag;
 		}
 
-		internal unsafe mootools.cl* getNative()
+		internal unsafe mootools.C3DVector* getNative()
 		{
 			return m_native;
 		} 

@@ -18,8 +18,8 @@ namespace DalnoRo.Framework.Mootools
 			bool flag = true;
 			if (m_ownsNativeObject == flag)
 			{
-				Module1.awm(m_native);
-				Module1.ase((void*)m_native);
+				mootools.C3DVectorList.Destroy(m_native);
+				Module1.AFR_Memory_free((void*)m_native);
 				m_ownsNativeObject = false;
 			}
 		}
@@ -29,13 +29,13 @@ namespace DalnoRo.Framework.Mootools
 		public unsafe int GetSize()
 		{
 			int num;
-			num = Module1.aud((mootools.CElementArray*)m_native);
+			num = mootools.CElementArray.GetSize((mootools.CElementArray*)m_native);
 			return num;
 		}
 		public unsafe C3DVector GetFirst()
 		{
-			mootools.cl* vector;
-			vector = Module1.awq(m_native);
+			mootools.C3DVector* vector;
+			vector = mootools.C3DVectorList.GetFirst(m_native);
 			if (vector == null)
 			{
 				return null;
@@ -47,8 +47,8 @@ namespace DalnoRo.Framework.Mootools
 		/// </summary>
 		public unsafe C3DVector GetNext(C3DVector point)
 		{
-			mootools.cl* vector;
-			vector = Module1.awp(m_native, point.getNative());
+			mootools.C3DVector* vector;
+			vector = mootools.C3DVectorList.GetNext(m_native, point.getNative());
 			if (vector == null)
 			{
 				return null;
@@ -60,8 +60,8 @@ namespace DalnoRo.Framework.Mootools
 		/// </summary>
 		public unsafe C3DVector ElementAt(int p_index)
 		{
-			mootools.cl* vector;
-			vector = Module1.awo(m_native, p_index);
+			mootools.C3DVector* vector;
+			vector = mootools.C3DVectorList.GetElementAt(m_native, p_index);
 			if (vector == null)
 			{
 				return null;

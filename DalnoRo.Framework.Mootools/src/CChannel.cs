@@ -17,8 +17,8 @@ namespace DalnoRo.Framework.Mootools
 			// Borrowed channels, as returned by CDependentChannels, are never freed here.
 			if (m_ownsNativeObject == flag)
 			{
-				Module1.awv(m_native);
-				Module1.ase((void*)m_native);
+				mootools.CChannel.Destroy(m_native);
+				Module1.AFR_Memory_free((void*)m_native);
 				m_ownsNativeObject = false;
 			}
 		}

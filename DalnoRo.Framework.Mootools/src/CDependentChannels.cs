@@ -17,8 +17,8 @@ namespace DalnoRo.Framework.Mootools
 			bool flag = true;
 			if (m_ownsNativeObject == flag)
 			{
-				Module1.aww(m_native);
-				Module1.ase((void*)m_native);
+				mootools.CDependentChannels.Destroy(m_native);
+				Module1.AFR_Memory_free((void*)m_native);
 				m_ownsNativeObject = false;
 			}
 		}
@@ -27,7 +27,7 @@ namespace DalnoRo.Framework.Mootools
 			int num;
 			// The managed enum value is passed as a raw uint, so its numbers must match the native
 			// type values.
-			num = Module1.axb(m_native, (uint)p_type, p_onlyValid);
+			num = mootools.CDependentChannels.GetChannelsNumber(m_native, (uint)p_type, p_onlyValid);
 			return num;
 		}
 		/// <summary>
@@ -46,7 +46,7 @@ namespace DalnoRo.Framework.Mootools
 				{
 					// Native type code 16 is used for point-normal; the true argument is passed
 					// through unchanged.
-					mootools.CPointNormalChannel* channel = (mootools.CPointNormalChannel*)Module1.axa(m_native, p_index, 16u, true);
+					mootools.CPointNormalChannel* channel = (mootools.CPointNormalChannel*)mootools.CDependentChannels.GetChannelByIndex(m_native, p_index, 16u, true);
 					if (channel != null)
 					{
 						return new CPointNormalChannel(channel, false);
@@ -56,7 +56,7 @@ namespace DalnoRo.Framework.Mootools
 			else
 			{
 				// Native type code 1 is used for UVW channels.
-				uvwchannel = ((mootools.CUVWChannel*)Module1.axa(m_native, p_index, 1u, true));
+				uvwchannel = ((mootools.CUVWChannel*)mootools.CDependentChannels.GetChannelByIndex(m_native, p_index, 1u, true));
 				if (uvwchannel != null)
 				{
 					return new CUVWChannel(uvwchannel, false);
@@ -79,7 +79,7 @@ namespace DalnoRo.Framework.Mootools
 				}
 				else
 				{
-					mootools.CPointNormalChannel* channel = (mootools.CPointNormalChannel*)Module1.awz(m_native, p_id, (mootools._Channel3DType)16);
+					mootools.CPointNormalChannel* channel = (mootools.CPointNormalChannel*)mootools.CDependentChannels.GetChannelByID(m_native, p_id, (mootools._Channel3DType)16);
 					if (channel != null)
 					{
 						return new CPointNormalChannel(channel, false);
@@ -88,7 +88,7 @@ namespace DalnoRo.Framework.Mootools
 			}
 			else
 			{
-				uvwchannel = ((mootools.CUVWChannel*)Module1.awz(m_native, p_id, (mootools._Channel3DType)1));
+				uvwchannel = ((mootools.CUVWChannel*)mootools.CDependentChannels.GetChannelByID(m_native, p_id, (mootools._Channel3DType)1));
 				if (uvwchannel != null)
 				{
 					return new CUVWChannel(uvwchannel, false);
@@ -103,7 +103,7 @@ namespace DalnoRo.Framework.Mootools
 		public unsafe CSpecNormalChannel GetSpecNormalChannel()
 		{
 			mootools.CSpecNormalChannel* nativeChannel;
-			nativeChannel = Module1.awx(m_native);
+			nativeChannel = mootools.CDependentChannels.GetSpecNormalChannel(m_native);
 			if (nativeChannel != null)
 			{
 				return new CSpecNormalChannel(nativeChannel, false);

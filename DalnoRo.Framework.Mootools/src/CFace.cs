@@ -19,15 +19,15 @@ namespace DalnoRo.Framework.Mootools
 			// A borrowed face is never destroyed here, since its owner frees it.
 			if (m_ownsNativeObject == flag)
 			{
-				Module1.axc(m_native);
-				Module1.ase((void*)m_native);
+				mootools.CFace.Destroy(m_native);
+				Module1.AFR_Memory_free((void*)m_native);
 				m_ownsNativeObject = false;
 			}
 		}
 		public unsafe bool IsFlagSet(int p_flag)
 		{
 			bool flag;
-			flag = Module1.axe(m_native, (mootools._FACE_PROPERTIES)p_flag);
+			flag = mootools.CFace.IsFlagSet(m_native, (mootools._FACE_PROPERTIES)p_flag);
 			return flag;
 		}
 		/// <summary>
@@ -36,7 +36,7 @@ namespace DalnoRo.Framework.Mootools
 		public unsafe bool IsOneFlagSet(int p_flag)
 		{
 			bool flag;
-			flag = Module1.axd(m_native, p_flag);
+			flag = mootools.CFace.IsOneFlagSet(m_native, p_flag);
 			return flag;
 		}
 

@@ -17,15 +17,15 @@ namespace DalnoRo.Framework.Mootools
 			bool flag = true;
 			if (m_ownsNativeObject == flag)
 			{
-				Module1.axk(m_native);
-				Module1.ase((void*)m_native);
+				mootools.CNormalFaceList.Destroy(m_native);
+				Module1.AFR_Memory_free((void*)m_native);
 				m_ownsNativeObject = false;
 			}
 		}
 		public unsafe int GetSize()
 		{
 			int num;
-			num = Module1.asn((mootools.CFaceList*)m_native);
+			num = mootools.CFaceList.GetSize((mootools.CFaceList*)m_native);
 			return num;
 		}
 		public unsafe bool GetFace(int p_index, CNormalFace p_face)
@@ -33,15 +33,15 @@ namespace DalnoRo.Framework.Mootools
 			bool flag;
 			// p_face's native pointer is passed directly; a negative index turns into a large
 			// unsigned value.
-			flag = Module1.asm((mootools.CFaceList*)m_native, (UInt32)p_index, p_face.getNative());
+			flag = mootools.CFaceList.GetFace((mootools.CFaceList*)m_native, (UInt32)p_index, p_face.getNative());
 			return flag;
 		}
 		public unsafe void SetSize(int p_size)
 		{
-			Module1.asl((mootools.CFaceList*)m_native, p_size, 4, (mootools.CFaceList.SetSizeMode)0, -1);
+			mootools.CFaceList.SetSize((mootools.CFaceList*)m_native, p_size, 4, (mootools.CFaceList.SetSizeMode)0, -1);
 			// After resizing, native flag 2 is set to true on the list; keep this step right after
 			// the resize.
-			Module1.axm((mootools.CFaceList*)m_native, 2u, true);
+			mootools.CFaceList.SetFlag((mootools.CFaceList*)m_native, 2u, true);
 		}
 
 		internal unsafe CNormalFaceList(mootools.CNormalFaceList* p_list, bool p_ownsNativeObject)

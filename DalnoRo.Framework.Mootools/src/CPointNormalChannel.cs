@@ -15,8 +15,8 @@ namespace DalnoRo.Framework.Mootools
 			bool flag = true;
 			if (m_ownsNativeObject == flag)
 			{
-				Module1.awv(m_native);
-				Module1.ase((void*)m_native);
+				mootools.CChannel.Destroy(m_native);
+				Module1.AFR_Memory_free((void*)m_native);
 				m_ownsNativeObject = false;
 			}
 		}
@@ -25,14 +25,14 @@ namespace DalnoRo.Framework.Mootools
 		/// </summary>
 		public unsafe C3DVectorList GetNormalVectorList()
 		{
-			return new C3DVectorList(Module1.axo((mootools.CPointNormalChannel*)m_native), false);
+			return new C3DVectorList(mootools.CPointNormalChannel.GetNormalVectorList((mootools.CPointNormalChannel*)m_native), false);
 		}
 		/// <summary>
 		/// The face list is borrowed as well and is not freed when disposed.
 		/// </summary>
 		public unsafe CNormalFaceList GetNormalFaceList()
 		{
-			return new CNormalFaceList(Module1.axn((mootools.CPointNormalChannel*)m_native), false);
+			return new CNormalFaceList(mootools.CPointNormalChannel.GetNormalFaceList((mootools.CPointNormalChannel*)m_native), false);
 		}
 
 		internal unsafe CPointNormalChannel(mootools.CPointNormalChannel* p_channel, bool p_ownsNativeObject)

@@ -18,8 +18,8 @@ namespace DalnoRo.Framework.Mootools
 			bool flag = true;
 			if (m_ownsNativeObject == flag)
 			{
-				Module1.awv(m_native);
-				Module1.ase((void*)m_native);
+				mootools.CChannel.Destroy(m_native);
+				Module1.AFR_Memory_free((void*)m_native);
 				m_ownsNativeObject = false;
 			}
 		}
@@ -28,11 +28,11 @@ namespace DalnoRo.Framework.Mootools
 		/// </summary>
 		public unsafe C3DVectorList GetNormalVectorList()
 		{
-			return new C3DVectorList(Module1.ayu((mootools.CSpecNormalChannel*)m_native), false);
+			return new C3DVectorList(mootools.CSpecNormalChannel.GetNormalVectorList((mootools.CSpecNormalChannel*)m_native), false);
 		}
 		public unsafe CNormalFaceList GetNormalFaceList()
 		{
-			return new CNormalFaceList(Module1.ayt((mootools.CSpecNormalChannel*)m_native), false);
+			return new CNormalFaceList(mootools.CSpecNormalChannel.GetNormalFaceList((mootools.CSpecNormalChannel*)m_native), false);
 		}
 
 		internal unsafe CSpecNormalChannel(mootools.CSpecNormalChannel* p_channel, bool p_ownsNativeObject)

@@ -18,8 +18,8 @@ namespace DalnoRo.Framework.Mootools
 			bool flag = true;
 			if (m_ownsNativeObject == flag)
 			{
-				Module1.awv(m_native);
-				Module1.ase((void*)m_native);
+				mootools.CChannel.Destroy(m_native);
+				Module1.AFR_Memory_free((void*)m_native);
 				m_ownsNativeObject = false;
 			}
 		}
@@ -28,11 +28,11 @@ namespace DalnoRo.Framework.Mootools
 		/// </summary>
 		public unsafe CUVWPointList GetUVWPointList()
 		{
-			return new CUVWPointList(Module1.ayw((mootools.CUVWChannel*)m_native), false);
+			return new CUVWPointList(mootools.CUVWChannel.GetUVWPointList((mootools.CUVWChannel*)m_native), false);
 		}
 		public unsafe CUVWFaceList GetUVWFaceList()
 		{
-			return new CUVWFaceList(Module1.ayv((mootools.CUVWChannel*)m_native), false);
+			return new CUVWFaceList(mootools.CUVWChannel.GetUVWFaceList((mootools.CUVWChannel*)m_native), false);
 		}
 
 		internal unsafe CUVWChannel(mootools.CUVWChannel* p_channel, bool p_ownsNativeObject)

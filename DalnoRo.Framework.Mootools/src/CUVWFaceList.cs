@@ -17,15 +17,15 @@ namespace DalnoRo.Framework.Mootools
 			bool flag = true;
 			if (m_ownsNativeObject == flag)
 			{
-				Module1.ayy(m_native);
-				Module1.ase((void*)m_native);
+				mootools.CUVWFaceList.Destroy(m_native);
+				Module1.AFR_Memory_free((void*)m_native);
 				m_ownsNativeObject = false;
 			}
 		}
 		public unsafe int GetSize()
 		{
 			int num;
-			num = Module1.asn((mootools.CFaceList*)m_native);
+			num = mootools.CFaceList.GetSize((mootools.CFaceList*)m_native);
 			return num;
 		}
 		/// <summary>
@@ -34,14 +34,14 @@ namespace DalnoRo.Framework.Mootools
 		public unsafe bool GetFace(int p_index, CUVWFace p_face)
 		{
 			bool flag;
-			flag = Module1.asm((mootools.CFaceList*)m_native, (uint)p_index, p_face.getNative());
+			flag = mootools.CFaceList.GetFace((mootools.CFaceList*)m_native, (uint)p_index, p_face.getNative());
 			return flag;
 		}
 		public unsafe void SetSize(int p_size)
 		{
-			Module1.asl((mootools.CFaceList*)m_native, p_size, 4, (mootools.CFaceList.SetSizeMode)0, -1);
+			mootools.CFaceList.SetSize((mootools.CFaceList*)m_native, p_size, 4, (mootools.CFaceList.SetSizeMode)0, -1);
 			// Native flag 2 is set after every resize, in the same way as in the normal-face list.
-			Module1.axm((mootools.CFaceList*)m_native, 2u, true);
+			mootools.CFaceList.SetFlag((mootools.CFaceList*)m_native, 2u, true);
 		}
 
 		/// <summary>

@@ -17,8 +17,8 @@ namespace DalnoRo.Framework.Mootools
 			bool flag = true;
 			if (m_ownsNativeObject == flag)
 			{
-				Module1.ayz(m_native);
-				Module1.ase((void*)m_native);
+				mootools.CUVWPoint.Destroy(m_native);
+				Module1.AFR_Memory_free((void*)m_native);
 				m_ownsNativeObject = false;
 			}
 		}

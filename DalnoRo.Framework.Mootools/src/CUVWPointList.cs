@@ -17,21 +17,21 @@ namespace DalnoRo.Framework.Mootools
 			bool flag = true;
 			if (m_ownsNativeObject == flag)
 			{
-				Module1.aza(m_native);
-				Module1.ase((void*)m_native);
+				mootools.CUVWPointList.Destroy(m_native);
+				Module1.AFR_Memory_free((void*)m_native);
 				m_ownsNativeObject = false;
 			}
 		}
 		public unsafe int GetSize()
 		{
 			int num;
-			num = Module1.aud((mootools.CElementArray*)m_native);
+			num = mootools.CElementArray.GetSize((mootools.CElementArray*)m_native);
 			return num;
 		}
 		public unsafe CUVWPoint GetFirst()
 		{
 			mootools.CUVWPoint* uvwpoint;
-			uvwpoint = Module1.aze(m_native);
+			uvwpoint = mootools.CUVWPointList.GetFirst(m_native);
 			if (uvwpoint == null)
 			{
 				return null;
@@ -44,7 +44,7 @@ namespace DalnoRo.Framework.Mootools
 		public unsafe CUVWPoint GetNext(CUVWPoint point)
 		{
 			mootools.CUVWPoint* uvwpoint;
-			uvwpoint = Module1.azd(m_native, point.getNative());
+			uvwpoint = mootools.CUVWPointList.GetNext(m_native, point.getNative());
 			if (uvwpoint == null)
 			{
 				return null;
@@ -57,7 +57,7 @@ namespace DalnoRo.Framework.Mootools
 		public unsafe CUVWPoint ElementAt(int p_index)
 		{
 			mootools.CUVWPoint* uvwpoint;
-			uvwpoint = Module1.azc(m_native, p_index);
+			uvwpoint = mootools.CUVWPointList.GetElementAt(m_native, p_index);
 			if (uvwpoint == null)
 			{
 				return null;

@@ -9,8 +9,8 @@ namespace mootools
 {
 	/// <summary>
 	/// One GCHandle per managed object, so the same object always gives the same pointer (the
-	/// wrapper compares pointers). A pointer stays valid until the free call (Module1.ase) or the
-	/// destruction of the scene that holds the object.
+	/// wrapper compares pointers). A pointer stays valid until the free call
+	/// (Module1.AFR_Memory_free) or the destruction of the scene that holds the object.
 	/// </summary>
 	internal static unsafe class Handles
 	{

@@ -2,7 +2,7 @@ namespace DalnoRo.Framework.Mootools
 {
 	public partial class C3DBaseObject
 	{
-		#region 释放本机对象
+		#region Releasing the native object
 
 		/// <summary>
 		/// Called by Dispose(true). Only an owning wrapper releases anything: the native object is
@@ -11,8 +11,7 @@ namespace DalnoRo.Framework.Mootools
 		/// </summary>
 		private unsafe void Finalizer()
 		{
-			bool flag = true;
-			if (m_ownsNativeObject == flag)
+			if (m_ownsNativeObject)
 			{
 				mootools.C3DBaseObject.Destroy(m_native);
 				Module1.AFR_Memory_free((void*)m_native);

@@ -28,29 +28,21 @@ namespace DalnoRo.Framework.Mootools
 
 		public unsafe C3DBaseObject.OBJECT_KINDOF GetKindOf()
 		{
-			mootools._OBJECT_KINDOF _KINDOF;
-			_KINDOF = mootools.C3DBaseObject.GetKindOf(m_native);
 			// The native enum value is cast straight across, so both enums must keep the same
 			// numbers.
-			return ((C3DBaseObject.OBJECT_KINDOF)_KINDOF);
+			return (C3DBaseObject.OBJECT_KINDOF)mootools.C3DBaseObject.GetKindOf(m_native);
 		}
 		public unsafe uint GetObjectID()
 		{
-			uint num;
-			num = mootools.C3DBaseObject.GetObjectID(m_native);
-			return num;
+			return mootools.C3DBaseObject.GetObjectID(m_native);
 		}
 		public unsafe bool IsInstanciated()
 		{
-			bool flag;
-			flag = mootools.C3DBaseObject.IsInstanciated(m_native);
-			return flag;
+			return mootools.C3DBaseObject.IsInstanciated(m_native);
 		}
 		public unsafe bool IsGeomObject()
 		{
-			bool flag;
-			flag = mootools.C3DBaseObject.IsGeomObject(m_native);
-			return flag;
+			return mootools.C3DBaseObject.IsGeomObject(m_native);
 		}
 		/// <summary>
 		/// Returns null when the native copy fails; p_objectCreator must not be null because its
@@ -71,9 +63,7 @@ namespace DalnoRo.Framework.Mootools
 		/// </summary>
 		public unsafe bool NativePtrEquals(C3DBaseObject p_object)
 		{
-			bool flag;
-			flag = (m_native == p_object.m_native);
-			return flag;
+			return (m_native == p_object.m_native);
 		}
 		public unsafe void SetIntCustomData(uint p_channelId, int p_data)
 		{

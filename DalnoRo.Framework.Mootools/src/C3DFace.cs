@@ -24,9 +24,7 @@ namespace DalnoRo.Framework.Mootools
 		}
 		public unsafe int GetMaterialID()
 		{
-			int num;
-			num = (int)mootools.C3DFace.GetMaterialID(m_native);
-			return num;
+			return (int)mootools.C3DFace.GetMaterialID(m_native);
 		}
 
 		/// <summary>

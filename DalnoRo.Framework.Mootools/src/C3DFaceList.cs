@@ -14,10 +14,9 @@ namespace DalnoRo.Framework.Mootools
 
 		private unsafe void CleanUp()
 		{
-			bool flag = true;
 			// Borrowed lists, such as those handed out by channels, are left alone so the native
 			// owner can free them.
-			if (m_ownsNativeObject == flag)
+			if (m_ownsNativeObject)
 			{
 				mootools.C3DFaceList.Destroy(m_native);
 				Module1.AFR_Memory_free((void*)m_native);
@@ -26,9 +25,7 @@ namespace DalnoRo.Framework.Mootools
 		}
 		public unsafe int GetSize()
 		{
-			int num;
-			num = mootools.CFaceList.GetSize((mootools.CFaceList*)m_native);
-			return num;
+			return mootools.CFaceList.GetSize((mootools.CFaceList*)m_native);
 		}
 		/// <summary>
 		/// Fills p_face from the face at p_index; the index is reinterpreted as unsigned, so -1
@@ -36,14 +33,12 @@ namespace DalnoRo.Framework.Mootools
 		/// </summary>
 		public unsafe bool GetFace(int p_index, C3DFace p_face)
 		{
-			bool flag;
-			flag = mootools.CFaceList.GetFace((mootools.CFaceList*)m_native, (UInt32)p_index, (mootools.CFace*)p_face.getNative());
-			return flag;
+			return mootools.CFaceList.GetFace((mootools.CFaceList*)m_native, (UInt32)p_index, (mootools.CFace*)p_face.getNative());
 		}
 		public unsafe void SetSize(int p_size)
 		{
 			// The extra arguments 4, mode 0 and -1 are passed unchanged to the native resize.
-			mootools.CFaceList.SetSize((mootools.CFaceList*)m_native, p_size, 4, (mootools.CFaceList.SetSizeMode)0, -1);
+			mootools.CFaceList.SetSize((mootools.CFaceList*)m_native, p_size, 4, mootools.CFaceList.SetSizeMode.kKeepFaces, -1);
 		}
 
 		/// <summary>

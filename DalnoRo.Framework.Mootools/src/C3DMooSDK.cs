@@ -295,7 +295,7 @@ namespace DalnoRo.Framework.Mootools
         {
             // Kind 1 creates the object that is cast to C3DGeomObject below. The next call sets
             // its six numeric parameters to zero.
-            mootools.C3DObject* result = (mootools.C3DObject*)mootools.C3DBaseObject.Create((mootools._OBJECT_KINDOF)(1));
+            mootools.C3DObject* result = (mootools.C3DObject*)mootools.C3DBaseObject.Create(mootools._OBJECT_KINDOF.kObjectMesh);
             mootools.C3DObject.SetParameters(result, 0, 0, 0, 0, 0, 0);
 
             // After this call the object is attached to the node, and the returned wrapper does
@@ -315,7 +315,7 @@ namespace DalnoRo.Framework.Mootools
         {
             // Kind 8 creates the group object. It gets no zeroing call, unlike the geom object
             // above.
-            mootools.C3DGroup* result = (mootools.C3DGroup*)mootools.C3DBaseObject.Create((mootools._OBJECT_KINDOF)(8));
+            mootools.C3DGroup* result = (mootools.C3DGroup*)mootools.C3DBaseObject.Create(mootools._OBJECT_KINDOF.kObjectGroup);
 
             // Attaches the group to the node. The wrapper below takes no ownership, so the node
             // keeps the object.
@@ -332,9 +332,7 @@ namespace DalnoRo.Framework.Mootools
          */
         public unsafe void MarkAsHidden(bool p_state)
         {
-            // Flag 1 is the hidden flag; MarkAsSelected uses flag 2. Both are raw flag values, so
-            // keep them in line with the native flag enumeration.
-            mootools.C3DSceneNode.SetFlag(this.m_native, (mootools._SCENE_NODE_FLAGS)(1), p_state);
+            mootools.C3DSceneNode.SetFlag(this.m_native, mootools._SCENE_NODE_FLAGS.kNodeHidden, p_state);
         }
 
         /**
@@ -346,7 +344,7 @@ namespace DalnoRo.Framework.Mootools
          */
         public unsafe void MarkAsSelected(bool p_state)
         {
-            mootools.C3DSceneNode.SetFlag(this.m_native, (mootools._SCENE_NODE_FLAGS)(2), p_state);
+            mootools.C3DSceneNode.SetFlag(this.m_native, mootools._SCENE_NODE_FLAGS.kNodeSelected, p_state);
         }
 
         /// <summary>
@@ -831,7 +829,7 @@ namespace DalnoRo.Framework.Mootools
                 // Objects whose native check returns true are wrapped as C3DGeomObject so callers
                 // can downcast. All others get the base wrapper. Neither wrapper owns the object.
                 return mootools.C3DBaseObject.IsGeomObject(temp) == true ? new C3DGeomObject((mootools.C3DGeomObject*)temp, false) :
-                                                   new C3DBaseObject(temp, false);
+                                                                           new C3DBaseObject(temp, false);
             }
             return null;
         }

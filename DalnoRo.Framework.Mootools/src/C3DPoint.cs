@@ -14,9 +14,8 @@ namespace DalnoRo.Framework.Mootools
 
 		private unsafe void CleanUp()
 		{
-			bool flag = true;
 			// The native point is destroyed and freed only when this wrapper owns it.
-			if (m_ownsNativeObject == flag)
+			if (m_ownsNativeObject)
 			{
 				mootools.C3DPoint.Destroy(m_native);
 				Module1.AFR_Memory_free((void*)m_native);
@@ -25,20 +24,16 @@ namespace DalnoRo.Framework.Mootools
 		}
 		public unsafe bool IsFlagSet(int p_flag)
 		{
-			bool flag;
 			// p_flag is cast to the native point property enum, so it must match one of its
 			// values.
-			flag = mootools.CPt.IsFlagSet((mootools.CPt*)m_native, (mootools._POINT_PROPERTIES)p_flag);
-			return flag;
+			return mootools.CPt.IsFlagSet((mootools.CPt*)m_native, (mootools._POINT_PROPERTIES)p_flag);
 		}
 		/// <summary>
 		/// Passes the raw flag mask, unlike IsFlagSet, which casts to a single property.
 		/// </summary>
 		public unsafe bool IsOneFlagSet(int p_flag)
 		{
-			bool flag;
-			flag = mootools.CPt.IsOneFlagSet((mootools.CPt*)m_native, p_flag);
-			return flag;
+			return mootools.CPt.IsOneFlagSet((mootools.CPt*)m_native, p_flag);
 		}
 
 		internal unsafe C3DPoint(mootools.C3DPoint* p_point, bool p_ownsNativeObject)

@@ -15,8 +15,7 @@ namespace DalnoRo.Framework.Mootools
 
 		private unsafe void CleanUp()
 		{
-			bool flag = true;
-			if (m_ownsNativeObject == flag)
+			if (m_ownsNativeObject)
 			{
 				mootools.C3DPointList.Destroy(m_native);
 				Module1.AFR_Memory_free((void*)m_native);
@@ -25,9 +24,7 @@ namespace DalnoRo.Framework.Mootools
 		}
 		public unsafe int GetSize()
 		{
-			int num;
-			num = mootools.CElementArray.GetSize((mootools.CElementArray*)m_native);
-			return num;
+			return mootools.CElementArray.GetSize((mootools.CElementArray*)m_native);
 		}
 		/// <summary>
 		/// Returns null for an empty list.

@@ -29,8 +29,7 @@ namespace DalnoRo.Framework.Mootools
 
 		private unsafe void CleanUp()
 		{
-			bool flag = true;
-			if (m_ownsNativeObject == flag)
+			if (m_ownsNativeObject)
 			{
 				mootools.C3DVector.Destroy(m_native);
 				Module1.AFR_Memory_free((void*)m_native);
@@ -42,15 +41,11 @@ namespace DalnoRo.Framework.Mootools
 		/// </summary>
 		public unsafe bool IsFlagSet(int p_flag)
 		{
-			bool flag;
-			flag = mootools.CPt.IsFlagSet((mootools.CPt*)m_native, (mootools._POINT_PROPERTIES)p_flag);
-			return flag;
+			return mootools.CPt.IsFlagSet((mootools.CPt*)m_native, (mootools._POINT_PROPERTIES)p_flag);
 		}
 		public unsafe bool IsOneFlagSet(int p_flag)
 		{
-			bool flag;
-			flag = mootools.CPt.IsOneFlagSet((mootools.CPt*)m_native, p_flag);
-			return flag;
+			return mootools.CPt.IsOneFlagSet((mootools.CPt*)m_native, p_flag);
 		}
 
 		internal unsafe mootools.C3DVector* getNative()

@@ -13,9 +13,8 @@ namespace DalnoRo.Framework.Mootools
 
 		private unsafe void CleanUp()
 		{
-			bool flag = true;
 			// Borrowed channels, as returned by CDependentChannels, are never freed here.
-			if (m_ownsNativeObject == flag)
+			if (m_ownsNativeObject)
 			{
 				mootools.CChannel.Destroy(m_native);
 				Module1.AFR_Memory_free((void*)m_native);

@@ -14,8 +14,7 @@ namespace DalnoRo.Framework.Mootools
 
 		private unsafe void CleanUp()
 		{
-			bool flag = true;
-			if (m_ownsNativeObject == flag)
+			if (m_ownsNativeObject)
 			{
 				mootools.CDependentChannels.Destroy(m_native);
 				Module1.AFR_Memory_free((void*)m_native);
@@ -24,11 +23,9 @@ namespace DalnoRo.Framework.Mootools
 		}
 		public unsafe int GetChannelsNumber(Channel3DType p_type, bool p_onlyValid)
 		{
-			int num;
 			// The managed enum value is passed as a raw uint, so its numbers must match the native
 			// type values.
-			num = mootools.CDependentChannels.GetChannelsNumber(m_native, (uint)p_type, p_onlyValid);
-			return num;
+			return mootools.CDependentChannels.GetChannelsNumber(m_native, (uint)p_type, p_onlyValid);
 		}
 		/// <summary>
 		/// Only UVW and point-normal types are handled; every other type, and a channel that is not
@@ -46,7 +43,7 @@ namespace DalnoRo.Framework.Mootools
 				{
 					// Native type code 16 is used for point-normal; the true argument is passed
 					// through unchanged.
-					mootools.CPointNormalChannel* channel = (mootools.CPointNormalChannel*)mootools.CDependentChannels.GetChannelByIndex(m_native, p_index, 16u, true);
+					mootools.CPointNormalChannel* channel = (mootools.CPointNormalChannel*)mootools.CDependentChannels.GetChannelByIndex(m_native, p_index, (uint)mootools._Channel3DType.kPointNormalChannel, true);
 					if (channel != null)
 					{
 						return new CPointNormalChannel(channel, false);
@@ -56,7 +53,7 @@ namespace DalnoRo.Framework.Mootools
 			else
 			{
 				// Native type code 1 is used for UVW channels.
-				uvwchannel = ((mootools.CUVWChannel*)mootools.CDependentChannels.GetChannelByIndex(m_native, p_index, 1u, true));
+				uvwchannel = ((mootools.CUVWChannel*)mootools.CDependentChannels.GetChannelByIndex(m_native, p_index, (uint)mootools._Channel3DType.kPointUVMapChannel, true));
 				if (uvwchannel != null)
 				{
 					return new CUVWChannel(uvwchannel, false);
@@ -79,7 +76,7 @@ namespace DalnoRo.Framework.Mootools
 				}
 				else
 				{
-					mootools.CPointNormalChannel* channel = (mootools.CPointNormalChannel*)mootools.CDependentChannels.GetChannelByID(m_native, p_id, (mootools._Channel3DType)16);
+					mootools.CPointNormalChannel* channel = (mootools.CPointNormalChannel*)mootools.CDependentChannels.GetChannelByID(m_native, p_id, mootools._Channel3DType.kPointNormalChannel);
 					if (channel != null)
 					{
 						return new CPointNormalChannel(channel, false);
@@ -88,7 +85,7 @@ namespace DalnoRo.Framework.Mootools
 			}
 			else
 			{
-				uvwchannel = ((mootools.CUVWChannel*)mootools.CDependentChannels.GetChannelByID(m_native, p_id, (mootools._Channel3DType)1));
+				uvwchannel = ((mootools.CUVWChannel*)mootools.CDependentChannels.GetChannelByID(m_native, p_id, mootools._Channel3DType.kPointUVMapChannel));
 				if (uvwchannel != null)
 				{
 					return new CUVWChannel(uvwchannel, false);

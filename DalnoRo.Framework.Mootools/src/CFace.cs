@@ -15,9 +15,8 @@ namespace DalnoRo.Framework.Mootools
 
 		private unsafe void CleanUp()
 		{
-			bool flag = true;
 			// A borrowed face is never destroyed here, since its owner frees it.
-			if (m_ownsNativeObject == flag)
+			if (m_ownsNativeObject)
 			{
 				mootools.CFace.Destroy(m_native);
 				Module1.AFR_Memory_free((void*)m_native);
@@ -26,18 +25,14 @@ namespace DalnoRo.Framework.Mootools
 		}
 		public unsafe bool IsFlagSet(int p_flag)
 		{
-			bool flag;
-			flag = mootools.CFace.IsFlagSet(m_native, (mootools._FACE_PROPERTIES)p_flag);
-			return flag;
+			return mootools.CFace.IsFlagSet(m_native, (mootools._FACE_PROPERTIES)p_flag);
 		}
 		/// <summary>
 		/// Takes a raw mask, unlike IsFlagSet, which casts to the face property enum.
 		/// </summary>
 		public unsafe bool IsOneFlagSet(int p_flag)
 		{
-			bool flag;
-			flag = mootools.CFace.IsOneFlagSet(m_native, p_flag);
-			return flag;
+			return mootools.CFace.IsOneFlagSet(m_native, p_flag);
 		}
 
 		internal unsafe CFace(mootools.CFace* p_face, bool p_ownsNativeObject)

@@ -14,8 +14,7 @@ namespace DalnoRo.Framework.Mootools
 
 		private unsafe void CleanUp()
 		{
-			bool flag = true;
-			if (m_ownsNativeObject == flag)
+			if (m_ownsNativeObject)
 			{
 				mootools.CNormalFaceList.Destroy(m_native);
 				Module1.AFR_Memory_free((void*)m_native);
@@ -24,21 +23,17 @@ namespace DalnoRo.Framework.Mootools
 		}
 		public unsafe int GetSize()
 		{
-			int num;
-			num = mootools.CFaceList.GetSize((mootools.CFaceList*)m_native);
-			return num;
+			return mootools.CFaceList.GetSize((mootools.CFaceList*)m_native);
 		}
 		public unsafe bool GetFace(int p_index, CNormalFace p_face)
 		{
-			bool flag;
 			// p_face's native pointer is passed directly; a negative index turns into a large
 			// unsigned value.
-			flag = mootools.CFaceList.GetFace((mootools.CFaceList*)m_native, (UInt32)p_index, p_face.getNative());
-			return flag;
+			return mootools.CFaceList.GetFace((mootools.CFaceList*)m_native, (UInt32)p_index, p_face.getNative());
 		}
 		public unsafe void SetSize(int p_size)
 		{
-			mootools.CFaceList.SetSize((mootools.CFaceList*)m_native, p_size, 4, (mootools.CFaceList.SetSizeMode)0, -1);
+			mootools.CFaceList.SetSize((mootools.CFaceList*)m_native, p_size, 4, mootools.CFaceList.SetSizeMode.kKeepFaces, -1);
 			// After resizing, native flag 2 is set to true on the list; keep this step right after
 			// the resize.
 			mootools.CFaceList.SetFlag((mootools.CFaceList*)m_native, 2u, true);

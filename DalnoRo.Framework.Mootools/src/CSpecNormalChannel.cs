@@ -15,8 +15,7 @@ namespace DalnoRo.Framework.Mootools
 		/// </summary>
 		private unsafe void CleanUp()
 		{
-			bool flag = true;
-			if (m_ownsNativeObject == flag)
+			if (m_ownsNativeObject)
 			{
 				mootools.CChannel.Destroy(m_native);
 				Module1.AFR_Memory_free((void*)m_native);

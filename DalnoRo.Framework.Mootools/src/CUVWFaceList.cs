@@ -14,8 +14,7 @@ namespace DalnoRo.Framework.Mootools
 
 		private unsafe void CleanUp()
 		{
-			bool flag = true;
-			if (m_ownsNativeObject == flag)
+			if (m_ownsNativeObject)
 			{
 				mootools.CUVWFaceList.Destroy(m_native);
 				Module1.AFR_Memory_free((void*)m_native);
@@ -24,22 +23,18 @@ namespace DalnoRo.Framework.Mootools
 		}
 		public unsafe int GetSize()
 		{
-			int num;
-			num = mootools.CFaceList.GetSize((mootools.CFaceList*)m_native);
-			return num;
+			return mootools.CFaceList.GetSize((mootools.CFaceList*)m_native);
 		}
 		/// <summary>
 		/// The negative-index rule is the same as in the other face lists: it is cast to uint.
 		/// </summary>
 		public unsafe bool GetFace(int p_index, CUVWFace p_face)
 		{
-			bool flag;
-			flag = mootools.CFaceList.GetFace((mootools.CFaceList*)m_native, (uint)p_index, p_face.getNative());
-			return flag;
+			return mootools.CFaceList.GetFace((mootools.CFaceList*)m_native, (uint)p_index, p_face.getNative());
 		}
 		public unsafe void SetSize(int p_size)
 		{
-			mootools.CFaceList.SetSize((mootools.CFaceList*)m_native, p_size, 4, (mootools.CFaceList.SetSizeMode)0, -1);
+			mootools.CFaceList.SetSize((mootools.CFaceList*)m_native, p_size, 4, mootools.CFaceList.SetSizeMode.kKeepFaces, -1);
 			// Native flag 2 is set after every resize, in the same way as in the normal-face list.
 			mootools.CFaceList.SetFlag((mootools.CFaceList*)m_native, 2u, true);
 		}

@@ -14,8 +14,7 @@ namespace DalnoRo.Framework.Mootools
 
 		private unsafe void CleanUp()
 		{
-			bool flag = true;
-			if (m_ownsNativeObject == flag)
+			if (m_ownsNativeObject)
 			{
 				mootools.CUVWPoint.Destroy(m_native);
 				Module1.AFR_Memory_free((void*)m_native);

@@ -14,8 +14,7 @@ namespace DalnoRo.Framework.Mootools
 
 		private unsafe void CleanUp()
 		{
-			bool flag = true;
-			if (m_ownsNativeObject == flag)
+			if (m_ownsNativeObject)
 			{
 				mootools.CUVWPointList.Destroy(m_native);
 				Module1.AFR_Memory_free((void*)m_native);
@@ -24,9 +23,7 @@ namespace DalnoRo.Framework.Mootools
 		}
 		public unsafe int GetSize()
 		{
-			int num;
-			num = mootools.CElementArray.GetSize((mootools.CElementArray*)m_native);
-			return num;
+			return mootools.CElementArray.GetSize((mootools.CElementArray*)m_native);
 		}
 		public unsafe CUVWPoint GetFirst()
 		{

@@ -71,7 +71,7 @@ namespace DalnoRo.Framework.Mootools
         {
             int p_polysProperties = 0xffff; // 16 bit
             // The property mask is cast to uint, giving 65535. Face properties are passed as 0.
-            return mootools.C3DGeomObject.Triangulate((mootools.C3DGeomObject*)m_native, (uint)p_polysProperties, (mootools._FACE_PROPERTIES)0, true);
+            return mootools.C3DGeomObject.Triangulate((mootools.C3DGeomObject*)m_native, (uint)p_polysProperties, mootools._FACE_PROPERTIES.kFaceNone, true);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]

@@ -32,7 +32,7 @@ namespace DalnoRo.Framework.Mootools
 
         internal unsafe mootools.C3DPolygonCruncherObjectCreator* getNative()
         {
-            return (mootools.C3DPolygonCruncherObjectCreator*)(this.m_native);
+            return this.m_native;
         }
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] Boolean disposing)

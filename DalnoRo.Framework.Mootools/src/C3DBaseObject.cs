@@ -28,29 +28,21 @@ namespace DalnoRo.Framework.Mootools
 
 		public unsafe C3DBaseObject.OBJECT_KINDOF GetKindOf()
 		{
-			mootools._OBJECT_KINDOF _KINDOF;
-			_KINDOF = Module1.arz(m_native);
 			// The native enum value is cast straight across, so both enums must keep the same
 			// numbers.
-			return ((C3DBaseObject.OBJECT_KINDOF)_KINDOF);
+			return (C3DBaseObject.OBJECT_KINDOF)mootools.C3DBaseObject.GetKindOf(m_native);
 		}
 		public unsafe uint GetObjectID()
 		{
-			uint num;
-			num = Module1.ary(m_native);
-			return num;
+			return mootools.C3DBaseObject.GetObjectID(m_native);
 		}
 		public unsafe bool IsInstanciated()
 		{
-			bool flag;
-			flag = Module1.arx(m_native);
-			return flag;
+			return mootools.C3DBaseObject.IsInstanciated(m_native);
 		}
 		public unsafe bool IsGeomObject()
 		{
-			bool flag;
-			flag = Module1.arw(m_native);
-			return flag;
+			return mootools.C3DBaseObject.IsGeomObject(m_native);
 		}
 		/// <summary>
 		/// Returns null when the native copy fails; p_objectCreator must not be null because its
@@ -59,7 +51,7 @@ namespace DalnoRo.Framework.Mootools
 		public unsafe C3DBaseObject Copy(int p_copyflags, C3DPolygonCruncherObjectCreator p_objectCreator)
 		{
 			mootools.C3DBaseObject* objPtr;
-			objPtr = Module1.arv(m_native, p_copyflags, (mootools.C3DObjectCreator*)p_objectCreator.getNative());
+			objPtr = mootools.C3DBaseObject.Copy(m_native, p_copyflags, (mootools.C3DObjectCreator*)p_objectCreator.getNative());
 			if (objPtr != null)
 			{
 				return new C3DBaseObject(objPtr, false);
@@ -71,15 +63,13 @@ namespace DalnoRo.Framework.Mootools
 		/// </summary>
 		public unsafe bool NativePtrEquals(C3DBaseObject p_object)
 		{
-			bool flag;
-			flag = (m_native == p_object.m_native);
-			return flag;
+			return (m_native == p_object.m_native);
 		}
 		public unsafe void SetIntCustomData(uint p_channelId, int p_data)
 		{
 			// The custom-data store is fetched from the object first, then the integer is written
 			// to it under p_channelId.
-			Module1.art(Module1.aru(m_native), p_channelId, p_data);
+			mootools.CCustomData.SetIntCustomData(mootools.C3DBaseObject.GetCustomData(m_native), p_channelId, p_data);
 		}
 
 		internal unsafe C3DBaseObject(mootools.C3DBaseObject* p_object, bool p_ownsNativeObject)

@@ -10,43 +10,38 @@ namespace DalnoRo.Framework.Mootools
 		#region CC3DPoint
 
 		private bool m_ownsNativeObject = false;
-		private unsafe mootools.cm* m_native;
+		private unsafe mootools.C3DPoint* m_native;
 
 		private unsafe void CleanUp()
 		{
-			bool flag = true;
 			// The native point is destroyed and freed only when this wrapper owns it.
-			if (m_ownsNativeObject == flag)
+			if (m_ownsNativeObject)
 			{
-				Module1.atv(m_native);
-				Module1.ase((void*)m_native);
+				mootools.C3DPoint.Destroy(m_native);
+				Module1.AFR_Memory_free((void*)m_native);
 				m_ownsNativeObject = false;
 			}
 		}
 		public unsafe bool IsFlagSet(int p_flag)
 		{
-			bool flag;
 			// p_flag is cast to the native point property enum, so it must match one of its
 			// values.
-			flag = Module1.atx((mootools.CPt*)m_native, (mootools._POINT_PROPERTIES)p_flag);
-			return flag;
+			return mootools.CPt.IsFlagSet((mootools.CPt*)m_native, (mootools._POINT_PROPERTIES)p_flag);
 		}
 		/// <summary>
 		/// Passes the raw flag mask, unlike IsFlagSet, which casts to a single property.
 		/// </summary>
 		public unsafe bool IsOneFlagSet(int p_flag)
 		{
-			bool flag;
-			flag = Module1.atw((mootools.CPt*)m_native, p_flag);
-			return flag;
+			return mootools.CPt.IsOneFlagSet((mootools.CPt*)m_native, p_flag);
 		}
 
-		internal unsafe C3DPoint(mootools.cm* p_point, bool p_ownsNativeObject)
+		internal unsafe C3DPoint(mootools.C3DPoint* p_point, bool p_ownsNativeObject)
 		{
 			m_ownsNativeObject = p_ownsNativeObject;
 			m_native = p_point;
 		}
-		internal unsafe mootools.cm* getNative()
+		internal unsafe mootools.C3DPoint* getNative()
 		{
 			return m_native;
 		} 

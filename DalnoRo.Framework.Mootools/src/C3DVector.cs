@@ -10,9 +10,9 @@ namespace DalnoRo.Framework.Mootools
 		#region CC3DVector
 
 		private bool m_ownsNativeObject = false;
-		private unsafe mootools.cl* m_native;
+		private unsafe mootools.C3DVector* m_native;
 
-		internal unsafe C3DVector(mootools.cl* p_vector, bool p_ownsNativeObject)
+		internal unsafe C3DVector(mootools.C3DVector* p_vector, bool p_ownsNativeObject)
 		{
 			m_ownsNativeObject = p_ownsNativeObject;
 			m_native = p_vector;
@@ -23,17 +23,16 @@ namespace DalnoRo.Framework.Mootools
 		/// write its translation or scale into; Dispose frees it.
 		/// </summary>
 		public unsafe C3DVector()
-			: this(mootools.cl.Create(), true)
+			: this(mootools.C3DVector.Create(), true)
 		{
 		}
 
 		private unsafe void CleanUp()
 		{
-			bool flag = true;
-			if (m_ownsNativeObject == flag)
+			if (m_ownsNativeObject)
 			{
-				Module1.awj(m_native);
-				Module1.ase((void*)m_native);
+				mootools.C3DVector.Destroy(m_native);
+				Module1.AFR_Memory_free((void*)m_native);
 				m_ownsNativeObject = false;
 			}
 		}
@@ -42,18 +41,14 @@ namespace DalnoRo.Framework.Mootools
 		/// </summary>
 		public unsafe bool IsFlagSet(int p_flag)
 		{
-			bool flag;
-			flag = Module1.atx((mootools.CPt*)m_native, (mootools._POINT_PROPERTIES)p_flag);
-			return flag;
+			return mootools.CPt.IsFlagSet((mootools.CPt*)m_native, (mootools._POINT_PROPERTIES)p_flag);
 		}
 		public unsafe bool IsOneFlagSet(int p_flag)
 		{
-			bool flag;
-			flag = Module1.atw((mootools.CPt*)m_native, p_flag);
-			return flag;
+			return mootools.CPt.IsOneFlagSet((mootools.CPt*)m_native, p_flag);
 		}
 
-		internal unsafe mootools.cl* getNative()
+		internal unsafe mootools.C3DVector* getNative()
 		{
 			return m_native;
 		} 

@@ -14,11 +14,10 @@ namespace DalnoRo.Framework.Mootools
 
 		private unsafe void CleanUp()
 		{
-			bool flag = true;
-			if (m_ownsNativeObject == flag)
+			if (m_ownsNativeObject)
 			{
-				Module1.ayz(m_native);
-				Module1.ase((void*)m_native);
+				mootools.CUVWPoint.Destroy(m_native);
+				Module1.AFR_Memory_free((void*)m_native);
 				m_ownsNativeObject = false;
 			}
 		}

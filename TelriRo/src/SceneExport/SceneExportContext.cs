@@ -450,8 +450,8 @@ namespace SceneExport
             Element element = m_DocumentStack.Peek().GetElement(elementId);
 
             m_IsLeaf = m_ExportSettings.ConvertToDummy;
-            // Planting elements are flagged as leaf nodes with geometry whatever ConvertToDummy
-            // says. All other elements take the ConvertToDummy setting, with the geometry flag
+            // Planting elements are flagged as planting leaf nodes whatever ConvertToDummy says.
+            // All other elements take the ConvertToDummy setting, with the planting flag
             // cleared.
             if (element.Category != null && element.Category.Id.IntegerValue == m_PlantingCategory.Id.IntegerValue)
             {
@@ -507,7 +507,7 @@ namespace SceneExport
             exportNode.SetLayerIndex(layerIndex);
             exportNode.SetNodeIndex(nodeIndex);
             exportNode.SetIsLeaf(m_IsLeaf);
-            exportNode.SetHasGeometry(m_IsPlanting);
+            exportNode.SetIsPlanting(m_IsPlanting);
             // The transform on top of the stack at this point is the link's or the base point
             // transform, and it becomes the element node's local transform.
             Matrix matrix = MaterialLibraryExport.MaterialLibraryHelper.TransformToMatrix(m_Transforms.Peek());
@@ -673,7 +673,7 @@ namespace SceneExport
             exportNode.SetNodeIndex(sceneNode.GetNodeIndex());
             exportNode.SetLayerIndex(sceneNode.GetLayerIndex());
             exportNode.SetIsLeaf(m_IsLeaf);
-            exportNode.SetHasGeometry(m_IsPlanting);
+            exportNode.SetIsPlanting(m_IsPlanting);
 
             m_SceneNodeStack.Push(exportNode);
             m_GeometryStack.Push(new Dictionary<string, UvMapper>());

@@ -13,7 +13,7 @@ namespace SceneGeneration
         private Matrix _localTransform;
         private List<MeshTools.UvMapper> _meshTemplates;
         private bool _isLeaf;
-        private bool _hasGeometry;
+        private bool _isPlanting;
         private bool _isSelected;
         private List<ExportNode> _children;
         private int _customDataValue;
@@ -94,13 +94,13 @@ namespace SceneGeneration
         {
             _isLeaf = value;
         }
-        internal bool HasGeometry()
+        internal bool IsPlanting()
         {
-            return _hasGeometry;
+            return _isPlanting;
         }
-        internal void SetHasGeometry(bool value)
+        internal void SetIsPlanting(bool value)
         {
-            _hasGeometry = value;
+            _isPlanting = value;
         }
         internal bool IsSelected()
         {
@@ -182,14 +182,14 @@ namespace SceneGeneration
                 exporter.GetSceneBuilder().BeginPlant(this);
             }
             // A leaf with no children gets no visible node, only a hidden 1x1x1 box. A leaf that
-            // has neither geometry nor mesh templates produces nothing.
+            // is no planting and has no mesh templates produces nothing.
             if (IsLeaf() && GetChildren().Count == 0)
             {
                 float width = 1f;
                 float depth = 1f;
                 float height = 1f;
                 C3DSceneNode placeholder = null;
-                if (HasGeometry())
+                if (IsPlanting())
                 {
                     placeholder = exporter.GetSceneBuilder().AddCube(width, depth, height, GetLayerIndex());
                     placeholder.MarkAsHidden(true);
